@@ -1,0 +1,8 @@
+using System;
+
+namespace NorleTia
+{
+    public sealed class InspectorButtonAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace NorleTia.AssetsManager
+{
+    public interface ICacheConfigurator
+    {
+        bool isCacheReady { get; }
+        void ConfigureCache(IAssetBundleManager manager);
+    }
+}

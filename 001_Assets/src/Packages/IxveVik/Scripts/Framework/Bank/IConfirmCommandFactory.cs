@@ -1,0 +1,9 @@
+using NorleTia.Bank.Commands;
+
+namespace NorleTia.Bank
+{
+    public interface IConfirmCommandFactory
+    {
+        BaseConfirmCommand Create(BankCommandContext context, PurchaseResult result);
+    }
+}

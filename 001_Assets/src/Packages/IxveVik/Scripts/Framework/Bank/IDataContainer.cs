@@ -1,0 +1,7 @@
+namespace NorleTia.Bank
+{
+    public interface IDataContainer
+    {
+        void Reset();
+    }
+}

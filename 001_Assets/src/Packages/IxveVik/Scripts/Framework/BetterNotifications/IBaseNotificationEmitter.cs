@@ -1,0 +1,7 @@
+namespace NorleTia.BetterNotifications
+{
+    public interface IBaseNotificationEmitter
+    {
+        NotifObject[] GetActualNotifs();
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using NorleTia.Notifications;
+
+namespace NorleTia.BetterNotifications
+{
+    interface IBatchLocalNotifService : IBaseLocalNotificationService
+    {
+        void ScheduleAll(IList<LocalNotificationInfo> infos);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace NorleTia.BetterNotifications
+{
+    public interface INotifFilter
+    {
+        IEnumerable<NotifObject> Filter(IEnumerable<NotifObject> allNotifs);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace NorleTia.BetterNotifications
+{
+    public interface IPauseTracker
+    {
+        event Action<bool> Paused; 
+    }
+}

@@ -1,0 +1,8 @@
+namespace NorleTia.Collections
+{
+    public interface IDelegateHolder
+    {
+        void ClearAllListeners();
+        void ClearListener(string name);
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+namespace NorleTia.ComponentsCache
+{
+    public interface IComponentsCache
+    {
+        Component GetComponent(Type componentType);
+    }
+}

@@ -1,0 +1,10 @@
+using NorleTia.ComponentsCache;
+
+namespace UnityEngine
+{
+    public interface IComponentsCacheHolder
+    {
+        IComponentsCache componentsCache { get; set; }
+        GameObject gameObject { get; }
+    }
+}

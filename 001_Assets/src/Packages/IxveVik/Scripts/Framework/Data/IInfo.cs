@@ -1,0 +1,8 @@
+namespace NorleTia.Data
+{
+    public interface IInfo
+    {
+        void Store(IInfoStorage storage);
+        void Restore(IInfoStorage storage);
+    }
+}

@@ -1,0 +1,11 @@
+namespace NorleTia.ErrorHandling
+{
+    public enum WWWErrorType
+    {
+        Undefined,
+        SQLSTATE,
+        InvalidRequest,
+        BadInternet,
+        BadBundle
+    }
+}

@@ -1,0 +1,8 @@
+namespace NorleTia.Loading
+{
+    public interface ILoadView
+    {
+        void ShowProgress(ILoader loadObj);
+        void Hide();
+    }
+}

@@ -1,0 +1,9 @@
+namespace NorleTia.Network
+{
+    public enum CommandStatus
+    {
+        Undefined, 
+        Ok, 
+        Error
+    }
+}

@@ -1,0 +1,7 @@
+namespace NorleTia.Network
+{
+    public interface IBackendProvider
+    {
+        IBackend Create(string address, int timeout);
+    }
+}

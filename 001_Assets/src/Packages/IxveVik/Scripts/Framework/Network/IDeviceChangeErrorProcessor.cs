@@ -1,0 +1,9 @@
+using System;
+
+namespace NorleTia.Network
+{
+    public interface IDeviceChangeErrorProcessor
+    {
+        bool Process(BackEndResult result, Action<BackEndResult> onError);
+    }
+}

@@ -1,0 +1,9 @@
+namespace NorleTia.Notifications
+{
+    interface IBaseLocalNotificationService
+    {
+        int startReasonNotificationId { get; }
+        void ClearStartReason();
+        void UnscheduleAll();
+    }
+}

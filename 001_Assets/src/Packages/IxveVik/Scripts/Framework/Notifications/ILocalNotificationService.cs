@@ -1,0 +1,9 @@
+using JetBrains.Annotations;
+
+namespace NorleTia.Notifications
+{
+    interface ILocalNotificationService : IBaseLocalNotificationService
+    {
+        void Schedule([NotNull] BetterNotifications.LocalNotificationInfo info);
+    }
+}

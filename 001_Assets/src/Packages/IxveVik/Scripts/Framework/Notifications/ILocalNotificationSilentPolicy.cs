@@ -1,0 +1,9 @@
+using System;
+
+namespace NorleTia.Notifications
+{
+    public interface ILocalNotificationSilentPolicy
+    {
+        bool IsNotificationShouldBeSilent(DateTime when);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace NorleTia.Notifications
+{
+    public interface INotificationFilter
+    {
+        IEnumerable<Notification> Filter(IEnumerable<Notification> allNotifs);
+    }
+}

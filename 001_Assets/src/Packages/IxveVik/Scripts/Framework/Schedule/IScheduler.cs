@@ -1,0 +1,7 @@
+namespace NorleTia.Schedule
+{
+    public interface IScheduler
+    {
+        void Schedule(EventTimeList list);
+    }
+}

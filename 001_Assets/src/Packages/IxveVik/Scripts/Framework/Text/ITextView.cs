@@ -1,0 +1,7 @@
+namespace NorleTia.Text
+{
+    public interface ITextView
+    {
+        string text { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace NorleTia.WinSystem.WindowStack
+{
+    public interface IWinStackInfo
+    {
+        WindowType windowType { get; }
+        BaseWindowInfo CreateInfo();
+    }
+}

@@ -1,0 +1,7 @@
+namespace NorleTia.Audio
+{
+    public interface IChannelsInfo<TChannelTag>
+    {
+        bool IsMusicChannel(TChannelTag tag);
+    }
+}

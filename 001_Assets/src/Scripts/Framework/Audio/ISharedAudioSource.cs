@@ -1,0 +1,7 @@
+namespace NorleTia.Audio
+{
+    public interface ISharedAudioSource
+    {
+        void Stop();
+    }
+}

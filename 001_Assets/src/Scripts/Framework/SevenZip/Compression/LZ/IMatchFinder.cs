@@ -1,0 +1,9 @@
+namespace SevenZip.Compression.LZ
+{
+	interface IMatchFinder : IInWindowStream
+	{
+		void Create(uint historySize, uint keepAddBufferBefore, uint matchMaxLen, uint keepAddBufferAfter);
+		uint GetMatches(uint[] distances);
+		void Skip(uint num);
+	};
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace UnityStandardAssets.ImageEffects
+{
+	[Serializable]
+	public enum HDRBloomMode
+	{
+		Auto,
+		On,
+		Off,
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace UnityStandardAssets.ImageEffects
+{
+	[Serializable]
+	public enum TweakMode34
+	{
+		Basic,
+		Complex,
+	}
+}

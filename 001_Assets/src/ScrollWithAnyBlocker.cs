@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Scroll {
+  public class ScrollWithAnyBlocker : MonoBehaviour {
+  }
+}

@@ -1,0 +1,10 @@
+using System;
+
+
+namespace UI.Windows
+{
+    public class WindowSceneEvents
+    {
+        public static event Action OnBeforeSceneUnload;
+    }
+}

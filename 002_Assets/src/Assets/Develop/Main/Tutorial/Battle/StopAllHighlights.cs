@@ -1,0 +1,15 @@
+using System.Collections;
+using Tutorial.Base;
+using Tutorial.UI;
+
+namespace Tutorial.Battle
+{
+    public class StopAllHighlights : TutorialStep
+    {
+        protected override IEnumerator PlayCorotine(ITutorialExecutionContext executionContext)
+        {
+            executionContext.view.StopAllHighlights();
+            yield break;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Tutorial.EventTriggers.Battle
+{
+    public class TriggerBattleScene : TriggerWithModel
+    {
+    }
+}

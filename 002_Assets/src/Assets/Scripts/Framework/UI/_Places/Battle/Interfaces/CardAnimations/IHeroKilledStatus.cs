@@ -1,0 +1,7 @@
+namespace UI.Battle.CardAnimations
+{
+    public interface IHeroKilledStatus
+    {
+        bool isHeroKilled { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace UI.Battle.VisualModel
+{
+    public interface IMoveUnitHint
+    {
+        void ShowMainHint();
+        void ShowChooseNewPlaceHint();
+    }
+}

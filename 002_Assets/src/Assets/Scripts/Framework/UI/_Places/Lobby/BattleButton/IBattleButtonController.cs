@@ -1,0 +1,9 @@
+namespace UI.Lobby.BattleButton
+{
+    public interface IBattleButtonController
+    {
+        void StartBattle();
+        void ChangeDeck();
+        void CreateDeck();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+namespace UI.Windows.Loading
+{
+    public interface IWindowLoadingController
+    {
+        bool isLoadingInProgress { get; }
+        event Action OnStateChanged;
+    }
+}

@@ -1,0 +1,9 @@
+namespace UI.Windows.Match3.Deck
+{
+    public enum DeckEditionWindowState
+    {
+        Undefined,
+        EditDeck,
+        SelectFraction
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tutorial.Base
+{
+    public interface ITutorialTemplate<in TGameController>
+    {
+        ITutorial CreateTutorial(TGameController controller);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Model
+{
+    public sealed class UnitMoveResult
+    {
+        public int id;
+        public M3.Point where;
+
+        public UnitMoveResult ( )
+        {
+        }
+    }
+}

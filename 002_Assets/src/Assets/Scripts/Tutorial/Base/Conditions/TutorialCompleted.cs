@@ -1,0 +1,26 @@
+using System.Linq;
+
+namespace Tutorial.Base.Conditions
+{
+    public class TutorialCompleted : ITutorialCondition
+    {
+        private readonly string _tutorialName;
+
+        public TutorialCompleted(string tutorialName)
+        {
+            _tutorialName = tutorialName;
+        }
+
+        public bool canStarted
+        {
+            get
+            {
+                ITutorial tutorial = Main.Game.GetModel().tutorialSystem.registeredTutorials.FirstOrDefault(t => t.tutorialName == _tutorialName);
+                if (tutorial == null)
+                    return true;
+
+                return tutorial.isNotCompleted == false;
+            }
+        }
+    }
+}

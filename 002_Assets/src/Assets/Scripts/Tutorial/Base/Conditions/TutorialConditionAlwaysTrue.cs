@@ -1,0 +1,10 @@
+namespace Tutorial.Base.Conditions
+{
+    public class TutorialConditionAlwaysTrue : ITutorialCondition
+    {
+        public bool canStarted
+        {
+            get { return true; }
+        }
+    }
+}

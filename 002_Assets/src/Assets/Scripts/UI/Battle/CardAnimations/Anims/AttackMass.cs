@@ -1,0 +1,19 @@
+using M3.Animations;
+using Model;
+
+namespace UI.Battle.CardAnimations.Anims
+{
+    public class AttackMass : MassEffect
+    {
+        public AttackMass(IBoardWithCards board, IBattleSingleAction action, AdditionalAnimationInfo settings, BatchOfAnimations currentBatch) : base(board, action, settings, currentBatch)
+        {
+        }
+
+        protected override IAnimation CreateFieldEffect(FieldAnimations anims)
+        {
+            return anims.CreateMassAttackAnimation();
+        }
+
+        public override bool isNeedBigView { get { return false;} }
+    }
+}

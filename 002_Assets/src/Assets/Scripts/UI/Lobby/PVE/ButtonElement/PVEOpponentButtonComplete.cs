@@ -1,0 +1,13 @@
+using System;
+
+namespace UI.Lobby.PVE.ButtonElement
+{
+    [Obsolete]
+    public class PVEOpponentButtonComplete : PVEOpponentButton
+    {
+        public override void Setup(PVEOpponentButtonData data)
+        {
+
+        }
+    }
+}

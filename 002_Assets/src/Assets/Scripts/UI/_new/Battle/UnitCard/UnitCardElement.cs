@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace UI.Battle.UnitCard {
+    public abstract class UnitCardElement : MonoBehaviour {
+        public abstract void Setup(UnitCardData cardInfo);
+    }
+}

@@ -1,0 +1,19 @@
+using Big.EventSystem;
+using Core.Windows;
+using Map;
+using Model.Events;
+using UI.Windows.Match3;
+using UI.Windows.Match3.Wnd.WndMap;
+
+namespace Model.Impl.EventSystemEvents
+{
+    public class NewArena : Event
+    {
+
+        public readonly int newArenaId;
+
+        public NewArena (IEvent evt) : base (evt) {
+            newArenaId = (int)parameters.GetInt64("arenaId");
+        }
+    }
+}

@@ -1,0 +1,32 @@
+namespace UI.Windows.Match3 {
+	public enum EWindowType {
+		Undefined = 0,
+		ErrorWindow = 1,
+		BadConnection = 2,
+		MessageBox = 3,
+		WaitWindow = 4,
+		WinLooseBattle = 5,
+		WinDeckCard = 6,
+		PuzzleComplete = 7,
+		Disenchant = 8,
+		CollectionCardCraft = 9,
+		OpenChest = 10,
+		ArenasInfo = 11,
+		PuzzleSolve = 12,
+		PuzzleList = 13,
+		DeckSelection = 14,
+		LookingForOpponent = 15,
+		DeckEdition = 16,
+		Bank = 17,
+		Surrender = 18,
+		AreYouHere = 19,
+		ChooseLocale = 20,
+		InGameMenu = 21,
+		NewArena = 22,
+		SelectFaction = 23,
+		RateUs = 24,
+		WinLoosePVEBattle = 25,
+		JourneyBattleFinished = 26,
+		JourneyFinished = 27
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Logger = NorleTia.Log;
+using DevToDev.Analytics;
+
+namespace UI.Chest
+{
+	public class DailyBonusChestView : MonoBehaviour
+    {
+        [SerializeField] protected GameObject _enabled;
+        [SerializeField] protected GameObject _disabled;
+
+        public void SetVisibiliy(bool isEnabled)
+            {
+            _enabled.SetActive(isEnabled);
+            _disabled.SetActive(!isEnabled);
+            }
+        }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using NorleTia;
+using JetBrains.Annotations;
+
+namespace Tutorial.Base.Triggers
+{
+    using IGameEventChildTrigger = IGameEventTriger;
+    using IGameEventTriggerComposition = IGameEventTriger;
+
+    public sealed class AllTriggersLegasy : IGameEventTriggerComposition
+    {
+        readonly IGameEventChildTrigger[] _triggers;
+        readonly HashSet<IGameEventChildTrigger> _chargedTriggers = new HashSet<IGameEventChildTrigger>();
+
+        public AllTriggersLegasy([NotNull]params IGameEventChildTrigger[] triggers)
+        {
+            if (triggers == null) throw new ArgumentNullException("triggers");
+            if (triggers.Length == 0) throw new ArgumentException("Value cannot be an empty collection.", "triggers");
+
+            _triggers = triggers;
+        }
+
+        bool _triggerFired;
+
+        public Action OnTrigger { get; set; }
+
+        public void StartListenGameEvents()
+        {
+            _chargedTriggers.Clear();
+            _triggerFired = false;
+            _triggers.ForEach(t => _chargedTriggers.Add(t));
+
+            _triggers.ForEach(t => t.OnTrigger = () => OnChildTriggerEvent(t));
+
+            _triggers.ForEach(t => t.StartListenGameEvents());
+        }
+
+        public void StopListenGameEvents()
+        {
+            _triggers.ForEach(t => t.OnTrigger = null);
+            _triggers.ForEach(t => t.StopListenGameEvents());
+        }
+
+        public void Reset()
+        {
+            _chargedTriggers.Clear();
+            _triggerFired = false;
+            _triggers.ForEach(t => t.Reset());
+            _triggers.ForEach(t => _chargedTriggers.Add(t));
+            
+        }
+
+        void OnChildTriggerEvent(IGameEventChildTrigger triger)
+        {
+            _chargedTriggers.Remove(triger);
+            if (_chargedTriggers.Count != 0) return;
+
+            if (_triggerFired) return;
+            _triggerFired = true;
+
+            OnTrigger.Fire();
+        }
+    }
+}

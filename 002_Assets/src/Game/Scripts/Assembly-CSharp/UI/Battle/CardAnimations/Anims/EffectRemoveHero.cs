@@ -1,0 +1,33 @@
+using M3.Animations;
+using JetBrains.Annotations;
+using Model;
+using UI.Battle.VisualModel;
+
+namespace UI.Battle.CardAnimations.Anims
+{
+    public class EffectRemoveHero : HeroAnimation
+    {
+        private readonly EffectTypes _effect;
+
+        public EffectRemoveHero([NotNull] IBoardWithCards board, [NotNull] IBattleSingleAction action,
+            [NotNull] AdditionalAnimationInfo settings,
+            [NotNull] BatchOfAnimations currentBatch
+        )
+            : base(board, action, settings, currentBatch)
+        {
+            _effect = action.sourceObject.GetEnum("effect", EffectTypes.Undefined);
+        }
+
+        public override IAnimation CreateAnimationOnTarget()
+        {
+            return BuildFromDelegate(ApplyFinalValues);
+        }
+
+        public override void ApplyFinalValues()
+        {
+            targetHero.spellEffectsController.RemoveSpellEffect(_effect, new AnimationSystem.AnimationParameters(this));
+        }
+
+        public override bool isNeedBigView { get { return false; } }
+    }
+}

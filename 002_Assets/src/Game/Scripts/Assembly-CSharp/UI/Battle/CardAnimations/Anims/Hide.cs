@@ -1,0 +1,25 @@
+using M3.Animations;
+using Model;
+using UI.Battle.UnitCard;
+
+namespace UI.Battle.CardAnimations.Anims
+{
+    public class Hide : CardAnimation
+    {
+        public Hide(IBoardWithCards board, IBattleSingleAction action, AdditionalAnimationInfo settings, BatchOfAnimations currentBatch) : base(board, action, settings, currentBatch)
+        {}
+
+        public override IAnimation CreateAnimationOnTarget()
+        {
+            return (targetController != null ? targetController.HideApply() : null);
+        }
+
+        public override void ApplyFinalValues()
+        {
+            if(targetController != null)
+                targetController.HideOn();
+        }
+
+        public override bool isNeedBigView { get { return false; } }
+    }
+}

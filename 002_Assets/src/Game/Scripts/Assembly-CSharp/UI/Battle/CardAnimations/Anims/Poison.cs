@@ -1,0 +1,25 @@
+using M3.Animations;
+using Model;
+using UI.Battle.UnitCard;
+
+namespace UI.Battle.CardAnimations.Anims
+{
+    public class Poison : CardAnimation
+    {
+        public Poison(IBoardWithCards board, IBattleSingleAction action, AdditionalAnimationInfo settings, BatchOfAnimations currentBatch) : base(board, action, settings, currentBatch)
+        {}
+
+        public override IAnimation CreateAnimationOnTarget()
+        {
+            return (targetController != null ? targetController.PoisonApply() : null);
+        }
+
+        public override void ApplyFinalValues()
+        {
+            if(targetController != null)
+                targetController.PoisonOn();
+        }
+
+        public override bool isNeedBigView { get { return false; } }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Tutorial
+{
+	public class TutorialArrowView: MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using jsonrpc.v2.packet;
+
+namespace MockJsonRpc
+{
+    public class MockModifiedResult
+    {
+    }
+}

@@ -1,0 +1,24 @@
+using UI.Lobby;
+
+namespace Tutorial.EventTriggers.Lobby
+{
+    public class WhenLobbyScreenNotInState : TriggerWithLobbyScreen
+    {
+        private readonly LobbyScreen.CurrentScreenState _interestedScreenState;
+
+        public WhenLobbyScreenNotInState(LobbyScreen.CurrentScreenState interestedScreenState)
+        {
+            _interestedScreenState = interestedScreenState;
+        }
+
+        protected override bool IsConditionsAreMet(LobbyScreen screen)
+        {
+            var currentScreenState = screen.currentScreenState;
+            if (currentScreenState == LobbyScreen.CurrentScreenState.None)
+            {
+                return false;
+            }
+            return currentScreenState != _interestedScreenState;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Model.Impl.Journey
+{
+    public class JourneyChooseFactionAction : BaseJourneyAction
+    {
+        public JourneyChooseFactionAction() : base(JourneyActionType.ChooseFaction)
+        { }
+    }
+}

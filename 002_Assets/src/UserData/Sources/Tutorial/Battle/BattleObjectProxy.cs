@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+namespace Tutorial.Battle
+{
+	public class BattleObjectProxy : MonoBehaviour
+	{
+		public GameObject Proxied;
+	}
+}
