@@ -43,7 +43,7 @@ namespace System.Collections.Generic
                 element = default(T);
                 return false;
             }
-            element = collection[Random.Range(0, collection.Count)];
+            element = collection[UnityEngine.Random.Range(0, collection.Count)];
             return true;
         }
 

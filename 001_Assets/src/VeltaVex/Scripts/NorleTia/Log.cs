@@ -4,7 +4,6 @@ using System.Diagnostics;
 using NorleTia.ErrorHandling;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Debug = UnityEngine.Debug;
 
 namespace NorleTia

@@ -6,6 +6,7 @@ using System.Text;
 using NorleTia;
 using NorleTia.ErrorHandling;
 using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

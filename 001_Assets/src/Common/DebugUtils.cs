@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public static class DebugUtils
+{
+    public static void Assert(bool condition)
+    {
+        Debug.Assert(condition);
+    }
+
+    public static void Assert(bool condition, string message)
+    {
+        Debug.Assert(condition, message);
+    }
+}
