@@ -154,7 +154,7 @@ namespace NorleTia.Text
 			return sb.ToString();
 		}
 
-		internal static string UnProcess(string text)
+		internal static string UnProcess(this string text)
 		{
 			StringBuilder output = new StringBuilder(text);
 			foreach(KeyValuePair<string, string> pair in emojiCodes)

@@ -174,7 +174,7 @@ namespace NorleTia.Bank
                 _skusForTryUpdateInventoryWhileNotAvailableIAPSystem = skus;
                 return;
             }
-            AddNewCommand(new QueryInventoryCommand(CreateContext(), skus));
+            AddNewCommand(new QueryInventoryCommand(CreateContext(), skus, null));
         }
 
         private void OnReset()

@@ -1,0 +1,4 @@
+namespace NorleTia.BetterNotifications {
+    public class NotifProjectParams {
+    }
+}

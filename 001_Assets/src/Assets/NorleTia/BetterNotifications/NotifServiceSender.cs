@@ -1,0 +1,6 @@
+namespace NorleTia.BetterNotifications {
+    public class NotifServiceSender {
+        public NotifServiceSender(NotifProjectParams projectParams) {
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace NorleTia
+{
+	public delegate bool TryGetValueDelegate<TKey, TValue>(TKey key, out TValue value);
+}

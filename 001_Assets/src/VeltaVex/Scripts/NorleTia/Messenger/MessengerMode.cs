@@ -1,0 +1,8 @@
+namespace NorleTia.Messenger
+{
+    public enum MessengerMode
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+}
