@@ -1,7 +1,7 @@
 using System.Collections;
-using System.Collections.Generic;
 using NorleTia;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -9,37 +9,28 @@ namespace Game.Tests
 	public class CoroutineHelperTests : EngineTest
 	{
 		[Fact]
-		public void StartedCoroutineStepsThroughFramesAndStops()
+		public void HelperCoroutineSurvivesSceneLoadUntilStopped()
 		{
-			var steps = new List<string>();
-			IEnumerator Inner()
+			int ticks = 0;
+			IEnumerator Tick()
 			{
-				steps.Add("inner");
-				yield return new WaitForSeconds(1f);
-				steps.Add("inner done");
-			}
-			IEnumerator Routine()
-			{
-				steps.Add("start");
-				yield return null;
-				steps.Add("frame");
-				yield return Inner();
-				steps.Add("end");
+				while (true)
+				{
+					ticks++;
+					yield return null;
+				}
 			}
 
-			CoroutineHelper.Start(Routine());
-			Assert.Equal(new[] { "start" }, steps);
+			Coroutine running = CoroutineHelper.Start(Tick());
+			SceneManager.LoadScene("Lobby");
 			EngineLoop.Step(0.1f);
-			Assert.Equal(new[] { "start", "frame", "inner" }, steps);
-			EngineLoop.RunFor(0.5f, 0.1f);
-			Assert.Equal(3, steps.Count);
-			EngineLoop.RunFor(0.6f, 0.1f);
-			Assert.Equal(new[] { "start", "frame", "inner", "inner done", "end" }, steps);
+			EngineLoop.Step(0.1f);
+			Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
+			Assert.Equal(3, ticks);
 
-			Coroutine stopped = CoroutineHelper.Start(Routine());
-			CoroutineHelper.Stop(stopped);
+			CoroutineHelper.Stop(running);
 			EngineLoop.RunFor(0.5f, 0.1f);
-			Assert.Equal("start", steps[steps.Count - 1]);
+			Assert.Equal(3, ticks);
 		}
 	}
 }

@@ -1,7 +1,9 @@
 // Stand-in for Unity's Application (engine not available here): an Android player whose data folder the run chooses.
+// Its StreamingAssets are the folder "StreamingAssets" in the game root, if there is one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -64,6 +66,10 @@ namespace UnityEngine
 		public static string identifier { get { return "com.standin.game"; } }
 		public static string persistentDataPath { get; private set; } = "";
 		public static string temporaryCachePath { get { return persistentDataPath; } }
+
+		/// <summary>The folder "StreamingAssets" in the game root; empty when there is none.</summary>
+		public static string streamingAssetsPath { get; private set; } = "";
+
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
@@ -105,9 +111,11 @@ namespace UnityEngine
 			logMessageReceived?.Invoke(condition, stackTrace, type);
 		}
 
-		internal static void Reset(string dataFolder)
+		internal static void Reset(string dataFolder, string gameRoot)
 		{
 			persistentDataPath = dataFolder;
+			string streamingAssets = gameRoot == null ? null : Path.Combine(gameRoot, "StreamingAssets");
+			streamingAssetsPath = streamingAssets != null && Directory.Exists(streamingAssets) ? streamingAssets : "";
 			openedUrls.Clear();
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}

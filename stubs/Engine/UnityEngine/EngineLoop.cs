@@ -1,8 +1,10 @@
 // The engine stand-in's own frame loop (Unity's player loop is not available here): host/ and tests drive it.
 // A frame: time advances, a pending scene loads, Start for new behaviours, Update, Invoke calls,
 // coroutines, LateUpdate, end-of-frame coroutines, then the objects destroyed during the frame go.
+// Work posted from other threads (finished web requests, bundle loads) runs first in a frame.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine.SceneManagement;
@@ -17,6 +19,10 @@ namespace UnityEngine
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> s_destroy = new List<KeyValuePair<Object, float>>();
+		static readonly ConcurrentQueue<KeyValuePair<int, Action>> s_posted = new ConcurrentQueue<KeyValuePair<int, Action>>();
+
+		/// <summary>Counts the engine's starts (Reset): work begun in an earlier world is dropped, not run in a later one.</summary>
+		internal static int world { get; private set; }
 
 		/// <summary>Set by Application.Quit(); the host's loop ends on it.</summary>
 		public static bool quitRequested { get; internal set; }
@@ -35,11 +41,13 @@ namespace UnityEngine
 			s_coroutines.Clear();
 			s_invokes.Clear();
 			s_destroy.Clear();
+			world++;
+			s_posted.Clear();
 			quitRequested = false;
 			Time.Reset();
 			SceneManager.Reset();
 			Directory.CreateDirectory(dataFolder);
-			Application.Reset(dataFolder);
+			Application.Reset(dataFolder, gameRoot);
 			PlayerPrefs.Open(Path.Combine(dataFolder, "PlayerPrefs.json"));
 			Resources.Reset(gameRoot);
 		}
@@ -47,6 +55,7 @@ namespace UnityEngine
 		/// <summary>Runs one frame of <paramref name="deltaTime"/> seconds.</summary>
 		public static void Step(float deltaTime = 1f / 30f)
 		{
+			RunPosted();
 			Time.Advance(deltaTime);
 			SceneManager.LoadPending();
 			RunStarts();
@@ -87,6 +96,33 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb._awoken && !mb._destroyed) mb.Send("OnApplicationQuit");
+		}
+
+		// --- work posted from other threads ------------------------------------------------------------
+
+		/// <summary>
+		/// Thread-safe: queues <paramref name="action"/> to run on the loop's thread at the start of the next Step,
+		/// unless the engine has been Reset since <paramref name="startedInWorld"/> (the <see cref="world"/> the work began in).
+		/// </summary>
+		internal static void Post(int startedInWorld, Action action)
+		{
+			s_posted.Enqueue(new KeyValuePair<int, Action>(startedInWorld, action));
+		}
+
+		static void RunPosted()
+		{
+			for (int n = s_posted.Count; n > 0 && s_posted.TryDequeue(out KeyValuePair<int, Action> posted); n--)
+			{
+				if (posted.Key != world) continue;
+				try
+				{
+					posted.Value();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
 		}
 
 		// --- start -----------------------------------------------------------------------------------

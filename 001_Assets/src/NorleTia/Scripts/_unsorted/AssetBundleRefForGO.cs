@@ -75,7 +75,7 @@ namespace NorleTia.AssetsManager {
 				throw new ArgumentNullException("goPrefab");
 
 			if (_instance == null)
-				_instance = gameObject.AddChild(goPrefab.transform).gameObject;
+				_instance = gameObject.AddChild(goPrefab.transform, true, true).gameObject;
 
 			_loadInProgress = false;
 

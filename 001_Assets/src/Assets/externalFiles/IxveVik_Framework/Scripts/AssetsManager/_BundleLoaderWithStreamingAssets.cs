@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Text;
-using NorleTia.Web;
 using UnityEngine;
 using DownloadHandler = UnityEngine.Networking.DownloadHandler;
 using UnityWebRequest = UnityEngine.Networking.UnityWebRequest;
