@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using NorleTia;
+using NorleTia.Audio;
+using NorleTia.Notifications;
 using NorleTia.Bank;
 using NorleTia.Bank.Commands;
 using NorleTia.ErrorHandling;
@@ -162,6 +164,61 @@ namespace Game.Tests
 		sealed class NoConfirmFactory : IConfirmCommandFactory
 		{
 			public BaseConfirmCommand Create(BankCommandContext context, PurchaseResult purchaseResult) { throw new InvalidOperationException("nothing is paid"); }
+		}
+	
+		[Fact]
+		public void AudioChannelsPlayStopAndFollowTheToggles()
+		{
+			AudioSystem<string>.Init(new GameAudio());
+			var sounds = AudioSystem<string>.channelsCollection;
+			var clip = AudioClip.Create("hit", 44100, 1, 44100, false);
+			var sfx = sounds.GetChannel("sfx");
+			var music = sounds.GetChannel("music");
+
+			sfx.Play(clip);
+			music.PlayLooped(clip);
+			Assert.True(sfx.isPlaying);
+			EngineLoop.RunFor(1.5f, 0.1f);
+			Assert.False(sfx.isPlaying);
+			Assert.True(music.isPlaying);
+
+			AudioSystem<string>.userAudioSettings.musicOn = false;
+			Assert.True(music.masterMute);
+			Assert.False(sfx.masterMute);
+			music.Stop();
+			Assert.False(music.isPlaying);
+		}
+
+		sealed class GameAudio : AudioSystemImplementation<string>
+		{
+			public override bool IsMusicChannel(string tag) { return tag == "music"; }
+		}
+
+		[Fact]
+		public void LocalNotificationIsScheduledOnTheAndroidService()
+		{
+			var storage = new MemoryStorage();
+			LocalNotification.Initialize(storage, new NotificationAnalyticsComposite());
+			AndroidJavaObject.calls.Clear();
+			LocalNotification.Shedule(new LocalNotification(5, "Chest is ready") { title = "Chest", when = DateTime.Now.AddHours(1) });
+
+			var call = AndroidJavaObject.calls.Single(c => c.member == "SetAlarmNotification");
+			Assert.Equal(5, call.args[0]);
+			Assert.Equal("Chest is ready", Encoding.UTF8.GetString((byte[])call.args[2]));
+			Assert.InRange((int)call.args[3], 3590, 3600);
+			Assert.Equal(5, storage.stored.Single().id);
+			Assert.NotNull(LocalNotification.FindScheduled(5));
+
+			LocalNotification.UnscheduleAll();
+			Assert.Contains(AndroidJavaObject.calls, c => c.member == "CancelAlarmNotificationsAll");
+			Assert.Null(LocalNotification.FindScheduled(5));
+		}
+
+		sealed class MemoryStorage : ILocalNotificationStorage
+		{
+			public List<LocalNotification> stored = new List<LocalNotification>();
+			public List<LocalNotification> Restore() { return new List<LocalNotification>(stored); }
+			public void Store(List<LocalNotification> list) { stored = new List<LocalNotification>(list); }
 		}
 	}
 }

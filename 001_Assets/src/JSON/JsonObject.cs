@@ -218,5 +218,11 @@ namespace NorleTia.JSON
         {
             return MiniJSON.Json.Serialize(this);
         }
+
+        public string ToString(bool formatted)
+        {
+            var raw = ToString();
+            return !formatted ? raw : JsonHelper.FormatJsonString(raw, "\t");
+        }
     }
 }

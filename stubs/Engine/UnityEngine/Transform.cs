@@ -99,6 +99,7 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); } }
+		public Matrix4x4 worldToLocalMatrix { get { return Matrix4x4.WorldToLocal(this); } }
 
 		public Vector3 position
 		{

@@ -11,7 +11,7 @@ namespace NorleTia.Audio
 			_audioSourcePool = audioSourcePool;
 			_settings = settings;
 
-			if( defNewSoundBehaviour == NewSoundBehaviour.Default )
+			if( defNewSoundBehaviour == NewSoundBehaviour.Undefined )
 				defNewSoundBehaviour = NewSoundBehaviour.InterruptAllOthers;
 
 			_defNewSoundBehaviour = defNewSoundBehaviour;
@@ -81,7 +81,7 @@ namespace NorleTia.Audio
 
 		public void Play( AudioClip clip, NewSoundBehaviour newSoundBehaviour, bool loop, float delay )
 		{
-			if( newSoundBehaviour == NewSoundBehaviour.Default )
+			if( newSoundBehaviour == NewSoundBehaviour.Undefined )
 				newSoundBehaviour = _defNewSoundBehaviour;
 
 			if( newSoundBehaviour == NewSoundBehaviour.InterruptAllOthers )

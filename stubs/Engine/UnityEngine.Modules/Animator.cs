@@ -1,0 +1,97 @@
+// Stand-in for Unity's Animator (engine not available here): no controller assets and nothing animates. A parameter
+// comes into being, with its type, at the first Set or ResetTrigger of its name; parameters lists them and GetBool and
+// GetInteger read their values. A trigger stays set until ResetTrigger or Rebind, as no transition consumes it.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum AnimatorControllerParameterType
+	{
+		Int = 3,
+		Bool = 4,
+		Trigger = 9
+	}
+
+	public sealed class AnimatorControllerParameter
+	{
+		public string name { get; internal set; }
+		public AnimatorControllerParameterType type { get; internal set; }
+	}
+
+	public class Animator : Behaviour
+	{
+		sealed class Parameter
+		{
+			public string name;
+			public AnimatorControllerParameterType type;
+			public int value;
+		}
+
+		readonly List<Parameter> _parameters = new List<Parameter>();
+
+		/// <summary>A copy of the parameters, in the order they came into being.</summary>
+		public AnimatorControllerParameter[] parameters
+		{
+			get
+			{
+				var result = new AnimatorControllerParameter[_parameters.Count];
+				for (int i = 0; i < result.Length; i++)
+					result[i] = new AnimatorControllerParameter { name = _parameters[i].name, type = _parameters[i].type };
+				return result;
+			}
+		}
+
+		/// <summary>Sets a bool, or a trigger of that name, as in Unity.</summary>
+		public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value ? 1 : 0); }
+		public void SetInteger(string name, int value) { Set(name, AnimatorControllerParameterType.Int, value); }
+		public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, 1); }
+		public void ResetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, 0); }
+
+		/// <summary>A bool's value, or whether a trigger is set; false, with a warning, for an unknown name.</summary>
+		public bool GetBool(string name) { return Get(name, AnimatorControllerParameterType.Bool) != 0; }
+
+		/// <summary>An integer's value; 0, with a warning, for an unknown name.</summary>
+		public int GetInteger(string name) { return Get(name, AnimatorControllerParameterType.Int); }
+
+		/// <summary>Every parameter back to its default: false, 0, trigger not set.</summary>
+		public void Rebind()
+		{
+			foreach (Parameter p in _parameters) p.value = 0;
+		}
+
+		void Set(string name, AnimatorControllerParameterType type, int value)
+		{
+			Parameter p = Find(name);
+			if (p == null)
+			{
+				_parameters.Add(new Parameter { name = name, type = type, value = value });
+				return;
+			}
+			if (!Fits(p.type, type))
+			{
+				Debug.LogWarning("Parameter '" + name + "' does not exist.", this);
+				return;
+			}
+			p.value = value;
+		}
+
+		int Get(string name, AnimatorControllerParameterType type)
+		{
+			Parameter p = Find(name);
+			if (p == null || !Fits(p.type, type))
+			{
+				Debug.LogWarning("Parameter '" + name + "' does not exist.", this);
+				return 0;
+			}
+			return p.value;
+		}
+
+		Parameter Find(string name) { return _parameters.Find(p => p.name == name); }
+
+		/// <summary>A trigger answers to the bool calls too, as in Unity.</summary>
+		static bool Fits(AnimatorControllerParameterType actual, AnimatorControllerParameterType asked)
+		{
+			return actual == asked || actual == AnimatorControllerParameterType.Trigger && asked == AnimatorControllerParameterType.Bool;
+		}
+	}
+}
