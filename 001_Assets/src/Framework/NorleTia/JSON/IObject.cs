@@ -9,7 +9,7 @@ namespace NorleTia {
 		ObjectOrArray GetObjectOrArray(string field);
 
 		void SetString(string field, string value);
-		void SetInt64(string field, long value);
+		void SetInt64(string key, long data);
 		void SetBoolean(string field, bool value);
 		void SetDouble(string field, double value);
 		void SetObject(string field, IObject value);
