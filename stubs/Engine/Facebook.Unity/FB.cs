@@ -26,7 +26,7 @@ namespace Facebook.Unity
 	{
 		const string NotLoggedIn = "not logged in";
 
-		static FacebookGameObject s_initHost;
+		static bool s_initCalled;
 
 		/// <summary>
 		/// For tests only: the game and the host never set it. The Facebook user id that a login signs in as, as if the
@@ -43,16 +43,16 @@ namespace Facebook.Unity
 		{
 			string appId = FacebookSettings.AppId;
 			if (string.IsNullOrEmpty(appId)) throw new ArgumentException("appId cannot be null or empty!");
-			if (IsInitialized || s_initHost)
+			if (IsInitialized || s_initCalled)
 			{
 				Debug.LogWarning("FB.Init() has already been called.  You only need to call this once and only once.");
 				return;
 			}
 			Debug.Log("FB.Init: app " + appId);
-			s_initHost = FacebookGameObject.NextFrame(() =>
+			s_initCalled = true;
+			NextFrame(() =>
 			{
 				IsInitialized = true;
-				s_initHost = null;
 				Debug.Log("FB: initialized, logged in: " + IsLoggedIn);
 				if (onInitComplete != null) onInitComplete();
 			});
@@ -109,7 +109,7 @@ namespace Facebook.Unity
 			RequireInit();
 			List<string> granted = permissions == null ? new List<string>() : permissions.ToList();
 			Debug.Log("FB login asked for: " + string.Join(",", granted));
-			FacebookGameObject.NextFrame(() =>
+			NextFrame(() =>
 			{
 				string userId = testOnlyUserId;
 				FacebookResult result;
@@ -135,53 +135,19 @@ namespace Facebook.Unity
 
 		static void Answer<T>(FacebookDelegate<T> callback, FacebookResult result) where T : IResult
 		{
-			FacebookGameObject.NextFrame(() =>
+			NextFrame(() =>
 			{
 				if (callback != null) callback((T)(IResult)result);
 			});
 		}
 
+		/// <summary>The SDK answers on a later frame than it was asked in, on the engine loop's thread.</summary>
+		static void NextFrame(Action action) { EngineLoop.Post(EngineLoop.world, action); }
+
 		/// <summary>As in the SDK, every call but Init needs FB.Init to have been called.</summary>
 		static void RequireInit()
 		{
-			if (!IsInitialized && !s_initHost) throw new NullReferenceException("Facebook object is not yet loaded.  Did you call FB.Init?");
-		}
-	}
-
-	/// <summary>The SDK's object in the scene: runs the SDK's answers on a later frame than they were asked in.</summary>
-	sealed class FacebookGameObject : MonoBehaviour
-	{
-		static FacebookGameObject s_instance;
-
-		readonly List<KeyValuePair<int, Action>> _pending = new List<KeyValuePair<int, Action>>();
-
-		internal static FacebookGameObject NextFrame(Action action)
-		{
-			if (!s_instance)
-			{
-				var go = new GameObject("UnityFacebookSDKPlugin");
-				DontDestroyOnLoad(go);
-				s_instance = go.AddComponent<FacebookGameObject>();
-			}
-			s_instance._pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-			return s_instance;
-		}
-
-		void Update()
-		{
-			while (_pending.Count > 0 && _pending[0].Key < Time.frameCount)
-			{
-				Action action = _pending[0].Value;
-				_pending.RemoveAt(0);
-				try
-				{
-					action();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e, this);
-				}
-			}
+			if (!IsInitialized && !s_initCalled) throw new NullReferenceException("Facebook object is not yet loaded.  Did you call FB.Init?");
 		}
 	}
 }

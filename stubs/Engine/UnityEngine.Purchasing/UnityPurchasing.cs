@@ -18,7 +18,7 @@ namespace UnityEngine.Purchasing
 			var products = new List<Product>();
 			foreach (ProductDefinition definition in builder.products) products.Add(new Product(definition));
 			var store = new StandInStore(listener, new ProductCollection(products));
-			PurchasingCallbacks.NextFrame(store.Initialize);
+			EngineLoop.Post(EngineLoop.world, store.Initialize);
 		}
 	}
 
@@ -106,7 +106,7 @@ namespace UnityEngine.Purchasing
 				return;
 			}
 			Debug.Log("UnityIAP: purchase of " + known.definition.id + " started");
-			PurchasingCallbacks.NextFrame(() => Pay(known, payload));
+			EngineLoop.Post(EngineLoop.world, () => Pay(known, payload));
 		}
 
 		void Pay(Product product, string developerPayload)
@@ -143,42 +143,6 @@ namespace UnityEngine.Purchasing
 				Debug.Log("UnityIAP: transaction " + product.transactionID + " finished");
 			else
 				Debug.LogWarning("UnityIAP: transaction " + product.transactionID + " is not pending");
-		}
-	}
-
-	/// <summary>The store's object in the scene: runs the store's answers on a later frame than they were asked in.</summary>
-	sealed class PurchasingCallbacks : MonoBehaviour
-	{
-		static PurchasingCallbacks s_instance;
-
-		readonly List<KeyValuePair<int, Action>> _pending = new List<KeyValuePair<int, Action>>();
-
-		internal static void NextFrame(Action action)
-		{
-			if (!s_instance)
-			{
-				var go = new GameObject("IAPUtil");
-				DontDestroyOnLoad(go);
-				s_instance = go.AddComponent<PurchasingCallbacks>();
-			}
-			s_instance._pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-		}
-
-		void Update()
-		{
-			while (_pending.Count > 0 && _pending[0].Key < Time.frameCount)
-			{
-				Action action = _pending[0].Value;
-				_pending.RemoveAt(0);
-				try
-				{
-					action();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e, this);
-				}
-			}
 		}
 	}
 }
