@@ -38,6 +38,9 @@ namespace Game.Tests
 			Assert.Equal(1L, again.GetObject("extra").GetInt64("k"));
 			Assert.Equal(2, again.GetArray("units").Count);
 			Assert.Throws<FormatException>(() => new JsonObject("[1,2]"));
+
+			var message = JsonObject.FromObject(new { id = 3, tags = new[] { "a" }, owner = new { level = 2 } });
+			Assert.Equal("{\"id\":3,\"tags\":[\"a\"],\"owner\":{\"level\":2}}", message.ToString());
 		}
 
 		[Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 
 namespace NorleTia.JSON
 {
@@ -36,6 +37,9 @@ namespace NorleTia.JSON
             return data;
         }
 
+        /// <summary>
+        /// The object itself, a dictionary wrapped, or any other object as a JSON object of its public properties and fields.
+        /// </summary>
         public static JsonObject FromObject(object o)
         {
             if (o == null) return null;
@@ -43,8 +47,27 @@ namespace NorleTia.JSON
             if (jsonObject != null) return jsonObject;
             var dictionary = o as IDictionary;
             if (dictionary != null) return new JsonObject(dictionary);
-            Log.Trace("Type: {0}", o.GetType());
-            throw new InvalidCastException("IDictionary or JsonObject expected");
+            var result = new JsonObject();
+            foreach (var property in o.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+                if (property.CanRead && property.GetIndexParameters().Length == 0)
+                    result[property.Name] = ToJsonValue(property.GetValue(o, null));
+            foreach (var field in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                result[field.Name] = ToJsonValue(field.GetValue(o));
+            return result;
+        }
+
+        static object ToJsonValue(object value)
+        {
+            if (value == null || value is string || value is Enum || value.GetType().IsPrimitive || value is decimal
+                || value is IDictionary || value is IObject || value is IArray)
+                return value;
+            var list = value as IEnumerable;
+            if (list == null)
+                return FromObject(value);
+            var array = new JsonArray();
+            foreach (var item in list)
+                array.Add(ToJsonValue(item));
+            return array;
         }
 
         #region Typed access

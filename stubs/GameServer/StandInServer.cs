@@ -1,0 +1,478 @@
+// Stand-in for the game's server (not available here): JSON-RPC 2.0 notifications over a WebSocket on 127.0.0.1, and
+// the HTTP answers the game asks of the same host (init funnel, asset-bundle manifest). It answers each method the game
+// sends with the fields the game reads (from the data set under data/), keeps each user's state in memory, and pushes
+// the notifications the game waits for. It computes no rule that the client computes itself.
+//
+// Every frame it sends is a JSON array of {"jsonrpc":"2.0","method":"client....","params":{...}}.
+//
+// Methods answered (request -> what is sent back, in order):
+//   user.create                  -> client.user.create {_u,_t}; then client.user.profile, client.news.update {update}
+//   session.start (known _u/_t)  -> client.user.profile, client.news.update {update}   (news: see pushNewsUpdate)
+//   system.ping                  -> client.system.ping {message:"PING-PONG-MESSAGE"}
+//   system.config                -> client.system.config
+//   system.countOnline           -> client.system.countOnline {count}
+//   dictionary.unit              -> client.dictionary.units {list}
+//   dictionary.faction           -> client.dictionary.factions {list}
+//   dictionary.arena             -> client.dictionary.arena {list}
+//   dictionary.chest             -> client.dictionary.chest {list}
+//   dictionary.effect            -> client.dictionary.effect {list}
+//   dictionary.messages          -> client.dictionary.messages {list}
+//   dictionary.tutorial          -> client.dictionary.tutorial {list}
+//   dictionary.journey           -> client.dictionary.journey {list}
+//   user.events                  -> client.user.events {list}
+//   user.option.list             -> client.user.option.listOptions {list:{key:value}}
+//   user.setSettings {lang}      -> client.user.profile
+//   user.collection.unit         -> client.user.collection.units {list, redundantCardsPrices}
+//   user.unit.epicChoice         -> client.user.collection.units (the chosen start epic card added)
+//   user.deck.show               -> client.user.deck.info {list}
+//   user.deck.create             -> client.user.deck.crudState {idDeck, operation:"create"}
+//   user.deck.update             -> client.user.deck.crudState {idDeck, operation:"update"} (or crudError)
+//   user.deck.delete             -> client.user.deck.crudState {idDeck, operation:"delete"} (+ client.user.profile when
+//                                   it was the current deck) (or crudError)
+//   user.deck.current            -> client.user.profile (currentDeckId), client.user.deck.crudState {operation:"update"}
+//   user.deck.default            -> client.user.deck.crudState {idDeck, operation:"create"}
+//   user.tutorial.progress       -> client.user.tutorial.progress {secondsToUnlock, list}
+//   user.tutorial.start {id}     -> client.user.tutorial.start {field, hint}
+//   user.tutorial.finish         -> client.user.tutorial.finish {id, chestId, progress}; client.user.tutorial.progress
+//                                   (+ client.user.event ChestContent, client.user.profile, collection on the first 3 stars)
+//   user.journey.stepFinish      -> client.user.profile (journeyStage moved on)
+//   user.chest.activate {id}     -> client.user.event (the chest, Active)
+//   user.chest.speedUp {id}      -> client.user.event (the chest, Ready), client.user.profile (hard money paid)
+//   user.chest.open {id}         -> client.user.event.deleted (battle chest) or client.user.event (free chest, restarted);
+//                                   client.user.event (ChestContent), client.user.profile, client.user.collection.units
+//   user.chest.content {id}      -> client.user.event.deleted
+//   battle.finish, battle.finishPve, user.arena.change, user.bonus.open {id}, user.rate.complete {eventId}
+//                                -> client.user.event.deleted (when the user has that event)
+//   user.pve.status              -> client.user.pve.status
+//   user.pve.changeOpponent {id} -> client.user.pve.status (+ client.user.profile when the change was paid)
+//   purchase.configuration       -> client.purchase.items {list}
+//   purchase.confirm             -> client.purchase.confirm {status}; client.user.profile (+ ChestContent event, collection)
+//   notify.user2user             -> client.notify.user2user {idSender, proxyData} to the receiver
+// Accepted without an answer (the game expects none): user.option.set (stored), system.exception.create (logged),
+// user.rate.windowsTrack (logged). Any other method is logged as unknown and not answered.
+//
+// HTTP on the same port: POST /funnel/start -> [{"params":{"id":N}}] (N = 1, 2, ...); POST /funnel/step and
+// /funnel/finish -> [{"params":{}}]; GET /bundles/<platform>/manifest_v<version>.json -> {"bundles":[]}.
+// A WebSocket upgrade is accepted on any path.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.WebSockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+
+namespace GameServer
+{
+	public sealed partial class StandInServer : IDisposable
+	{
+		readonly object _gate = new object();
+		readonly TextWriter _log;
+		readonly DataSet _data;
+		readonly Dictionary<string, Action<Request>> _methods;
+		readonly List<Connection> _connections = new List<Connection>();
+		readonly List<string> _received = new List<string>();
+		CancellationTokenSource _stopping = new CancellationTokenSource();
+		WebApplication _app;
+		long _nextGameStartId;
+
+		/// <param name="log">Where the server writes what it receives and sends (Console.Out when null).</param>
+		/// <param name="dataDirectory">A folder with the data/*.json files to use instead of the built-in set.</param>
+		public StandInServer(TextWriter log = null, string dataDirectory = null)
+		{
+			_log = TextWriter.Synchronized(log ?? Console.Out);
+			_data = DataSet.Load(dataDirectory);
+			_methods = new Dictionary<string, Action<Request>>
+			{
+				{ "user.create", UserCreate },
+				{ "session.start", SessionStart },
+				{ "system.ping", SystemPing },
+				{ "system.config", r => r.Reply("client.system.config", (JsonObject)_data.config.DeepClone()) },
+				{ "system.countOnline", SystemCountOnline },
+				{ "system.exception.create", SystemExceptionCreate },
+				{ "dictionary.unit", r => r.Reply("client.dictionary.units", List(_data.units)) },
+				{ "dictionary.faction", r => r.Reply("client.dictionary.factions", List(_data.factions)) },
+				{ "dictionary.arena", r => r.Reply("client.dictionary.arena", List(_data.arenas)) },
+				{ "dictionary.chest", r => r.Reply("client.dictionary.chest", List(_data.chests)) },
+				{ "dictionary.effect", r => r.Reply("client.dictionary.effect", List(_data.effects)) },
+				{ "dictionary.messages", r => r.Reply("client.dictionary.messages", List(_data.messages)) },
+				{ "dictionary.tutorial", r => r.Reply("client.dictionary.tutorial", List(_data.PuzzleDictionary())) },
+				{ "dictionary.journey", r => r.Reply("client.dictionary.journey", List(_data.journey)) },
+				{ "user.events", ForUser(UserEvents) },
+				{ "user.option.list", ForUser(OptionList) },
+				{ "user.option.set", ForUser(OptionSet) },
+				{ "user.setSettings", ForUser(SetSettings) },
+				{ "user.collection.unit", ForUser(u => u.Reply("client.user.collection.units", CollectionJson(u.user))) },
+				{ "user.unit.epicChoice", ForUser(EpicChoice) },
+				{ "user.deck.show", ForUser(u => u.Reply("client.user.deck.info", DecksJson(u.user))) },
+				{ "user.deck.create", ForUser(DeckCreate) },
+				{ "user.deck.update", ForUser(DeckUpdate) },
+				{ "user.deck.delete", ForUser(DeckDelete) },
+				{ "user.deck.current", ForUser(DeckCurrent) },
+				{ "user.deck.default", ForUser(DeckDefault) },
+				{ "user.tutorial.progress", ForUser(u => u.Reply("client.user.tutorial.progress", PuzzleProgressJson(u.user))) },
+				{ "user.tutorial.start", ForUser(PuzzleStart) },
+				{ "user.tutorial.finish", ForUser(PuzzleFinish) },
+				{ "user.journey.stepFinish", ForUser(JourneyStepFinish) },
+				{ "user.chest.activate", ForUser(ChestActivate) },
+				{ "user.chest.speedUp", ForUser(ChestSpeedUp) },
+				{ "user.chest.open", ForUser(ChestOpen) },
+				{ "user.chest.content", ForUser(u => DeleteEvent(u, "ChestContent")) },
+				{ "battle.finish", ForUser(u => DeleteEvent(u, "FinishBattle")) },
+				{ "battle.finishPve", ForUser(u => DeleteEvent(u, "FinishBattlePve")) },
+				{ "user.arena.change", ForUser(u => DeleteEvent(u, "NewArena")) },
+				{ "user.bonus.open", ForUser(u => DeleteEvent(u, "Bonus")) },
+				{ "user.rate.complete", ForUser(u => DeleteEvent(u, "RateUs")) },
+				{ "user.rate.windowsTrack", ForUser(u => Log("  rate window: " + u.parameters.ToJsonString())) },
+				{ "user.pve.status", ForUser(u => u.Reply("client.user.pve.status", PveJson(u.user))) },
+				{ "user.pve.changeOpponent", ForUser(PveChangeOpponent) },
+				{ "purchase.configuration", ForUser(u => u.Reply("client.purchase.items", List(_data.purchases))) },
+				{ "purchase.confirm", ForUser(PurchaseConfirm) },
+				{ "notify.user2user", ForUser(UserToUser) },
+			};
+		}
+
+		/// <summary>The port the server listens on (0 before Start).</summary>
+		public int port { get; private set; }
+
+		/// <summary>http://127.0.0.1:port (the WebSocket is ws:// on the same host and port).</summary>
+		public string url { get { return "http://127.0.0.1:" + port; } }
+
+		/// <summary>
+		/// Whether user.create and session.start are followed by client.news.update (true by default). The game stops its
+		/// boot when that news says "Must"; its MandatoryUpdateController (when a scene holds one) shuts the game down on
+		/// any news about an update, so a host with that controller turns this off.
+		/// </summary>
+		public bool pushNewsUpdate { get; set; } = true;
+
+		/// <summary>The methods received so far, in order (for tests).</summary>
+		public IReadOnlyList<string> receivedMethods
+		{
+			get { lock (_received) return _received.ToArray(); }
+		}
+
+		/// <summary>Starts listening on 127.0.0.1:<paramref name="requestedPort"/> (0: a free port); returns the port.</summary>
+		public int Start(int requestedPort = 0)
+		{
+			if (_app != null) throw new InvalidOperationException("Already started.");
+			_stopping = new CancellationTokenSource();
+			var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions
+			{
+				ApplicationName = typeof(StandInServer).Assembly.GetName().Name,
+				ContentRootPath = AppContext.BaseDirectory,
+			});
+			builder.Logging.ClearProviders();
+			// The host must not take over Ctrl-C and SIGTERM of the process it runs in (a test run, the host example).
+			builder.Services.AddSingleton<IHostLifetime, QuietLifetime>();
+			builder.WebHost.ConfigureKestrel(options => options.Listen(IPAddress.Loopback, requestedPort));
+			var app = builder.Build();
+			app.UseWebSockets();
+			app.Run(HandleHttp);
+			app.StartAsync().GetAwaiter().GetResult();
+			_app = app;
+			var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+			port = new Uri(address).Port;
+			Log("Stand-in game server listening on " + url + " (WebSocket ws://127.0.0.1:" + port + "/)");
+			return port;
+		}
+
+		public void Stop()
+		{
+			var app = _app;
+			if (app == null) return;
+			_app = null;
+			_stopping.Cancel();
+			using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(5)))
+				app.StopAsync(timeout.Token).GetAwaiter().GetResult();
+			app.DisposeAsync().AsTask().GetAwaiter().GetResult();
+			Log("Stand-in game server stopped");
+		}
+
+		public void Dispose()
+		{
+			Stop();
+		}
+
+		// ---- HTTP ----
+
+		async Task HandleHttp(HttpContext context)
+		{
+			if (context.WebSockets.IsWebSocketRequest)
+			{
+				await RunWebSocket(context);
+				return;
+			}
+			var path = context.Request.Path.Value ?? "/";
+			var method = context.Request.Method;
+			if (method == "POST" && path.StartsWith("/funnel/", StringComparison.Ordinal))
+			{
+				string body;
+				using (var reader = new StreamReader(context.Request.Body, Encoding.UTF8))
+					body = await reader.ReadToEndAsync();
+				string answer;
+				switch (path)
+				{
+					case "/funnel/start":
+						answer = "[{\"params\":{\"id\":" + Interlocked.Increment(ref _nextGameStartId) + "}}]";
+						break;
+					case "/funnel/step":
+					case "/funnel/finish":
+						answer = "[{\"params\":{}}]";
+						break;
+					default:
+						answer = null;
+						break;
+				}
+				Log("HTTP POST " + path + " " + Shorten(body) + (answer == null ? " -> 404" : " -> " + answer));
+				await Answer(context, answer);
+				return;
+			}
+			if (method == "GET" && path.StartsWith("/bundles/", StringComparison.Ordinal)
+				&& Path.GetFileName(path).StartsWith("manifest_v", StringComparison.Ordinal) && path.EndsWith(".json", StringComparison.Ordinal))
+			{
+				Log("HTTP GET " + path + " -> empty bundle manifest");
+				await Answer(context, "{\"bundles\":[]}");
+				return;
+			}
+			Log("HTTP " + method + " " + path + " -> 404 (unknown)");
+			await Answer(context, null);
+		}
+
+		sealed class QuietLifetime : IHostLifetime
+		{
+			public Task WaitForStartAsync(CancellationToken cancellationToken) { return Task.CompletedTask; }
+			public Task StopAsync(CancellationToken cancellationToken) { return Task.CompletedTask; }
+		}
+
+		static Task Answer(HttpContext context, string json)
+		{
+			if (json == null)
+			{
+				context.Response.StatusCode = 404;
+				return Task.CompletedTask;
+			}
+			context.Response.ContentType = "application/json";
+			return context.Response.WriteAsync(json);
+		}
+
+		// ---- WebSocket ----
+
+		sealed class Connection
+		{
+			public readonly WebSocket socket;
+			public readonly SemaphoreSlim sending = new SemaphoreSlim(1, 1);
+			public readonly int number;
+			public long userId;
+
+			public Connection(WebSocket socket, int number)
+			{
+				this.socket = socket;
+				this.number = number;
+			}
+		}
+
+		int _nextConnection;
+
+		async Task RunWebSocket(HttpContext context)
+		{
+			var socket = await context.WebSockets.AcceptWebSocketAsync();
+			var connection = new Connection(socket, Interlocked.Increment(ref _nextConnection));
+			lock (_gate) _connections.Add(connection);
+			Log("#" + connection.number + " connected (" + context.Request.Path + ")");
+			using (var cancel = CancellationTokenSource.CreateLinkedTokenSource(_stopping.Token, context.RequestAborted))
+			{
+				try
+				{
+					for (;;)
+					{
+						var text = await ReceiveText(socket, cancel.Token);
+						if (text == null) break;
+						foreach (var frame in HandleText(connection, text))
+							await Send(frame.Key, frame.Value, cancel.Token);
+					}
+					if (socket.State == WebSocketState.CloseReceived)
+						await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
+				}
+				catch (OperationCanceledException) { }
+				catch (WebSocketException) { }
+				finally
+				{
+					lock (_gate) _connections.Remove(connection);
+					Log("#" + connection.number + " disconnected");
+				}
+			}
+		}
+
+		static async Task<string> ReceiveText(WebSocket socket, CancellationToken cancel)
+		{
+			var buffer = new byte[16 * 1024];
+			using (var message = new MemoryStream())
+			{
+				for (;;)
+				{
+					var result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), cancel);
+					if (result.MessageType == WebSocketMessageType.Close) return null;
+					message.Write(buffer, 0, result.Count);
+					if (result.EndOfMessage) return Encoding.UTF8.GetString(message.ToArray());
+				}
+			}
+		}
+
+		async Task Send(Connection connection, string frame, CancellationToken cancel)
+		{
+			var bytes = Encoding.UTF8.GetBytes(frame);
+			await connection.sending.WaitAsync(cancel);
+			try
+			{
+				if (connection.socket.State == WebSocketState.Open)
+					await connection.socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, cancel);
+			}
+			catch (WebSocketException)
+			{
+				Log("#" + connection.number + " could not be sent to: " + Shorten(frame));
+			}
+			finally
+			{
+				connection.sending.Release();
+			}
+		}
+
+		/// <summary>Handles one frame from the client (a request, or an array of them); returns the frames to send.</summary>
+		List<KeyValuePair<Connection, string>> HandleText(Connection connection, string text)
+		{
+			var output = new List<KeyValuePair<Connection, string>>();
+			JsonNode frame;
+			try
+			{
+				frame = JsonNode.Parse(text);
+			}
+			catch (Exception e)
+			{
+				Log("#" + connection.number + " not JSON (" + e.Message + "): " + Shorten(text));
+				return output;
+			}
+			var requests = frame is JsonArray array ? array.ToList() : new List<JsonNode> { frame };
+			lock (_gate)
+			{
+				foreach (var node in requests)
+				{
+					var request = node as JsonObject;
+					var method = request == null ? null : Json.Str(request, "method");
+					if (method == null)
+					{
+						Log("#" + connection.number + " not a JSON-RPC request: " + Shorten(text));
+						continue;
+					}
+					lock (_received) _received.Add(method);
+					var parameters = request["params"] as JsonObject ?? new JsonObject();
+					if (method != "system.ping") Log("#" + connection.number + " -> " + method + " " + Shorten(parameters.ToJsonString()));
+					Action<Request> handler;
+					if (!_methods.TryGetValue(method, out handler))
+					{
+						Log("#" + connection.number + " unknown method, not answered: " + method);
+						continue;
+					}
+					var r = new Request(this, connection, method, parameters, output);
+					try
+					{
+						handler(r);
+					}
+					catch (Exception e)
+					{
+						Log("#" + connection.number + " " + method + " failed: " + e);
+					}
+				}
+			}
+			return output;
+		}
+
+		/// <summary>One request being handled: who sent it, its params, and the frames it makes.</summary>
+		sealed class Request
+		{
+			readonly StandInServer _server;
+			readonly List<KeyValuePair<Connection, string>> _output;
+			public readonly Connection connection;
+			public readonly string method;
+			public readonly JsonObject parameters;
+			public User user;
+
+			public Request(StandInServer server, Connection connection, string method, JsonObject parameters,
+				List<KeyValuePair<Connection, string>> output)
+			{
+				_server = server;
+				_output = output;
+				this.connection = connection;
+				this.method = method;
+				this.parameters = parameters;
+			}
+
+			/// <summary>Sends a notification to the connection that made the request.</summary>
+			public void Reply(string notification, JsonObject parameters)
+			{
+				SendTo(connection, notification, parameters);
+			}
+
+			public void SendTo(Connection to, string notification, JsonObject parameters)
+			{
+				var frame = new JsonArray(new JsonObject
+				{
+					["jsonrpc"] = "2.0",
+					["method"] = notification,
+					["params"] = parameters ?? new JsonObject(),
+				}).ToJsonString();
+				if (notification != "client.system.ping")
+					_server.Log("#" + to.number + " <- " + notification + " " + Shorten(frame));
+				_output.Add(new KeyValuePair<Connection, string>(to, frame));
+			}
+		}
+
+		/// <summary>A handler for a method that needs the user that the request's _u/_t name.</summary>
+		Action<Request> ForUser(Action<Request> handler)
+		{
+			return r =>
+			{
+				var user = FindUser(r.parameters);
+				if (user == null)
+				{
+					Log("#" + r.connection.number + " " + r.method + ": no user with these _u/_t, not answered");
+					return;
+				}
+				r.connection.userId = user.id;
+				r.user = user;
+				handler(r);
+			};
+		}
+
+		Connection ConnectionOf(long userId)
+		{
+			return _connections.LastOrDefault(c => c.userId == userId);
+		}
+
+		static JsonObject List(IEnumerable<JsonNode> items)
+		{
+			return new JsonObject { ["list"] = new JsonArray(items.Select(x => x.DeepClone()).ToArray()) };
+		}
+
+		void Log(string line)
+		{
+			_log.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + " " + line);
+		}
+
+		static string Shorten(string text)
+		{
+			const int max = 300;
+			return text.Length <= max ? text : text.Substring(0, max) + "... (" + text.Length + " chars)";
+		}
+	}
+}
