@@ -104,7 +104,7 @@ public static class GameObjectUtils
         }
     }
 
-    public static T AddChildSimple<T>(this Transform parent, T prefab, bool resetTransform, bool setLayerRecursive = false) where T : Component
+    public static T AddChildSimple<T>(this Transform parent, T prefab, bool resetTransform = true, bool setLayerRecursive = false) where T : Component
     {
         var go = (T)MonoBehaviour.Instantiate(prefab, parent);
 

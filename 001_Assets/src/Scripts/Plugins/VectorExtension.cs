@@ -43,5 +43,10 @@ public static class Extension
     {
         return new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z));
     }
+
+    public static Rect ToRect2D(this Bounds b)
+    {
+        return new Rect(b.min.x, b.min.y, b.size.x, b.size.y);
+    }
 }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using NorleTia;
-using NGUI.Utils;
 using UnityEngine;
 
 namespace M3.Components
