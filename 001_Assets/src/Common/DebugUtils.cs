@@ -11,4 +11,9 @@ public static class DebugUtils
     {
         Debug.Assert(condition, message);
     }
+
+    public static void Log(string message)
+    {
+        Debug.Log(message);
+    }
 }

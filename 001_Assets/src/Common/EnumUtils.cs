@@ -47,7 +47,7 @@ public static class EnumUtils
         return default(T);
     }
 
-    public static T GetValueByLowerCaseString<T>(string value, T defaultValue = default)
+    public static T GetValueByLowerCaseString<T>(this string value, T defaultValue = default)
     {
         return TryGetValueByLowerCaseString<T>(value, out var enumValue) ? enumValue : defaultValue;
     }

@@ -104,7 +104,7 @@ public static class GameObjectUtils
         }
     }
 
-    public static T AddChildSimple<T>(this Transform parent, T prefab, bool resetTransform, bool setLayerRecursive = false) where T : Component
+    public static T AddChildSimple<T>(this Transform parent, T prefab, bool resetTransform = true, bool setLayerRecursive = false) where T : Component
     {
         var go = (T)MonoBehaviour.Instantiate(prefab, parent);
 
@@ -117,7 +117,7 @@ public static class GameObjectUtils
         return go;
     }
 
-    public static T AddChild<T>(this GameObject parent, T prefab, bool resetTransform, bool setLayerRecursive) where T : Component
+    public static T AddChild<T>(this GameObject parent, T prefab, bool resetTransform = true, bool setLayerRecursive = false) where T : Component
     {
         var go = (T)MonoBehaviour.Instantiate(prefab, parent.transform);
         var goTr = go.transform;
@@ -149,7 +149,7 @@ public static class GameObjectUtils
         }
     }
 
-    public static void AddTo(this Transform aTrans, GameObject aParent, bool aResetTransform, bool aSetLayerRecursive)
+    public static void AddTo(this Transform aTrans, GameObject aParent, bool aResetTransform = true, bool aSetLayerRecursive = false)
     {
         if (aSetLayerRecursive)
             SetLayerRecursively(aTrans, aParent.layer);
@@ -165,7 +165,7 @@ public static class GameObjectUtils
             aTrans.SetParent(aParent.transform, false);
     }
 
-    public static void SetLayerRecursively(Transform go, int layer)
+    public static void SetLayerRecursively(this Transform go, int layer)
     {
         go.gameObject.layer = layer;
 

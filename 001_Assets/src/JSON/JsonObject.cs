@@ -224,5 +224,10 @@ namespace NorleTia.JSON
             var raw = ToString();
             return !formatted ? raw : JsonHelper.FormatJsonString(raw, "\t");
         }
+
+        public string ToReadableString()
+        {
+            return ToString(true);
+        }
     }
 }

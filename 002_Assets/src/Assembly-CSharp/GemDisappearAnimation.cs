@@ -1,6 +1,8 @@
 namespace M3.Components {
 using System;
+using DG.Tweening;
 using JetBrains.Annotations;
+using M3.Animations;
 using UnityEngine;
 using UnityEngine.Serialization;
 

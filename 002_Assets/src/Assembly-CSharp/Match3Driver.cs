@@ -5,7 +5,6 @@ using Animations;
 using Battle;
 using NorleTia;
 using JetBrains.Annotations;
-using Main;
 using Model;
 using Model.Impl;
 using UnityEngine;
@@ -22,7 +21,7 @@ internal class TurnsAnimationStagesEmpty : ITurnsAnimationStages {
 
 public class Match3Driver : MonoBehaviour {
     public DisappearStyle ElementDisappearStyle = DisappearStyle.Normal;
-    public Animations.AnimationPlayer AnimationPlayer;
+    public AnimationPlayer AnimationPlayer;
     public FieldAnimationsStages AnimationsStagesHandler;
     public event Action<Point> OnMoveStart;
 

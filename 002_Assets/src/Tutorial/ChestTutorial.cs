@@ -12,6 +12,7 @@ using UI.Chest;
 using UI.Lobby;
 using UI.Windows.Match3;
 using Object = UnityEngine.Object;
+using Chest = Model.Chest;
 
 namespace Tutorial.Script
 {

@@ -1,8 +1,6 @@
-using NorleTia.Extension;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DIContainerLogicCore;
 using JetBrains.Annotations;
 using Tutorial.Base;
 using UnityEngine;

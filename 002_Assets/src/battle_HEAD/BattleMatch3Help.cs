@@ -8,6 +8,7 @@ using M3.AI;
 using M3.AI.API;
 using M3.Animations;
 using M3.Components;
+using M3;
 using Model;
 using UnityEngine;
 using Field = M3.Field;

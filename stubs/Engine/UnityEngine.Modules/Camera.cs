@@ -7,11 +7,15 @@ namespace UnityEngine
 		[SerializeField] Rect m_NormalizedViewPortRect = new Rect(0f, 0f, 1f, 1f);
 		[SerializeField] float m_OrthographicSize = 5f;
 		[SerializeField] RenderTexture m_TargetTexture;
+		[SerializeField] int m_CullingMask = -1;
 
 		/// <summary>The part of the target it draws to, from 0 to 1.</summary>
 		public Rect rect { get { return m_NormalizedViewPortRect; } set { m_NormalizedViewPortRect = value; } }
 
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
+
+		/// <summary>The layers it draws, one bit a layer: all by default.</summary>
+		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
 
 		/// <summary>Null means the screen.</summary>
 		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }

@@ -29,7 +29,7 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		readonly Shader _shader;
+		Shader _shader;
 		int _renderQueue = -1;
 
 		public Material(Shader shader)
@@ -39,6 +39,8 @@ namespace UnityEngine
 		}
 
 		public Texture mainTexture { get; set; }
+
+		public Shader shader { get { return _shader; } set { _shader = value; } }
 
 		/// <summary>The shader's queue until one is set.</summary>
 		public int renderQueue

@@ -5,7 +5,7 @@ namespace NorleTia
 {
 	public static class DictionaryExtensions
 	{
-		public static TValue GetValue<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key, TValue def)
+		public static TValue GetValue<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key, TValue def = default(TValue))
 		{
 			TValue val;
 			return dict.TryGetValue(key, out val) ? val : def;

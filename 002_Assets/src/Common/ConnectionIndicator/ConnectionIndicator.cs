@@ -46,8 +46,8 @@ namespace UI.Permanent
             switch (newState)
             {
                 case EConnectionState.Error:
-                    if (WinManager.instance.IsWindowOpened(EWindowType.BadConnection))
-                        WinManager.instance.CloseWindow(EWindowType.BadConnection);
+                    if (WinManager.instance.IsWindowOpened((M3WindowType)EWindowType.BadConnection))
+                        WinManager.instance.CloseWindow((M3WindowType)EWindowType.BadConnection);
                     Game.ShutdownTutorial();
                     WndMessageBox.ShowLocalized("ET_CONNECTION_ERROR",
                     new[] { new MessageBoxButtonInfo {type = MessageBoxButtonType.CustomGreen, customButtonTitle = "ET_RESTART", onPressButton = Game.RestartGame } },
@@ -59,8 +59,8 @@ namespace UI.Permanent
                     break;
 
                 default:
-                    if (WinManager.instance.IsWindowOpened(EWindowType.BadConnection))
-                        WinManager.instance.CloseWindow(EWindowType.BadConnection);
+                    if (WinManager.instance.IsWindowOpened((M3WindowType)EWindowType.BadConnection))
+                        WinManager.instance.CloseWindow((M3WindowType)EWindowType.BadConnection);
                     break;
             }
         }

@@ -170,8 +170,8 @@ namespace Model.Impl.Bank {
             _currentPurchaseIsChest = false;
             _bank.BuyProduct(
                 new PurchaseData(
-                    productId: productId, 
-                    transactionData: string.Empty));
+                    allSkus: null, getInventoryCallback: null, cardId: productId,
+                    developerPayload: string.Empty, extraData: null));
         }
 
         private void UpdateInventory() {

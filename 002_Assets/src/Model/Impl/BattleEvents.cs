@@ -1,7 +1,6 @@
 using System;
 using NorleTia;
 using JetBrains.Annotations;
-using Json.Extensions;
 using Model.Impl.BattleEventArgs;
 using Networking;
 

@@ -17,7 +17,7 @@ namespace M3.Components
         public virtual bool EndMove(PointsPath overallMovePath)
         {
             return _expectedMove.currentPoint == overallMovePath.currentPoint &&
-                   _expectedMove.ToJallelioString() == overallMovePath.ToJallelioString();
+                   _expectedMove.ToRudlString() == overallMovePath.ToRudlString();
         }
 
         public void OnMove(PointsPath move)

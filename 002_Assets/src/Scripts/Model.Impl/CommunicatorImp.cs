@@ -1,9 +1,8 @@
 using System;
-using Common.Helpers;
 using jsonrpc.v2;
 using JetBrains.Annotations;
 using Main;
-using Model.Networking;
+using Networking;
 using Object = System.Object;
 using NorleTia;
 

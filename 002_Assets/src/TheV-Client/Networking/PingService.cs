@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using JetBrains.Annotations;
+using NorleTia;
 using UnityEngine;
 
 namespace Networking

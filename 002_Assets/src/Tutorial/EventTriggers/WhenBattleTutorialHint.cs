@@ -32,10 +32,10 @@ namespace Tutorial.EventTriggers
             switch (hintName)
             {
                 case "tutorialBattle2":
-                    Battle.BattleSystemEvents.currentTutorialBattleNumber = 2;
+                    global::Battle.BattleSystemEvents.currentTutorialBattleNumber = 2;
                     break;
                 case "tutorialBattle1":
-                    Battle.BattleSystemEvents.currentTutorialBattleNumber = 1;
+                    global::Battle.BattleSystemEvents.currentTutorialBattleNumber = 1;
                     break;
                 default:
                     break;

@@ -2,6 +2,7 @@ using System.Linq;
 using NorleTia;
 using DG.Tweening;
 using JetBrains.Annotations;
+using M3.Animations;
 using Model;
 using Model.Impl.BattleEventArgs;
 using UnityEngine;

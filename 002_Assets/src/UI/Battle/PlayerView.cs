@@ -37,6 +37,13 @@ namespace UI.Battle
     // run move cards context moving.
     void ClearHints();
     // cancel move context
+
+    [NotNull] UnitCardEffectsController GetEffectsController();
+    [NotNull] IPlayer playerInfo { get; }
+
+    void SetMana(int newMana);
+    void SetHealth(int newHealth);
+    void SetNextFatigueDamage(int nextFatigueDamage);
   }
   
   

@@ -6,5 +6,6 @@ namespace NorleTia {
 		object GetAt(int index);
 		IObject GetObject(int index);
 		IArray GetArray(int index);
+		ObjectOrArray GetObjectOrArray(int index);
 	}
 }

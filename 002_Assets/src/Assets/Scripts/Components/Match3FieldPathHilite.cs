@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NorleTia;
 using DG.Tweening;
-using EpicToonFX;
 using JetBrains.Annotations;
 using UnityEngine;
 

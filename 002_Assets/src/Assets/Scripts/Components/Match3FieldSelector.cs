@@ -1,7 +1,7 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using NorleTia;
-using NGUI.Utils;
 using UnityEngine;
 
 namespace M3.Components

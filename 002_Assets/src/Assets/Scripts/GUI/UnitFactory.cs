@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using NorleTia;
 using NorleTia.AssetsManager;
 using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using Model;
 using UnityEngine;
 using UnityEngine.Serialization;

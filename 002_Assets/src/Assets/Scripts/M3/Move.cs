@@ -5,9 +5,11 @@ namespace M3
 {
     public class Move
     {
+        private readonly PointsPath _path;
+
         public Move(Point startPoint, string path)
         {
-            _path = new PointsPath(startPoint, path, readable: false);
+            _path = new PointsPath(startPoint, path, readOnly: false);
         }
 
         public Move([NotNull] PointsPath path)

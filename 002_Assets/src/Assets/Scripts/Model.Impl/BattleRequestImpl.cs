@@ -1,9 +1,7 @@
 using System;
 using NorleTia;
-using Common.Helpers;
 using JetBrains.Annotations;
-using Match3.Battle.ActiveBattle;
-using Model.Networking;
+using Networking;
 
 namespace Model.Impl
 {

@@ -90,9 +90,9 @@ namespace Battle
 			{
 				WinManager.instance.ShowWindow(new WndAreYouHereInfo(OnUserPressedIAmHere));
 			}
-			else if (WinManager.instance.IsWindowOpened(EWindowType.AreYouHere))
+			else if (WinManager.instance.IsWindowOpened((M3WindowType)EWindowType.AreYouHere))
 			{
-				WinManager.instance.CloseWindow(EWindowType.AreYouHere);
+				WinManager.instance.CloseWindow((M3WindowType)EWindowType.AreYouHere);
 			}
 		}
 
@@ -133,9 +133,9 @@ namespace Battle
 			{
 				case TimerState.Disabled:
 					InterruptTimersAndHideView();
-					if (WinManager.instance.IsWindowOpened(EWindowType.AreYouHere))
+					if (WinManager.instance.IsWindowOpened((M3WindowType)EWindowType.AreYouHere))
 					{
-						WinManager.instance.CloseWindow(EWindowType.AreYouHere);
+						WinManager.instance.CloseWindow((M3WindowType)EWindowType.AreYouHere);
 					}
 					break;
 

@@ -108,3 +108,20 @@ namespace Model
 		}
 	}
 }
+
+namespace Model
+{
+	public interface ICatalog
+	{
+		IUnitInfo[] units { get; }
+		IFaction[] factions { get; }
+		IArena[] arenas { get; }
+		Chest.IChestPrototype[] chestPrototypes { get; }
+		Puzzles.IPuzzlesCollection puzzlesCollection { get; }
+		IEffectInfo[] effects { get; }
+		IUnitMessage[] messages { get; }
+		Journey.IJourneyCollection journeyCollection { get; }
+
+		bool isReady { get; }
+	}
+}

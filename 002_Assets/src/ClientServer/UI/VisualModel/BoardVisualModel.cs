@@ -96,6 +96,17 @@ namespace UI.Battle.VisualModel
             return occupiedBoardItems;
         }
 
+        public HashSet<UIBoardItem> SelectUnitsByIdsAndReturnSelected([NotNull] int[] ids)
+        {
+            if (ids == null)
+            {
+                throw new ArgumentNullException("ids");
+            }
+            var selectedItems = new HashSet<UIBoardItem>(GetOccupiedBoardItemsByIds(id => ids.Contains(id)));
+            selectedItems.ForEach(item => item.ShowSelection());
+            return selectedItems;
+        }
+
         public UIBoardItem GetBoardItemById(int id)
         {
             return _state.FirstOrDefault(x => x.IsOccupiedByUnitWithId(id));

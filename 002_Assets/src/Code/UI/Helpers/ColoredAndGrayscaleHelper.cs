@@ -35,7 +35,7 @@ public class ColoredAndGrayscaleHelper : MonoBehaviour
             throw new System.InvalidOperationException("_items == null");
         }
         
-        ExtShaderUISprite.EShaderType shType = isGrayscale ? ExtShaderUISprite.EShaderType.GRAYSCALE : ExtShaderUISprite.EShaderType.COLOR;
+        ExtShaderUISprite.EShaderType shType = isGrayscale ? ExtShaderUISprite.EShaderType.Grey : ExtShaderUISprite.EShaderType.Simple;
         
         foreach (ExtShaderUIHolder item in _items)
         {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using DG.Tweening;
 using M3.Animations;

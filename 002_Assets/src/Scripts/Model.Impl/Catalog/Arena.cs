@@ -1,5 +1,6 @@
 using System;
 using M3;
+using System.Collections.Generic;
 using System.Linq;
 using NorleTia;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Common.Helpers;
 using Model.Chest;
 using Model.Impl.Chest;
 using Model.Impl.Journey;

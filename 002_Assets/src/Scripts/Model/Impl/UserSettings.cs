@@ -37,10 +37,10 @@ namespace Model.Impl
         public IEnumerator UpdateUserSettings()
         {
             yield return
-                _communicator.SendMessage(_communicator.userInfo, requestMethodName: "user.option.list",
-                    notificationMethodName: "client.user.option.listOptions", 
-                    successCallback: OnOptions,  
-                    timeout: 15);
+                _communicator.SendMessage(_communicator.userInfo, message: "user.option.list",
+                    responder: "client.user.option.listOptions", parameters: null,
+                    resultCallback: OnOptions,  
+                    secondsTimeout: 15);
         }
 
         private void OnOptions(ObjectOrArray obj)

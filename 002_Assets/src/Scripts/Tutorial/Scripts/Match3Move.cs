@@ -2,7 +2,6 @@ using Tutorial.Base;
 using Tutorial.Base.Triggers;
 using Tutorial.Battle;
 using Tutorial.EventTriggers;
-using UI.Windows.BadgesTutorialWindow;
 
 namespace Tutorial.Script
 {

@@ -1,10 +1,6 @@
 using NorleTia;
 using Model;
-using Model.Catalogs;
-using Model.Catalogs.Impl.Initializers;
-using Model.Collections;
 using Model.Profile;
-using UI.Windows.Match3.Wnd.CardsInfo;
 using UnityEngine;
 
 namespace UI.Lobby

@@ -1,10 +1,5 @@
 using Model;
-using Model.Catalogs;
-using Model.Catalogs.Impl.Initializers;
 using Model.Profile;
-using UI.Info;
-using UI.Windows.Match3.Wnd.CardsInfo;
-using UI.Windows.Match3.Wnd.Collection;
 using UnityEngine;
 
 namespace UI.Lobby

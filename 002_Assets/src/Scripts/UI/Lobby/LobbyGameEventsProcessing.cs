@@ -6,8 +6,6 @@ using NorleTia.WinSystem;
 using JetBrains.Annotations;
 using M3;
 using Model;
-using Model.Catalogs;
-using Model.Communication;
 using Model.Events;
 using Model.Impl.EventSystemEvents;
 using UI.Windows.Match3.Wnd.NewArena;

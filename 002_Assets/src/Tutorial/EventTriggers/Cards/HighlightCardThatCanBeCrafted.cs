@@ -1,6 +1,7 @@
 using System.Collections;
 using Main;
 using Model;
+using UnityEngine;
 using UI.Collection;
 using Tutorial.Base;
 

@@ -14,7 +14,7 @@ namespace Tutorial.EventTriggers.Lobby
         protected override bool IsConditionsAreMet(LobbyScreen screen)
         {
             var currentScreenState = screen.currentScreenState;
-            if (currentScreenState == LobbyScreen.CurrentScreenState.None)
+            if (currentScreenState == LobbyScreen.CurrentScreenState.Undefined)
             {
                 return false;
             }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using NorleTia.Networking;
 using NorleTia.Text;
-using Common;
 using Model.Profile;
 using UnityEngine;
 

@@ -1,8 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using NorleTia;
 using JetBrains.Annotations;
 using M3;
-using Model.Impl.Maps;
 
 namespace Model.Impl
 {

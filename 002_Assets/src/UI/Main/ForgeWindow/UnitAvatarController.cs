@@ -16,7 +16,7 @@ namespace UI.Components
         private UnitCardBack _image;
         private bool _isGrayScaled;
 
-        public void Setup(string graphics, bool grayscale)
+        public void Setup(string graphics, bool grayscale = false)
         {
             _isGrayScaled = grayscale;
             _coloredAndGrayscaleHelper = GetComponent<ColoredAndGrayscaleHelper>();

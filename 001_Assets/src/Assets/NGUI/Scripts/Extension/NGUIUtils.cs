@@ -224,7 +224,7 @@ namespace Utils.Ngui
 			bool changeLayer = trans.gameObject.layer != prefab.gameObject.layer;
 			for (int i = 0; i < count; i++)
 			{
-				TComponent child = GameObjectUtils.AddChildSimple(trans, prefab, changeLayer : changeLayer);
+				TComponent child = GameObjectUtils.AddChildSimple(trans, prefab, setLayerRecursive : changeLayer);
 				children.Add(child);
 			}
 		}

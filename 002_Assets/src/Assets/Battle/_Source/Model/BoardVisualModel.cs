@@ -6,11 +6,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using NorleTia;
 using DG.Tweening;
-using Events.UI.Server;
 using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using Model;
-using Model.Impl.Match3;
-using Model.Match3;
 using M3;
 using UI.Battle.UnitCard;
 using UnityEngine;
@@ -145,7 +143,7 @@ namespace UI.Battle.VisualModel {
             if (!_allowedIndices.Contains(target))
                 return false;
 
-            var unit = new Model.Impl.Unit(_info);
+            var unit = new UI.Battle.Unit(_info);
             _model.PlaceUnit(target, unit);
 
             FinishPlace(target.position, unit);

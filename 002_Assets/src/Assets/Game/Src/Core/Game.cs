@@ -3,7 +3,6 @@ using System.Collections;
 using NorleTia;
 using NorleTia.AssetsManager;
 using JetBrains.Annotations;
-using Main.SaveLoad;
 using Model;
 using Model.Impl;
 using Networking;

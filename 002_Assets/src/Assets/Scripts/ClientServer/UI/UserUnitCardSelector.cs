@@ -241,30 +241,30 @@ namespace UI.Battle
                 case Model.UnitApplyInfos.Unknown:
                     HintView.ShowHint(Locale.GetText("ET_CANT_APPLY_BY_UNKNOWN_REASON"),
                                       HintPlace ?? transform,
-                                      eventTag: EAudioEventTag.HintShow);
+                                      soundTag: EAudioEventTag.HintShow);
                     break;
                 case Model.UnitApplyInfos.Yes:
                     break;
                 case Model.UnitApplyInfos.NotEnoughMana:
                     HintView.ShowHint(Locale.GetText("ET_NOT_ENOUGH_MANA"),
                                       HintPlace ?? transform,
-                                      eventTag: EAudioEventTag.HintShow);
+                                      soundTag: EAudioEventTag.HintShow);
                     M3AudioController.PlayEvent(EAudioEventTag.NoMana);
                     break;
                 case Model.UnitApplyInfos.CantPlace:
                     HintView.ShowHint(Locale.GetText("ET_CANT_PLACE"),
                                       HintPlace ?? transform,
-                                      eventTag: EAudioEventTag.HintShow);
+                                      soundTag: EAudioEventTag.HintShow);
                     break;
                 case Model.UnitApplyInfos.SpellHasNoTargets:
                     HintView.ShowHint(Locale.GetText("ET_SPELL_HAS_NO_TARGET"),
                                       HintPlace ?? transform,
-                                      eventTag: EAudioEventTag.HintShow);
+                                      soundTag: EAudioEventTag.HintShow);
                     break;
                 case Model.UnitApplyInfos.InaccessibleInTutorial:
                     HintView.ShowHint(Locale.GetText("ET_INACESSIBLE_IN_TUTORIAL"),
                                       HintPlace ?? transform,
-                                      eventTag: EAudioEventTag.HintShow);
+                                      soundTag: EAudioEventTag.HintShow);
                     break;
                 default:
                     Log.Trace("Can be choosed: {0}", canBeApplied);

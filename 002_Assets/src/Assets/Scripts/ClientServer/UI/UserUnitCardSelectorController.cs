@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Battle.Logic;
 using NorleTia;
 using JetBrains.Annotations;
 using Model;

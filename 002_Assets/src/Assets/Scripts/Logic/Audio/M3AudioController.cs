@@ -2,7 +2,6 @@ using NorleTia;
 using NorleTia.Audio;
 using JetBrains.Annotations;
 using Model;
-using UECS;
 using UnityEngine;
 
 namespace Audio
@@ -94,7 +93,7 @@ namespace Audio
         public static void PlayEventParallel(EAudioEventTag eventTag)
         {
             ++_eventPlayCounter;
-            TryPlaySound(EAudioChannel.Event, eventTag, false, 0f, NewSoundBehaviour.Parallel);
+            TryPlaySound(EAudioChannel.Event, eventTag, false, 0f, NewSoundBehaviour.PlayParallel);
         }
 
         public static void PlayEventDelayed(EAudioEventTag eventTag, float delay)
@@ -107,7 +106,7 @@ namespace Audio
             EAudioEventTag eventTag,
             bool loop,
             float delay = 0f,
-            NewSoundBehaviour beh = NewSoundBehaviour.PlayOnce,
+            NewSoundBehaviour beh = NewSoundBehaviour.Undefined,
             float volume = 1f)
         {
             if (eventTag == EAudioEventTag.None)
@@ -178,13 +177,13 @@ namespace Audio
             switch (newView)
             {
                 case GameViews.MainMenu:
-                    TryPlaySound(EAudioChannel.Background, EAudioEventTag.MainMenu, true, 0f, NewSoundBehaviour.PlayOnce, 0.25f);
+                    TryPlaySound(EAudioChannel.Background, EAudioEventTag.MainMenu, true, 0f, NewSoundBehaviour.Undefined, 0.25f);
                     break;
                 case GameViews.Journey:
-                    TryPlaySound(EAudioChannel.Background, EAudioEventTag.Journey, true, 0f, NewSoundBehaviour.PlayOnce, 0.25f);
+                    TryPlaySound(EAudioChannel.Background, EAudioEventTag.Journey, true, 0f, NewSoundBehaviour.Undefined, 0.25f);
                     break;
                 case GameViews.Battle:
-                    TryPlaySound(EAudioChannel.Background, EAudioEventTag.Battle, true, 0f, NewSoundBehaviour.PlayOnce, 0.25f);
+                    TryPlaySound(EAudioChannel.Background, EAudioEventTag.Battle, true, 0f, NewSoundBehaviour.Undefined, 0.25f);
                     break;
             }
         }

@@ -72,7 +72,7 @@ namespace M3.Components
 
             Audio.M3AudioController.PlayEvent(Audio.EAudioEventTag.GemChangeWithAnother);
 
-            if (changeDirectionTo != Direction.Null)
+            if (changeDirectionTo != Direction.None)
             {
                 float thinkTime = thinkTimes.GetTime();
                 swapTimes.EatTimeBank(thinkTime);

@@ -1,7 +1,6 @@
 using NorleTia.Components.Analytics;
 using UnityEngine;
 using NorleTia.AssetsManager;
-using Funnel.UI;
 using JetBrains.Annotations;
 using System;
 

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Tutorial.Base
 {
-    public sealed class Scenario : ICompositeOfAnimations
+    public sealed class Scenario : ICompositeOfAnimations, IAnimation, IDisposable
     {
         private readonly AnimationsPlayedOneByOne _animations = new AnimationsPlayedOneByOne();
         private readonly HashSet<IDisposable> _registeredForShutdown = new HashSet<IDisposable>();

@@ -1,6 +1,5 @@
+using System.Collections.Generic;
 using System;
-using Assets.Scripts.UI.Common;
-using Assets.Scripts.UI.Windows.Battle;
 using NorleTia;
 using JetBrains.Annotations;
 using M3;
@@ -13,7 +12,6 @@ using UI.Battle.HeroAbility;
 using UI.Battle.VisualModel;
 using UI.Windows.Match3.Wnd.Surrender;
 using UnityEngine;
-using Main = Assets.Scripts.UI.Main;
 
 namespace UI.Battle
 {
@@ -165,7 +163,7 @@ namespace UI.Battle
 
 			    Tutorial.Battle.BattleTutorial.SetAnimationPlayerForTutorial(animations);
                 Tutorial.Battle.BattleTutorial.BattleBigScreenBeforeAttack();
-                animations.AddAnimation(animationsBig.BuildSequence(TimingsOnBigScreen));
+                animations.AddAnimation(animationsBig.BuildSequence(TimingsOnBigScreen, _battleSpellEffects));
                 Tutorial.Battle.BattleTutorial.BattleBigScreenAfterAttack();
 			    Tutorial.Battle.BattleTutorial.ResetAnimationPlayerForTutorial();
 

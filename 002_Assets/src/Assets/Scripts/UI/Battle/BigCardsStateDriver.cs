@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.UI.Windows.Battle;
 using Model;
 using UI.Battle.CardAnimations;
 using UI.Battle.CardAnimations.Anims;

@@ -2,13 +2,11 @@
 
 using System.Collections;
 using Components;
-using DevToDev.Analytics;
 using JetBrains.Annotations;
 using Model.Events;
 using UnityEngine;
 
 using M = Model;
-using Ev = Events;
 
 #endregion
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using NorleTia.WinSystem;
-using DevToDev.Analytics;
 using JetBrains.Annotations;
 using Model.Events;
 using Model.Impl;
@@ -15,7 +14,6 @@ using UnityEngine.SceneManagement;
 
 using Chest = Model.Chest;
 using M = Model;
-using Ev = Events;
 
 #endregion
 

@@ -1,7 +1,6 @@
 #region
 
 using System;
-using DevToDev.Analytics;
 using JetBrains.Annotations;
 using Tutorial.Script;
 using UI.Components;
@@ -85,7 +84,7 @@ namespace UI.Chest {
             ChestTutorial.SetupLobbyChestHint(hint);
 
             hint.SetDirection(info.parentTransform.position);
-            ShowHint(hint, audioTag: EAudioEventTag.HintShow);
+            ShowHint(hint, soundTag: EAudioEventTag.HintShow);
             hint.SetFromLobby(info);
 
             return hint;
@@ -95,7 +94,7 @@ namespace UI.Chest {
 
             var hint = GameObjectUtils.AddChildSimple<LobbyChestHint>(info.parentTransform, info.instancePrefab);
             hint.SetDirection(info.parentTransform.position);
-            ShowHint(hint, audioTag: EAudioEventTag.HintShow);
+            ShowHint(hint, soundTag: EAudioEventTag.HintShow);
 
             hint.SetForBank(info);
         }

@@ -1,6 +1,5 @@
 using System;
 using NorleTia.WinSystem;
-using UI.Windows.Match3.Wnd.SellCardWindow;
 using UI.Windows.Match3.Wnd.WinLooseBattle;
 
 namespace UI.Windows.Match3.Wnd.OpenChest

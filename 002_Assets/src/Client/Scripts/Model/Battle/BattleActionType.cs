@@ -67,3 +67,47 @@ namespace Model
 		}
 	}
 }
+
+namespace Model
+{
+	public enum BattleActionType
+	{
+		Undefined,
+		Attack,
+		AttackHero,
+		FatigueHero,
+		Heal,
+		HealHero,
+		HealCell,
+		HealMass,
+		AmplifyAttack,
+		AmplifyHealth,
+		AmplifyHeal,
+		WeakAttack,
+		WeakHeal,
+		Stun,
+		Poison,
+		PoisonApply,
+		PoisonHero,
+		PoisonHeroApply,
+		Shield,
+		ShieldHoly,
+		Hide,
+		ManaAdd,
+		ManaDecrease,
+		Veteran,
+		Match3MoreOthersIgnore,
+		UnitsAttack,
+		TransformUnit,
+		ColorsChange,
+		AttackPunch,
+		AttackMass,
+		EffectRemoveUnit,
+		EffectRemoveHero,
+		Destroy,
+		ActivateGroup,
+		ArmorOnHero,
+		Hypnosis,
+		DisableHypnosis
+	}
+}

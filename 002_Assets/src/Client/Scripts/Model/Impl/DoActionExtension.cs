@@ -75,7 +75,7 @@ namespace Model
 			return res;
 		}
 
-		public static M3.Point[] ParsePoints([NotNull] IArray pointsArray)
+		public static M3.Point[] ParsePoints([NotNull] this IArray pointsArray)
 		{
 		    if (pointsArray == null)
                 throw new ArgumentNullException("pointsArray");

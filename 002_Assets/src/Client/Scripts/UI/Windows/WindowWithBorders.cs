@@ -1,4 +1,4 @@
-using UI.Utils.Ngui;
+using Utils.Ngui;
 using UnityEngine;
 
 
@@ -20,7 +20,7 @@ namespace UI.Windows
 
         protected override void Init()
         {
-            var newBorderView = transform.AddChildSimple(_borderViewPrefab, iKeepPrefabRelativeScale: true);
+            var newBorderView = transform.AddChildSimple(_borderViewPrefab, resetTransform: false);
             newBorderView.InitAndDisconnectBottom(_mainScrollView);
             newBorderView.transform.SetLayerRecursively(gameObject.layer);
 

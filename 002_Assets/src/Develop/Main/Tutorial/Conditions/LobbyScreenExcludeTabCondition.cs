@@ -19,7 +19,7 @@ namespace Tutorial.Conditions
                 if (lobbyScreen == null)
                     return false;
                 
-                if (lobbyScreen.currentScreenState == LobbyScreen.CurrentScreenState.None)
+                if (lobbyScreen.currentScreenState == LobbyScreen.CurrentScreenState.Undefined)
                     return false;
                 
                 return lobbyScreen.currentScreenState != _notInterestedState;

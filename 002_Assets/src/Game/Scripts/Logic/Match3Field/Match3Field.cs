@@ -4,7 +4,6 @@ using System.Linq;
 using NorleTia;
 using JetBrains.Annotations;
 using M3.Controller;
-using M3.Data;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,4 +1,3 @@
-using FormulaBase;
 
 namespace Tutorial.EventTriggers
 {

@@ -1,4 +1,3 @@
-using FormulaBase;
 using Model;
 using Tutorial.Base;
 

@@ -1,4 +1,4 @@
-using FormulaBase;
+using System.Collections.Generic;
 using JetBrains.Annotations;
 using Main;
 using Tutorial.Base;

@@ -4,7 +4,6 @@ using Tutorial.Base.Triggers;
 using Tutorial.Battle;
 using Tutorial.EventTriggers;
 using Tutorial.EventTriggers.Common;
-using UI.Windows.Match3.Wnd.StageResult;
 
 namespace Tutorial.Script
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using Base;
 using Components;
 using JetBrains.Annotations;
 using M3;
@@ -8,7 +7,6 @@ using Tutorial.Base;
 using M3.Animations;
 using Model;
 using UnityEngine;
-using ILogger = NorleTia.ILogger;
 using Log = NorleTia.Log;
 
 namespace Tutorial

@@ -1,5 +1,4 @@
 using NorleTia;
-using Json.Extensions;
 using System;
 using System.Collections.Generic;
 

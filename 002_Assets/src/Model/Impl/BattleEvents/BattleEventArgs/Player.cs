@@ -1,7 +1,6 @@
 using System;
 using NorleTia;
 using JetBrains.Annotations;
-using Json.Extensions;
 
 namespace Model.Impl.BattleEventArgs
 {

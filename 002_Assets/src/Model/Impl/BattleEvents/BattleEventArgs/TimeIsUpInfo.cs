@@ -1,5 +1,4 @@
 using NorleTia;
-using Json.Extensions;
 
 namespace Model.Impl.BattleEventArgs
 {

@@ -1,5 +1,4 @@
 using NorleTia;
-using Json.Extensions;
 using M3;
 using System;
 

@@ -1,6 +1,5 @@
 using System;
 using NorleTia;
-using Json.Extensions;
 
 
 namespace Model.Impl.BattleEventArgs.UserActivity

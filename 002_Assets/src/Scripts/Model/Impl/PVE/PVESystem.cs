@@ -7,12 +7,12 @@ namespace Model.Impl.PVE
 {
     public class PVESystem : IPVESystem
     {
-        private readonly Networking.Communicator _communicator;
+        private readonly Communicator _communicator;
         private readonly Networking.JsonRpcNotificationsHandler _handler = new Networking.JsonRpcNotificationsHandler();
 
         private PVEState _state;
 
-        public PVESystem([NotNull] Networking.Communicator communicator)
+        public PVESystem([NotNull] Communicator communicator)
         {
             if (communicator == null) throw new ArgumentNullException("communicator");
 

@@ -1,5 +1,4 @@
 using Model.Chest;
-using Model.Chest.Drop;
 using Model.Puzzles;
 
 namespace Model.Impl.Puzzles

@@ -4,7 +4,6 @@ using Components.StartBattle;
 using JetBrains.Annotations;
 using M3;
 using Model;
-using Model.Catalogs;
 using Model.Profile;
 using UI.Common;
 using UI.Windows.Match3.Deck;

@@ -1,5 +1,4 @@
 using NorleTia;
-using Common;
 
 namespace Model.Impl.Journey
 {

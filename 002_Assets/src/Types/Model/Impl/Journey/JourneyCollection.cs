@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using Networking;
 using NorleTia;
-using Common;
 using Model.Journey;
 
 namespace Model.Impl.Journey

@@ -1,7 +1,6 @@
 using System;
 using Model.Profile;
 using Networking;
-using Common;
 using User;
 
 namespace Model.Impl.Profile

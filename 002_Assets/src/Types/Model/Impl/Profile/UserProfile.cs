@@ -3,7 +3,6 @@ using System;
 using NorleTia;
 using JetBrains.Annotations;
 using System.Collections.Generic;
-using Common;
 
 namespace Model.Impl.Profile
 {

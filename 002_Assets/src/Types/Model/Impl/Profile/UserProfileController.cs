@@ -5,7 +5,6 @@ using NorleTia;
 using System;
 using System.Linq;
 using JetBrains.Annotations;
-using Common;
 using User;
 using Model.Puzzles;
 using Model.Impl.Puzzles;

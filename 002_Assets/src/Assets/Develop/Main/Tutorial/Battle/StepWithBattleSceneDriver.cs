@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using UI.Battle;
 using UnityEngine;
@@ -15,7 +16,7 @@ namespace Tutorial.Battle
                 if (_battleSceneDriver)
                     return _battleSceneDriver;
                 
-                var drivers = FindObjectsOfType<BattleSceneDriver>();
+                var drivers = UnityEngine.Object.FindObjectsOfType<BattleSceneDriver>();
 
                 if (drivers.IsNullOrEmpty())
                     throw new InvalidOperationException("BattleSceneDriver not found in current loaded scenes");

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using JetBrains.Annotations;
 using M3.Components;
@@ -18,7 +19,7 @@ namespace Tutorial.Battle
                 if (_match3Driver != null)
                     return _match3Driver;
                 
-                Match3Driver[] drivers = FindObjectsOfType<Match3Driver>();
+                Match3Driver[] drivers = UnityEngine.Object.FindObjectsOfType<Match3Driver>();
 
                 if (drivers.IsNullOrEmpty())
                     throw new InvalidOperationException("Match3Driver not found in current loaded scenes");

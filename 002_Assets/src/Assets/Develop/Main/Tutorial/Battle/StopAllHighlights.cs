@@ -1,6 +1,5 @@
 using System.Collections;
 using Tutorial.Base;
-using Tutorial.UI;
 
 namespace Tutorial.Battle
 {

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using JetBrains.Annotations;
 using M3;
-using UI.M3.InputManagers;
 using UnityEngine;
 using M3.Animations;
 using UI.Windows.Match3.Wnd.Wait;
@@ -12,9 +11,6 @@ using Model.Impl;
 using Model.Impl.BattleEventArgs.OpponentState;
 using Model.Impl.BattleEventArgs.UserActivity;
 using Model.Impl.EventSystemEvents;
-using Model.Item;
-using Model.Quest;
-using Model.Serialization;
 using UI.Battle.CardAnimations;
 
 namespace UI.Battle

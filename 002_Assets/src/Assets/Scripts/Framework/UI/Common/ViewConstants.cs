@@ -1,7 +1,7 @@
 using System;
 using JetBrains.Annotations;
 using M3;
-using UI.Windows.Match3.Wnd;
+using WinLooseBattle = UI.Windows.Match3.Wnd.WinLooseBattle;
 using UnityEngine;
 
 namespace UI.Common
@@ -50,7 +50,7 @@ namespace UI.Common
             }
         }
 
-        public static EFaction GetFactionById(int factionId)
+        public static EFaction GetFactionById(this int factionId)
         {
             switch (factionId)
             {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.M3.AI;
-using M3.AI.Utils;
 using UnityEngine;
 
 namespace M3.AI

@@ -1,8 +1,8 @@
 using M3.Animation;
 using M3.Animations;
-using M3.UI.Battle;
-using M3.UI.Battle.UnitCard;
-using M3.Model;
+using UI.Battle;
+using UI.Battle.UnitCard;
+using Model;
 
 namespace M3.Animation.Implementation
 {

@@ -3,7 +3,6 @@ using Model;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-using Gameplay;
 using Main;
 using UI.Lobby.PVE.ButtonElement;
 using UI.Windows.Match3.Wnd.MessageBox;

@@ -30,7 +30,7 @@ namespace UI.Lobby.PVE
 
         void SetupRarity(ChestVisualTypes rarity)
         {
-            if (rarity == ChestVisualTypes.Unknown)
+            if (rarity == ChestVisualTypes.None)
             {
                 ToUnknownState();
                 return;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using NorleTia;
 using Model;
 using UnityEngine;

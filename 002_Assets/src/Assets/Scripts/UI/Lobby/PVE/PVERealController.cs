@@ -3,7 +3,6 @@ using JetBrains.Annotations;
 using Model;
 using UI.Lobby.PVE;
 using UI.Lobby.PVE.ButtonElement;
-using UI.Windows.Match3.Wnd.Bank;
 using UI.Windows.Match3.Wnd.MessageBox;
 
 

@@ -9,7 +9,6 @@ using Model.Journey;
 using Model.Profile;
 using NorleTia;
 using NorleTia.WinSystem;
-using Communication.Commands;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -101,7 +101,7 @@ namespace UI.Journey
 		private void OnScenarioPlayedHandler()
 		{
 			ClearScenarioPlayerSubscriptions();
-			if (_controller.currentStep != null && _controller.currentStep.completionType == StepCompletionType.PlayerInteraction)
+			if (_controller.currentStep != null && _controller.currentStep.completionType == JourneyActionCompletionType.PlayerInteraction)
 			{
 				_controller.CompleteCurrentStep();
 			}

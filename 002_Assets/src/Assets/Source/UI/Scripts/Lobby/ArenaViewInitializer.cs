@@ -1,5 +1,4 @@
 using Model.Profile;
-using UI.Animations;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Logger = NorleTia.Log;
-using DevToDev.Analytics;
 
 namespace UI.Chest
 {

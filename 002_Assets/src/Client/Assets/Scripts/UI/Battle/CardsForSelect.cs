@@ -1,11 +1,9 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using JetBrains.Annotations;
 using Model;
-using UniRx;
 using UnityEngine;
-using UnityEngine.Assertions;
-using Zenject;
 
 namespace UI.Battle
 {

@@ -4,7 +4,6 @@ using JetBrains.Annotations;
 using Model.Impl.BattleEventArgs;
 using UI.Battle.UnitCard;
 using UnityEngine;
-using Zenject;
 using OpponentUnitChooseParams = Model.Impl.BattleEventArgs.OpponentState.OpponentUnitChooseParams;
 
 namespace UI.Battle

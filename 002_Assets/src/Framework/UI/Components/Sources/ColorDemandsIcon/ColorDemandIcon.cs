@@ -1,5 +1,6 @@
 using System;
 using JetBrains.Annotations;
+using M3;
 using Model;
 using M3.Components;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using NorleTia;
-using M3.Phantom;
 using Model;
 using UI.Battle.CardAnimations.Anims;
 

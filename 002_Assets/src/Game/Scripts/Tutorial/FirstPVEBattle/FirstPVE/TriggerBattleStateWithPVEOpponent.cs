@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Battle;
-using FormulaBase;
 using Main;
 using Model;
 using Tutorial.EventTriggers;

@@ -4,7 +4,6 @@ using System.Linq;
 using NorleTia;
 using NorleTia.WinSystem;
 using Model;
-using Model.Impl.Arena;
 using UI.Common;
 using UI.Lobby;
 using UI.Windows.Match3.Wnd.ArenasInfo;

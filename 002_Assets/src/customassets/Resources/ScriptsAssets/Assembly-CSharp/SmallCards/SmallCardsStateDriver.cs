@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Code.Battle;
-using Code.Battle.Choose;
 using JetBrains.Annotations;
 using M3;
 using M3.AI;

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Code.Utils;
 using JetBrains.Annotations;
 using M3.AI;
+using Model;
 using UI.Battle.VisualModel;
 using UnityEngine;
 

@@ -12,7 +12,7 @@ namespace UI.Windows.Common
             this.pingService = pingService;
         }
         
-        public override WindowType windowType => EWindowType.BadConnection;
+        public override WindowType windowType => (M3WindowType)EWindowType.BadConnection;
         public override bool isUrgent => true;
         protected override bool isSingle => true;
     }

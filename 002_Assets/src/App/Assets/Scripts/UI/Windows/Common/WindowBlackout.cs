@@ -28,7 +28,7 @@ namespace UI.Windows.Common
 
         public void OnBackClick()
         {
-            NorleTia.Singleton<WinManager>.instance.HandleBackButtonAction();
+            Singleton<WinManager>.instance.HandleBackButtonAction();
         }
 
         protected override void UpdateVisibility(BaseWindow activeWindow)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AI.API.Service;
 using NorleTia;
 using NorleTia.JSON;
 using JetBrains.Annotations;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using AI;
 using NorleTia;
 using JetBrains.Annotations;
 using Networking;

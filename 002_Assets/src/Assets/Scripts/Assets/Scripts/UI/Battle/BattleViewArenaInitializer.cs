@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Main = Assets.Scripts.UI.Main;
 using UnityEngine;
 
 namespace Assets.Scripts.UI.Battle

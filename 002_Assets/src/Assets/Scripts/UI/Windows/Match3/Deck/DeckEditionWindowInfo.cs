@@ -9,7 +9,7 @@ namespace UI.Windows.Match3.Deck
         public readonly int? deckEditId;
         public readonly bool openedFromCollections;
 
-        public DeckEditionWindowInfo(UserDeckInfo userDeckInfo, bool? isNewDeck, int? deckEditId, bool fromCollection = false)
+        public DeckEditionWindowInfo(UserDeckInfo userDeckInfo, bool? isNewDeck, int? deckEditId = null, bool fromCollection = false)
         {
             this.isNewDeck = isNewDeck;
             this.deckEditId = deckEditId;
@@ -24,7 +24,7 @@ namespace UI.Windows.Match3.Deck
 
         public override NorleTia.WinSystem.WindowType windowType
         {
-            get { return EWindowType.DeckEdition; }
+            get { return (M3WindowType)EWindowType.DeckEdition; }
         }
 
         protected override bool isSingle

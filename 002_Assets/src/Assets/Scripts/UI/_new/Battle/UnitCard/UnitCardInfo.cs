@@ -20,7 +20,7 @@ namespace UI.Battle.UnitCard {
         private UnitParameters _selectionUnitParameters;
 
         public override void Setup(UnitCardData cardData) {
-            _info = cardData.selectionUnitData ?? cardData.info;
+            _info = (IUnitCoreParameters)cardData.selectionUnitData ?? cardData.info;
             _selectionUnitParameters = cardData.selectionUnitData;
             FillDescription(cardData.info);
         }

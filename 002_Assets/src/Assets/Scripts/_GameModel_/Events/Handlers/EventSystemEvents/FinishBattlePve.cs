@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using Model.Impl.PVE;
-using Big.EventSystem;
-using UnityEngine;
 using NorleTia.WinSystem;
-using Core.Tutorial.Mgrs2.Sequence;
 using Model;
 using Model.Chest;
 using Model.Events;
@@ -37,7 +34,7 @@ namespace Model.Impl.EventSystemEvents
         {
             _onWindowClosed = onComplete;
             WinLoosePVEBattleInfo info = BuildWinLoosePVEBattleInfo();
-            WinManager.instance.CloseWindow(EWindowType.AreYouHere);
+            WinManager.instance.CloseWindow((M3WindowType)EWindowType.AreYouHere);
             WndWinLoosePVEBattle.Show(info, OnGetPressed);
         }
 

@@ -2,7 +2,6 @@ using M3;
 using Model.Events;
 using Model.Journey;
 using UI.Battle;
-using UnityEngine;
 
 namespace Model.Impl.EventSystemEvents
 {

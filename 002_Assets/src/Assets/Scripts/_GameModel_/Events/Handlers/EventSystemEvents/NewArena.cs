@@ -1,9 +1,5 @@
-using Big.EventSystem;
-using Core.Windows;
-using Map;
 using Model.Events;
 using UI.Windows.Match3;
-using UI.Windows.Match3.Wnd.WndMap;
 
 namespace Model.Impl.EventSystemEvents
 {

@@ -1,12 +1,10 @@
 using NorleTia.WinSystem;
-using Components.Audio;
 using JetBrains.Annotations;
 using Main;
 using Model;
 using UI.Battle;
 using UI.Battle.UnitCard;
 using UnityEngine;
-using Event = Model.Event;
 using Random = UnityEngine.Random;
 
 namespace UI.Windows.Match3.Wnd.SelectFaction

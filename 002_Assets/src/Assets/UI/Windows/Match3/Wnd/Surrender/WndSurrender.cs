@@ -3,8 +3,6 @@ using NorleTia.WinSystem;
 using JetBrains.Annotations;
 using Main;
 using Model;
-using SmartLocalization;
-using UI.Windows.ErrorWindow;
 
 namespace UI.Windows.Match3.Wnd.Surrender
 {

@@ -1,5 +1,4 @@
 using NorleTia.WinSystem;
-using NorleTia.Pools;
 using JetBrains.Annotations;
 using Main;
 using UI.Helpers;

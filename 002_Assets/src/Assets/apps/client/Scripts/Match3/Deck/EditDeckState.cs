@@ -486,7 +486,7 @@ namespace UI.Deck
 
         private void InitCallbacks()
         {
-            DeckEditionModeTutorial.OnHighlightCompleteHandler += UpdateUsersGrid;
+            DeckEditionModeTutorial.OnHighlightCompleteHandler += BuildRebuildAllCards;
             _deckInfo.OnUpdate += OnDeckUpdateHandler;
             _deckInfo.OnCreate += UpdateCreatedDeck;
             _deckInfo.OnError += ShowError;
@@ -494,7 +494,7 @@ namespace UI.Deck
 
         private void ClearCallbacks()
         {
-            DeckEditionModeTutorial.OnHighlightCompleteHandler -= UpdateUsersGrid;
+            DeckEditionModeTutorial.OnHighlightCompleteHandler -= BuildRebuildAllCards;
 
             if (_deckInfo != null)
             {

@@ -1,9 +1,8 @@
+using System.Collections.Generic;
 using Model;
 using UI.Battle.UnitCard;
 using UnityEngine;
 using UI.Components;
-using UniRx;
-using Utility;
 
 namespace UI.Battle.HeroAbility
 {

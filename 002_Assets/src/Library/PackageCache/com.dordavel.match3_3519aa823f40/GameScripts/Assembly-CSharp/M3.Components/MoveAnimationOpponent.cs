@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace M3.Components
 {
-	public class MoveAnimationOpponent : Animation, IAnimationWithStop
+	public class MoveAnimationOpponent : Animations.Animation, IAnimationWithStop
 	{
 		private const float SWAP_DURATION = 0.1F;
 
@@ -155,7 +155,7 @@ namespace M3.Components
 		}
 
 
-		class ActiveElementAnimation : Animation, IAnimationWithStop
+		class ActiveElementAnimation : Animations.Animation, IAnimationWithStop
 		{
 			private readonly Element _activeElement;
 			private readonly Match3Field _owner;

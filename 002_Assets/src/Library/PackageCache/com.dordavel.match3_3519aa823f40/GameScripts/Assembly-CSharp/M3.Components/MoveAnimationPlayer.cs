@@ -8,7 +8,7 @@ using Animation = M3.Animations.Animation;
 
 namespace M3.Components
 {
-	internal class MoveAnimationPlayer : Animation
+	internal class MoveAnimationPlayer : Animations.Animation
 	{
 		private readonly List<Element> _elements = new List<Element>();
 		private readonly Match3FieldAnimation _owner;

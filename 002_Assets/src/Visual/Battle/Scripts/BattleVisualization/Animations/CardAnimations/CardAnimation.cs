@@ -3,6 +3,7 @@ namespace UI.Battle.CardAnimations
     using System;
     using JetBrains.Annotations;
     using M3.Animations;
+    using Math;
     using Model;
     using UI.Battle.VisualModel;
     using UnitCard;

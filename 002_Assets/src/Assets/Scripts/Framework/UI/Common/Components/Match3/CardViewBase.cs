@@ -1,7 +1,6 @@
 using System;
 using JetBrains.Annotations;
 using Model;
-using UI.MainMenu.ForgeWindow;
 using UI.Windows.Match3.Wnd;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -32,7 +31,7 @@ namespace UI.Components
         [CanBeNull]
         private string _lastCreatedImageCode;
 
-        protected void Set<T>(T info, Action<T> onTap) where T : class, IUnitVisualInfo
+        protected void Set<T>(T info, Action<T> onTap = null) where T : class, IUnitVisualInfo
         {
             _onTap = () => onTap.Fire(info);
             code = info.code;

@@ -3,6 +3,7 @@ namespace UI.Windows.Match3.Wnd.ArenasInfo
     using System.Collections.Generic;
     using BestHTTP.Extensions;
     using Model;
+    using NorleTia;
     using UI.Components;
     using UI.Helpers;
     using UnityEngine;

@@ -114,7 +114,7 @@ namespace Components.StartBattle
 			_userDeckInfo.OnUpdate -= EditDeckHandler;
 
 			DeckEditionWindowInfo windowInfo = model.profileController.profile.currentDeckId == 0
-				? new DeckEditionWindowInfo(_userDeckInfo, forceSelectFirstDeck: true) : new DeckEditionWindowInfo(_userDeckInfo, currentDeckId: model.profileController.profile.currentDeckId);
+				? new DeckEditionWindowInfo(_userDeckInfo, isNewDeck: true) : new DeckEditionWindowInfo(_userDeckInfo, isNewDeck: false, deckEditId: model.profileController.profile.currentDeckId);
 
 			_decksLoadedCallback.Fire();
 			WinManager.instance.ShowWindow(windowInfo);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using M3.Animations;
 using Model;
 using UI.Battle.UnitCard;

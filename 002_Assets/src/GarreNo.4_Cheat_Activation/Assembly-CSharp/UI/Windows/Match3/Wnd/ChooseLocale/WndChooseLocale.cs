@@ -1,5 +1,6 @@
 namespace UI.Windows.Match3.Wnd.ChooseLocale
 {
+    using System;
     using NorleTia.WinSystem;
     using JetBrains.Annotations;
 

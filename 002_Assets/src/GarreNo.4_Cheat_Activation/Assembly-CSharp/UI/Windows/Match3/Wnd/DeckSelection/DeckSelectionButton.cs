@@ -36,7 +36,7 @@ namespace UI.Windows.Match3.Wnd.DeckSelection
             deckName.text = _deck.title;
             foreach (var sprite in backSprites)
             {
-                sprite.shaderType = _deck.isCorrect ? ExtShaderUISprite.EShaderType.none : ExtShaderUISprite.EShaderType.grey;
+                sprite.shaderType = _deck.isCorrect ? ExtShaderUISprite.EShaderType.Simple : ExtShaderUISprite.EShaderType.Grey;
             }
             deckInvalidSign.SetActive(!deck.isCorrect);
 
@@ -59,7 +59,7 @@ namespace UI.Windows.Match3.Wnd.DeckSelection
         {
             foreach (var sprite in backSprites)
             {
-                sprite.shaderType = isEnabled ? ExtShaderUISprite.EShaderType.none : ExtShaderUISprite.EShaderType.grey;
+                sprite.shaderType = isEnabled ? ExtShaderUISprite.EShaderType.Simple : ExtShaderUISprite.EShaderType.Grey;
             }
 
             deckInvalidSign.SetActive(!isEnabled);

@@ -2,27 +2,18 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Audio;
-using Candy.Meta.Timeline.Functions;
 using NorleTia;
 using NorleTia.Analytics;
 using NorleTia.Audio;
-using NorleTia.Resource.Localisation;
 using NorleTia.WinSystem;
-using Meta;
-using Meta.Mission;
-using Meta.UpdatesNotificationTriggers;
 using JetBrains.Annotations;
 
 using UI.Common;
 using UI.Helpers;
-using UI.Lobby.MainScreen;
-using UI.Windows.Match3.Wnd.UpdateBatlePassProgress;
-using UI.Windows.Match3.Wnd.WndArenaTeaser;
 
 using UnityEngine;
 
 using UI.Windows.Match3.Wnd.WinLooseBattle;
-using UI.Windows.Match3.Wnd.ChestContent;
 using UI.Windows.Common;
 
 namespace UI.Windows.Match3.Wnd.WinLooseBattle
@@ -206,7 +197,7 @@ namespace UI.Windows.Match3.Wnd.WinLooseBattle
 
 			public WinLooseBattleInfo				info				{ get; private set; }
 
-			public override WindowType				windowType			{ get { return EWindowType.WinLooseBattle; } }
+			public override WindowType				windowType			{ get { return (M3WindowType)EWindowType.WinLooseBattle; } }
 			public override bool					isUrgent			{ get { return true; } }
 
 			protected override bool					isSingle			{ get { return true; } }

@@ -2,7 +2,6 @@ using System;
 using NorleTia.Audio;
 using NorleTia.WinSystem;
 using JetBrains.Annotations;
-using Match3.Utils;
 using Model;
 using Model.Impl.PVE;
 using UI.Common;
@@ -10,7 +9,6 @@ using UI.Helpers;
 using UI.Lobby.PVE;
 using UI.Windows.Match3.Wnd.WinLooseBattle;
 using UnityEngine;
-using V2.Service;
 using AudioController = Audio.M3AudioController;
 
 namespace UI.Windows.Match3.Wnd.WinLoosePVEBattle
@@ -132,7 +130,7 @@ namespace UI.Windows.Match3.Wnd.WinLoosePVEBattle
 
         public WinLoosePVEBattleInfo info { get; private set; }
         
-        public override WindowType windowType => EWindowType.WinLoosePVEBattle;
+        public override WindowType windowType => (M3WindowType)EWindowType.WinLoosePVEBattle;
         public override bool isUrgent => true;
         protected override bool isSingle => true;
 

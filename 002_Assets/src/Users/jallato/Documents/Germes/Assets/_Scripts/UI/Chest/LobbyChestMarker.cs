@@ -5,7 +5,6 @@ using System.Collections;
 using System.Linq;
 using Model.Chest;
 using M=Model;
-using Ev = Events;
 using UnityEngine;
 using Model.Events;
 using JetBrains.Annotations;

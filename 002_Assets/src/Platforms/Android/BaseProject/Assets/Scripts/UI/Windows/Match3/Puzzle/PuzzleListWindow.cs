@@ -1,4 +1,3 @@
-using Chests;
 using JetBrains.Annotations;
 using Model;
 using Model.Impl.Puzzles;
@@ -10,7 +9,6 @@ using Tutorial.PuzzleWindow;
 using UI.Lobby;
 using UI.Puzzles;
 using UnityEngine;
-using UtilsCSharp;
 using Utils.Ngui;
 
 namespace UI.Windows.Match3.Puzzle

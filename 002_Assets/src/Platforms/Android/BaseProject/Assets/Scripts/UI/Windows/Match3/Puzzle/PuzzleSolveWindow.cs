@@ -6,7 +6,6 @@ using JetBrains.Annotations;
 using M3;
 using M3.Animations;
 using M3.Components;
-using M3.Matches;
 using Model;
 using Model.Impl;
 using Model.Impl.Puzzles;
@@ -16,8 +15,6 @@ using Tutorial.PuzzleWindow;
 using UI.Common;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
-using UtilsCSharp;
-using YandexMetrica;
 
 namespace UI.Windows.Match3.Puzzle
 {

@@ -1,7 +1,6 @@
 using Model;
 using UI.Battle;
 using UnityEngine;
-using UtilsCSharp;
 
 namespace UI.Windows.Match3.Wnd.ArenasInfo
 {

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using M3;
 using Model;
+using NorleTia;
 using UI.Common;
 using UI.Helpers;
 using UnityEngine;
-using UtilsCSharp;
 using Utils.Ngui;
 
 namespace UI.Windows.Match3.Wnd.ArenasInfo
@@ -98,7 +98,7 @@ namespace UI.Windows.Match3.Wnd.ArenasInfo
             foreach (var color in _arena.fieldColors)
             {
                 var gemSprite = _gemsGrid.transform.AddChildSimple(_gemSpritePrefab,
-                    addTohierarchy: false);
+                    setLayerRecursive: false);
                 
                 gemSprite.SetData(color, _arena.id != 1 && _newColors.Contains(color));
                 if (!_newColors.Contains(color))

@@ -1,0 +1,4 @@
+public interface IExtShaderUI
+{
+    ExtShaderUISprite.EShaderType shaderType { get; set; }
+}

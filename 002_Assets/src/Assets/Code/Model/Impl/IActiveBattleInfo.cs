@@ -1,0 +1,9 @@
+namespace Model
+{
+    public interface IActiveBattleInfo
+    {
+        IArena arena { get; }
+
+        string gameId { get; }
+    }
+}

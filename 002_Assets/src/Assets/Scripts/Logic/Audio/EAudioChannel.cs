@@ -1,0 +1,9 @@
+namespace Audio
+{
+    public enum EAudioChannel
+    {
+        Background,
+        Event,
+        EventOptional
+    }
+}

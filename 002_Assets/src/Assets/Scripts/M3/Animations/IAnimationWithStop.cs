@@ -1,0 +1,7 @@
+namespace M3.Animations
+{
+    public interface IAnimationWithStop
+    {
+        void Stop();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tutorial.Base
+{
+    public interface ITutorialCondition
+    {
+        bool canStarted { get; }
+    }
+}

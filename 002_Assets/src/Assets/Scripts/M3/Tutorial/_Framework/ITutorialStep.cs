@@ -1,0 +1,7 @@
+namespace Tutorial.Base
+{
+    public interface ITutorialStep
+    {
+        void OnStep(Scenario scenario);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Model.Chest
+{
+    public enum ChestContentTypes
+    {
+        None,
+        Card,
+        ManyCards,
+        SoftCurrency,
+        HardCurrency
+    }
+}

@@ -1,0 +1,10 @@
+namespace Model.Chest
+{
+    public enum ChestInSlotState
+    {
+        Undefined,
+        Idle,
+        Active,
+        Ready
+    }
+}

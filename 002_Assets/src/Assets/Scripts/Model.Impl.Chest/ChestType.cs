@@ -1,0 +1,8 @@
+namespace Model.Chest
+{
+    public enum ChestType
+    {
+        Undefined,
+        PveFirst
+    }
+}

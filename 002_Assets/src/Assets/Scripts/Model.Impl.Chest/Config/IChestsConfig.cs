@@ -1,0 +1,7 @@
+namespace Model.Config
+{
+    public interface IChestsConfig
+    {
+        int timeForOneHardMoney { get; }
+    }
+}

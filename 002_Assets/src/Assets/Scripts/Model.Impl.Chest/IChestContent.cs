@@ -1,0 +1,6 @@
+namespace Model.Chest
+{
+	public interface IChestContent
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Model.Config
+{
+    public interface IDeckConfig
+    {
+	    IUnitsInDeck units { get; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Model.Events
+{
+    public delegate IEvent CreateEventFunc(IGameModel model, IEvent eventData);
+}

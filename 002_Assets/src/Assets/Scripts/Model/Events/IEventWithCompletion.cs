@@ -1,0 +1,7 @@
+namespace Model.Events
+{
+    public interface IEventWithCompletion
+    {
+        void OnCompleted();
+    }
+}

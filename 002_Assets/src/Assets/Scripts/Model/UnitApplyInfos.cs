@@ -1,0 +1,12 @@
+namespace Model
+{
+    public enum UnitApplyInfos
+    {
+        Unknown,
+        Yes,
+        NotEnoughMana,
+        CantPlace,
+        SpellHasNoTargets,
+        InaccessibleInTutorial
+    }
+}

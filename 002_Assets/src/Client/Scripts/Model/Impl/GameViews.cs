@@ -1,0 +1,14 @@
+namespace Model
+{
+	public enum GameViews
+    {
+        _None,
+        Undefined,
+        Loading,
+        Journey,
+        MainMenu,
+        Battle,
+        Map,
+        StartScreen
+    }
+}

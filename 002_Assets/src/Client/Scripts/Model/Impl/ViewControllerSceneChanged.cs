@@ -1,0 +1,4 @@
+namespace Model
+{
+	public delegate void ViewControllerSceneChanged(GameViews oldView, GameViews newView);
+}

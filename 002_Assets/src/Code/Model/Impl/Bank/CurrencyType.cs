@@ -1,0 +1,11 @@
+namespace Model.Bank
+{
+    public enum CurrencyType
+    {
+        Undefined,
+        Real,
+        SoftCurrency,
+        HardCurrency,
+        Chest
+    }
+}

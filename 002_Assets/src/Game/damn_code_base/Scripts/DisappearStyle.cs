@@ -1,0 +1,9 @@
+namespace M3.Components
+{
+    public enum DisappearStyle
+    {
+        Normal,
+        TrainingArena,
+        Tutorial
+    }
+}

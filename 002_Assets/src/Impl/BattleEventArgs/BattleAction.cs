@@ -1,0 +1,10 @@
+namespace Model
+{
+    public enum BattleAction
+    {
+        None,
+        Match3Move,
+        UnitChoose,
+        UnitMove
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model
+{
+    public enum GameTypes
+    {
+        Undefined,
+        Tutorial,
+        PveBase
+    }
+}

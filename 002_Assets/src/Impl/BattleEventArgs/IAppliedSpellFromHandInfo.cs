@@ -1,0 +1,6 @@
+namespace Model {
+
+    public interface IAppliedSpellFromHandInfo : IAppliedSpellInfo {
+		int index { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Model {
+
+    public interface IBattleFinish {
+		long idWinner { get; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace Model {
+
+    public interface IBoard {
+        int playerId { get; }
+
+        IBoardCell[] cells { get; }
+    }
+}

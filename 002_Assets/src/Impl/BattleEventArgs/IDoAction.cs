@@ -1,0 +1,10 @@
+namespace Model {
+
+    using NorleTia;
+
+    public interface IDoAction {
+		BattleAction action { get; }
+
+		ObjectOrArray args { get; }
+	}
+}

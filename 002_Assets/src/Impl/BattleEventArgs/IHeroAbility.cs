@@ -1,0 +1,10 @@
+namespace Model {
+
+    public interface IHeroAbility {
+		int idDictionary { get; }
+
+		int spellPrice { get; }
+
+		int spellProgress { get; }
+	}
+}

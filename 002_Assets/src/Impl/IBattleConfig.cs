@@ -1,0 +1,7 @@
+namespace Model {
+
+    public interface IBattleConfig {
+        int manaAdd { get; }
+    }
+
+}

@@ -1,0 +1,14 @@
+namespace M3
+{
+    public enum Colors
+    {
+        Undefined = 0,
+        None = -1,
+        Blue = 1,
+        Green = 2,
+        Navy = 3,
+        Red = 4,
+        Violet = 5,
+        Yellow = 6
+    }
+}

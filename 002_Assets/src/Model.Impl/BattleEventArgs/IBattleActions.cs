@@ -1,0 +1,9 @@
+namespace Model
+{
+    public interface IBattleActions
+    {
+        long playerId { get; }
+
+        IBattleSingleAction[] actions { get; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Model
+{
+    public interface IPlayer
+    {
+		long playerId { get; }
+
+		string name { get; }
+
+		long cups { get; }
+
+		int mana { get; }
+
+		IPlayerHero hero { get; }
+
+		int unitsCount { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Model
+{
+    public interface ITimeIsUpInfo
+    {
+        long userId { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Model
+{
+    public interface ITimerInfo
+    {
+        IUserTimerInfo[] timers { get; }
+    }
+}

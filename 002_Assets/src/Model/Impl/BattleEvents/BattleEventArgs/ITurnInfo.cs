@@ -1,0 +1,9 @@
+namespace Model
+{
+    public interface ITurnInfo
+    {
+        long userId { get; }
+
+        int round { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Model
+{
+    public interface IUnitOptions
+    {
+        int? veteranoRemain { get; }
+    }
+}

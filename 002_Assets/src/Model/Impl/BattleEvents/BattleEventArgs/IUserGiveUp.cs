@@ -1,0 +1,7 @@
+namespace Model
+{
+    public interface IUserGiveUp
+    {
+        long userId { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using M3;
+
+namespace Model
+{
+    public interface IUserMatch3PatrialTurn
+    {
+        long userId { get; }
+
+		PointsPath path { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model
+{
+    public enum TimerState
+    {
+        Disabled,
+        Units,
+        Match3
+    }
+}

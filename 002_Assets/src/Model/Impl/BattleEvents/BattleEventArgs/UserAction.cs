@@ -1,0 +1,9 @@
+namespace Model.Impl.BattleEventArgs.UserActivity
+{
+    public enum UserAction
+    {
+        Undefined,
+        UnitView,
+        UnitMove
+    }
+}

@@ -1,0 +1,11 @@
+using NorleTia.JSON;
+
+namespace Networking
+{
+    public interface INetworkLogHintBuilder
+    {
+        string method { get; }
+
+        string BuildHint(JsonObject data);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Model
+{
+    public enum AbilityType
+    {
+        None,
+        AttackMelee,
+        AttackDistance,
+        AttackMass,
+        AttackPunch,
+        Heal,
+        HealMass
+    }
+}

@@ -1,0 +1,11 @@
+namespace Model
+{
+    public enum AttackType
+    {
+        None,
+        Melee,
+        Distance,
+        Mass,
+        Punch
+    }
+}

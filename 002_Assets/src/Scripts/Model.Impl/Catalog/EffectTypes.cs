@@ -1,0 +1,32 @@
+namespace Model
+{
+    public enum EffectTypes
+    {
+        Undefined,
+        None,
+        Reset,
+        Show,
+        Hint,
+        Selection,
+        SelectionBlocked,
+        Engage,
+        Damage,
+        FinalDamage,
+        Heal,
+        Healer,
+        Attacker,
+        AddMana,
+        AmplifyAttack,
+        WeakAttack,
+        Stun,
+        Poison,
+        Hide,
+        Shield,
+        ShieldHoly,
+        Buff,
+        Veteran,
+        VeteranShoulderStrap,
+        Match3Ignore,
+        Match3MoreOthersIgnore
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model
+{
+    public enum HealType
+    {
+        None,
+        Single,
+        Mass
+    }
+}

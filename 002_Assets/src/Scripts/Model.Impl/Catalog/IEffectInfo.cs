@@ -1,0 +1,8 @@
+namespace Model
+{
+    public interface IEffectInfo
+    {
+        EffectTypes type { get; }
+        string title { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model
+{
+    public interface IFaction
+    {
+        int id { get; }
+        string title { get; }
+        string code { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model
+{
+	public interface IUnitMessage
+	{
+	    MessageGroup group { get; }
+		string code { get; }
+		string message { get; }
+	}
+}

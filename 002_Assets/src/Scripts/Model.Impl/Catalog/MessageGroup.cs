@@ -1,0 +1,8 @@
+namespace Model
+{
+    public enum MessageGroup
+    {
+        Undefined,
+        UnitHint
+    }
+}

@@ -1,0 +1,11 @@
+namespace Model
+{
+    public enum UnitBoardPlace
+    {
+        None,
+        Any,
+        Deny,
+        Line1,
+        Line2
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model
+{
+    public enum UnitType
+    {
+        None,
+        Unit,
+        Spell
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model
+{
+    public interface IPVEOpponent
+    {
+        long id { get; }
+        string avatar { get; }
+        bool isDefeated { get; }
+    }
+}

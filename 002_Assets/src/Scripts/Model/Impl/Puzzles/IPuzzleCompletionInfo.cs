@@ -1,0 +1,8 @@
+namespace Model.Puzzles
+{
+    public interface IPuzzleCompletionInfo
+    {
+        int chestId { get; }
+        int progress { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using M3;
+
+namespace Model.Puzzles
+{
+    public interface IPuzzleToSolve
+    {
+        PointsPath hint { get; }
+
+        Colors[,] colors { get; }
+    }
+}

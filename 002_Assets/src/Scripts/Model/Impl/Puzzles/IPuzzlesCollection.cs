@@ -1,0 +1,11 @@
+namespace Model.Puzzles
+{
+    public interface IPuzzlesCollection
+    {
+        bool isReady { get; }
+
+        IPuzzle GetPuzzleById(int id);
+
+        IPuzzle[] GetPuzzles();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Networking
+{
+    public enum EConnectionState
+    {
+        Undefined,
+        Connected,
+        Warning,
+        Error
+    }
+}

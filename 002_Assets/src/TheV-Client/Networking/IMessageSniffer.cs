@@ -1,0 +1,7 @@
+namespace Networking
+{
+    public interface IMessageSniffer
+    {
+        bool OnTransportReceiveMessage(JsonRpcWebSocketTransport transport, string message);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Model.Journey
+{
+    public interface IJourneyAction
+    {
+        JourneyActionType type { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model.Journey
+{
+    public interface IJourneyController
+    {
+        IJourneyStep currentStep { get; }
+
+        void CompleteCurrentStep(int? eventId = null);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model.Journey
+{
+    public enum JourneyActionCompletionType
+    {
+        None,
+        Battle,
+        PlayerInteraction
+    }
+}

@@ -1,0 +1,13 @@
+namespace Model
+{
+    public enum JourneyActionType
+    {
+        Undefined,
+        Dialogue,
+        ChooseFaction,
+        BattleFinish,
+        BattleDialogue,
+        JourneyFinishReward,
+        FinalDialogue
+    }
+}

@@ -1,0 +1,9 @@
+namespace Model.Journey
+{
+    public enum JourneyBattleResult
+    {
+        Undefined,
+        Win,
+        Lose
+    }
+}

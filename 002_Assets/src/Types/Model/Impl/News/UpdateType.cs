@@ -1,0 +1,7 @@
+namespace Model.News
+{
+    public enum UpdateType
+    {
+        Must
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Model.Impl.EventSystemEvents
+{
+    public interface IFinishBattleEvent
+    {
+        void ShowBattleResult(Action onWindowClosed);
+    }
+}
