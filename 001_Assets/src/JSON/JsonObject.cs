@@ -247,5 +247,10 @@ namespace NorleTia.JSON
             var raw = ToString();
             return !formatted ? raw : JsonHelper.FormatJsonString(raw, "\t");
         }
+
+        public string ToReadableString()
+        {
+            return ToString(true);
+        }
     }
 }
