@@ -1,9 +1,10 @@
 // Stand-in for Unity's Application (engine not available here): an Android player whose data folder the run chooses.
-// Its StreamingAssets are the folder "StreamingAssets" in the game root, if there is one.
+// Its StreamingAssets are the game's folder named "StreamingAssets", if there is one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -67,7 +68,7 @@ namespace UnityEngine
 		public static string persistentDataPath { get; private set; } = "";
 		public static string temporaryCachePath { get { return persistentDataPath; } }
 
-		/// <summary>The folder "StreamingAssets" in the game root; empty when there is none.</summary>
+		/// <summary>The game's folder named "StreamingAssets"; empty when there is none.</summary>
 		public static string streamingAssetsPath { get; private set; } = "";
 
 		public static bool runInBackground { get; set; }
@@ -114,8 +115,9 @@ namespace UnityEngine
 		internal static void Reset(string dataFolder, string gameRoot)
 		{
 			persistentDataPath = dataFolder;
-			string streamingAssets = gameRoot == null ? null : Path.Combine(gameRoot, "StreamingAssets");
-			streamingAssetsPath = streamingAssets != null && Directory.Exists(streamingAssets) ? streamingAssets : "";
+			string[] found = gameRoot == null || !Directory.Exists(gameRoot) ? new string[0]
+				: Directory.GetDirectories(gameRoot, "StreamingAssets", SearchOption.AllDirectories);
+			streamingAssetsPath = found.FirstOrDefault(d => !d.Contains("/bin/") && !d.Contains("/obj/")) ?? "";
 			openedUrls.Clear();
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}

@@ -44,6 +44,11 @@ namespace M3.AI
             return source.ToArray();
         }
 
+        public static bool containsAll<T>(this IEnumerable<T> source, IEnumerable<T> other)
+        {
+            return !other.Except(source).Any();
+        }
+
         public static bool noneMatch<T>(this IEnumerable<T> source, Func<T, bool> predicate)
         {
             return !source.Any(predicate);

@@ -24,7 +24,7 @@ namespace M3.AI
             Validate.inclusiveBetween(3,6, size);
 
             var allIndexes = IntStream.range(0, width * height).ToList();
-            var allCombinations = allIndexes.allCombinations(size);
+            var allCombinations = Combinatorics.allCombinations(allIndexes, size);
 
             var withTargetsIndex = allCombinations
                 .filter(targets => isNonReduceable(width,height,targets));
