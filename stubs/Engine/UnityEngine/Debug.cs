@@ -45,7 +45,7 @@ namespace UnityEngine
 
 		static void Emit(LogType type, string condition, string stackTrace)
 		{
-			Console.WriteLine(type == LogType.Log ? condition : "[" + type + "] " + condition);
+			Console.WriteLine(type == LogType.Log ? condition : "[" + type + "] " + condition + (type == LogType.Exception ? "\n" + stackTrace : ""));
 			Application.RaiseLog(condition, stackTrace, type);
 		}
 	}

@@ -1,5 +1,4 @@
 using System;
-using AnimationSystem.AnimatorControlled;
 using NorleTia;
 using UnityEngine;
 using UnityEngine.Serialization;

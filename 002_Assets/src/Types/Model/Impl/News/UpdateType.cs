@@ -2,6 +2,7 @@ namespace Model.News
 {
     public enum UpdateType
     {
-        Must
+        Must,
+        Optional
     }
 }

@@ -7,7 +7,7 @@ namespace UI.Windows.Match3.Wnd.SelectFaction.Test
 {
     public class TestSelectFraction : MonoBehaviour
     {
-        public Components.GameModelProvider modelProvider;
+        public global::Components.GameModelProvider modelProvider;
 
         [InspectorButton]
         public void ShowWindow()
