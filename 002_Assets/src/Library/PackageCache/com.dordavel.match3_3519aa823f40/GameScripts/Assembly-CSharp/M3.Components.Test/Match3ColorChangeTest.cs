@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using NorleTia;
 using M3.Components;
 using UnityEngine;
