@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -65,8 +66,14 @@ namespace Game.Tests
 		[Fact]
 		public void NewUserBootsToTheViewLoaderChoice()
 		{
+			var log = new List<string>();
+			Application.LogCallback record = (message, stack, type) => log.Add(message);
+			Application.logMessageReceived += record;
 			PressStart("127.0.0.1");
 			Assert.True(RunUntil(Main.Game.IsInitialized));
+			// ViewLoader's choice (StartScreen at journey step 0) reaches SetView, which maps no scene to it.
+			Assert.True(RunUntil(() => log.Any(m => m.StartsWith("ArgumentOutOfRangeException") && m.Contains("(Parameter 'view')"))));
+			Application.logMessageReceived -= record;
 			var model = Model();
 			Assert.Equal(12, model.catalog.units.Length);
 			Assert.Equal(2, model.catalog.factions.Length);
