@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator (engine not available here): no controller assets and nothing animates. A parameter
-// comes into being, with its type, at the first Set or ResetTrigger of its name; parameters lists them and GetBool and
-// GetInteger read their values. A trigger stays set until ResetTrigger or Rebind, as no transition consumes it.
+// comes into being, with its type, at the first Set or ResetTrigger of its name; parameters lists them.
+// A trigger stays set until ResetTrigger or Rebind, as no transition consumes it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -48,10 +48,8 @@ namespace UnityEngine
 		public void ResetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, 0); }
 
 		/// <summary>A bool's value, or whether a trigger is set; false, with a warning, for an unknown name.</summary>
-		public bool GetBool(string name) { return Get(name, AnimatorControllerParameterType.Bool) != 0; }
 
 		/// <summary>An integer's value; 0, with a warning, for an unknown name.</summary>
-		public int GetInteger(string name) { return Get(name, AnimatorControllerParameterType.Int); }
 
 		/// <summary>Every parameter back to its default: false, 0, trigger not set.</summary>
 		public void Rebind()

@@ -32,12 +32,6 @@ namespace UnityEngine
 		Shader _shader;
 		int _renderQueue = -1;
 
-		public Material(Shader shader)
-		{
-			if (ReferenceEquals(shader, null)) throw new ArgumentNullException(nameof(shader));
-			_shader = shader;
-		}
-
 		public Texture mainTexture { get; set; }
 
 		public Shader shader { get { return _shader; } set { _shader = value; } }
