@@ -225,12 +225,7 @@ namespace GameServer
 				Log("  journey step " + stepId + " is not the user's current step (" + r.user.journeyStage + "): ignored");
 				return;
 			}
-			var order = Json.Int(step, "order");
-			var next = _data.journey
-				.Where(s => Json.Int(s, "order") > order && !IsBattleDialogue(s))
-				.OrderBy(s => Json.Int(s, "order"))
-				.FirstOrDefault();
-			r.user.journeyStage = next == null ? 0 : Json.Int(next, "id");
+			r.user.journeyStage = JourneyStageAfter(Json.Int(step, "order"));
 			var eventId = Json.Int(r.parameters, "eventId", -1);
 			var e = r.user.events.FirstOrDefault(x => x.id == eventId);
 			if (e != null)
@@ -239,6 +234,16 @@ namespace GameServer
 				r.Reply("client.user.event.deleted", new JsonObject { ["id"] = e.id });
 			}
 			r.Reply("client.user.profile", ProfileJson(r.user));
+		}
+
+		/// <summary>The first stage (not a battle dialogue) whose order is past <paramref name="order"/>; 0 past the last.</summary>
+		int JourneyStageAfter(int order)
+		{
+			var next = _data.journey
+				.Where(s => Json.Int(s, "order") > order && !IsBattleDialogue(s))
+				.OrderBy(s => Json.Int(s, "order"))
+				.FirstOrDefault();
+			return next == null ? 0 : Json.Int(next, "id");
 		}
 
 		static bool IsBattleDialogue(JsonNode step)

@@ -134,7 +134,7 @@ namespace GameServer
 				idArena = Json.Int(d, "idArena", 1),
 				cups = Json.Int(d, "cups"),
 				level = Json.Int(d, "level", 1),
-				journeyStage = Json.Int(d, "journeyStage"),
+				journeyStage = JourneyStageAfter(int.MinValue),
 				isTester = Json.Int(d, "isTester"),
 				isPVPAllowed = Json.Int(d, "isPVPAllowed"),
 			};

@@ -33,6 +33,7 @@ namespace Game.Tests
 		public override void Dispose()
 		{
 			SceneManager.sceneLoaded -= Program.CreateSceneComponents;
+			EngineLoop.Reset(dataFolder, GameRoot); // the scenes' objects go while the model is there, as on a restart
 			typeof(Main.Game).GetMethod("ClearModel", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			_server.Dispose();
 			base.Dispose();
@@ -63,40 +64,67 @@ namespace Game.Tests
 			return UnityEngine.Object.FindObjectOfType<GameModelProvider>().GetModel();
 		}
 
-		[Fact]
-		public void NewUserBootsToTheViewLoaderChoice()
+		static bool ActiveSceneIs(string name)
 		{
-			var log = new List<string>();
-			Application.LogCallback record = (message, stack, type) => log.Add(message);
-			Application.logMessageReceived += record;
-			PressStart("127.0.0.1");
-			Assert.True(RunUntil(Main.Game.IsInitialized));
-			// ViewLoader's choice (StartScreen at journey step 0) reaches SetView, which maps no scene to it.
-			Assert.True(RunUntil(() => log.Any(m => m.StartsWith("ArgumentOutOfRangeException") && m.Contains("(Parameter 'view')"))));
-			Application.logMessageReceived -= record;
-			var model = Model();
-			Assert.Equal(12, model.catalog.units.Length);
-			Assert.Equal(2, model.catalog.factions.Length);
-			Assert.True(model.userInfo.isUserCreated);
-			Assert.NotNull(model.profileController.profile);
-			Assert.Equal(model.userInfo.userId.ToString(), PlayerPrefs.GetString("127.0.0.1.userId"));
-			Assert.Contains("user.create", _server.receivedMethods);
-			Assert.DoesNotContain("session.start", _server.receivedMethods);
-			Assert.Equal("Loading", SceneManager.GetActiveScene().name);
+			return SceneManager.GetActiveScene().name == name;
 		}
 
 		[Fact]
-		public void ReturningUserStartsASession()
+		public void NewUserBootsToTheJourney()
+		{
+			var errors = new List<string>();
+			Application.LogCallback record = (message, stack, type) =>
+			{
+				if (type == LogType.Exception || type == LogType.Error) errors.Add(message);
+			};
+			Application.logMessageReceived += record;
+			PressStart("127.0.0.1");
+			Assert.True(RunUntil(() => ActiveSceneIs("Journey")
+				&& UnityEngine.Object.FindObjectOfType<Tutorial.TutorialExecutionContext>()?.tutorialSystemData != null));
+			RunUntil(() => false, 0.5);
+			Application.logMessageReceived -= record;
+			Assert.Empty(errors);
+			var model = Model();
+			Assert.Equal(12, model.catalog.units.Length);
+			Assert.Equal(1, model.profileController.profile.journeyStepId);
+			Assert.Equal(GameViews.Journey, model.viewController.current);
+			Assert.Equal(model.userInfo.userId.ToString(), PlayerPrefs.GetString("127.0.0.1.userId"));
+			Assert.Contains("user.create", _server.receivedMethods);
+			Assert.DoesNotContain("session.start", _server.receivedMethods);
+		}
+
+		[Fact]
+		public void BackReturnsToTheViewBefore()
 		{
 			PressStart("127.0.0.1");
-			Assert.True(RunUntil(Main.Game.IsInitialized), "first: " + string.Join(",", _server.receivedMethods));
+			Assert.True(RunUntil(() => ActiveSceneIs("Journey")));
+			// The loaded view is not stacked (ViewLoader): the stack holds Loading over the controller's MainMenu.
+			Model().viewController.Back();
+			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")));
+			Model().viewController.Back();
+			RunUntil(() => false, 1);
+			Assert.True(ActiveSceneIs("MainMenu"));
+		}
+
+		[Fact]
+		public void ReturningUserWhoseJourneyIsOverStartsASessionInTheMainMenu()
+		{
+			PressStart("127.0.0.1");
+			Assert.True(RunUntil(() => ActiveSceneIs("Journey")), "first: " + string.Join(",", _server.receivedMethods));
+			var profile = Model().profileController.profile;
+			while (profile.journeyStepId != 0)
+			{
+				int step = profile.journeyStepId;
+				Model().journeyController.CompleteCurrentStep();
+				Assert.True(RunUntil(() => profile.journeyStepId != step));
+			}
 			long userId = Model().userInfo.userId;
 			PlayerPrefs.Save();
 
 			EngineLoop.Reset(dataFolder, GameRoot);
 			StartEngine();
 			PressStart("127.0.0.1");
-			Assert.True(RunUntil(Main.Game.IsInitialized), string.Join(",", _server.receivedMethods));
+			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")), string.Join(",", _server.receivedMethods));
 			Assert.Equal(userId, Model().userInfo.userId);
 			Assert.Single(_server.receivedMethods, m => m == "user.create");
 			Assert.Contains("session.start", _server.receivedMethods);

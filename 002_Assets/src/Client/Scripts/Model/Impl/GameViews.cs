@@ -7,8 +7,6 @@ namespace Model
         Loading,
         Journey,
         MainMenu,
-        Battle,
-        Map,
-        StartScreen
+        Battle
     }
 }

@@ -47,7 +47,7 @@ namespace Components.Loading
 			}
 
 			bool passedChooseDeckTutorial = model.profileController.profile.journeyStepId != 0;
-			return passedChooseDeckTutorial ? GameViews.Map : GameViews.StartScreen;
+			return passedChooseDeckTutorial ? GameViews.Journey : GameViews.MainMenu;
 		}
 
 		private static IEnumerator WaitForInitialization()
