@@ -204,7 +204,7 @@ namespace GameServer
 				return;
 			}
 			var steps = Json.Int(r.parameters, "stepsMade");
-			var stars = Math.Min(3, Json.Ints(puzzle, "progress").Count(most => steps <= most));
+			var stars = steps <= 0 ? 0 : Math.Min(3, Json.Ints(puzzle, "progress").Count(most => steps <= most));
 			int before;
 			r.user.puzzleStars.TryGetValue(id, out before);
 			r.user.puzzleStars[id] = Math.Max(before, stars);

@@ -49,7 +49,7 @@
 //   purchase.confirm             -> client.purchase.confirm {status}; client.user.profile (+ ChestContent event, collection)
 //   notify.user2user             -> client.notify.user2user {idSender, proxyData} to the receiver
 // Accepted without an answer (the game expects none): user.option.set (stored), system.exception.create (logged),
-// user.rate.windowsTrack (logged). Any other method is logged as unknown and not answered.
+// user.rate.windowsTrack (logged), service.match3Solver.result (logged). Any other method is logged as unknown and not answered.
 //
 // HTTP on the same port: POST /funnel/start -> [{"params":{"id":N}}] (N = 1, 2, ...); POST /funnel/step and
 // /funnel/finish -> [{"params":{}}]; GET /bundles/<platform>/manifest_v<version>.json -> {"bundles":[]}.
@@ -83,6 +83,7 @@ namespace GameServer
 		readonly Dictionary<string, Action<Request>> _methods;
 		readonly List<Connection> _connections = new List<Connection>();
 		readonly List<string> _received = new List<string>();
+		readonly List<KeyValuePair<string, JsonObject>> _receivedRequests = new List<KeyValuePair<string, JsonObject>>();
 		CancellationTokenSource _stopping = new CancellationTokenSource();
 		WebApplication _app;
 		long _nextGameStartId;
@@ -135,6 +136,7 @@ namespace GameServer
 				{ "user.bonus.open", ForUser(u => DeleteEvent(u, "Bonus")) },
 				{ "user.rate.complete", ForUser(u => DeleteEvent(u, "RateUs")) },
 				{ "user.rate.windowsTrack", ForUser(u => Log("  rate window: " + u.parameters.ToJsonString())) },
+				{ "service.match3Solver.result", ForUser(u => Log("  solver result: " + u.parameters.ToJsonString())) },
 				{ "user.pve.status", ForUser(u => u.Reply("client.user.pve.status", PveJson(u.user))) },
 				{ "user.pve.changeOpponent", ForUser(PveChangeOpponent) },
 				{ "purchase.configuration", ForUser(u => u.Reply("client.purchase.items", List(_data.purchases))) },
@@ -160,6 +162,29 @@ namespace GameServer
 		public IReadOnlyList<string> receivedMethods
 		{
 			get { lock (_received) return _received.ToArray(); }
+		}
+
+		/// <summary>The params of each <paramref name="method"/> request received so far, in order (for tests).</summary>
+		public IReadOnlyList<JsonObject> Received(string method)
+		{
+			lock (_received) return _receivedRequests.Where(r => r.Key == method).Select(r => r.Value).ToArray();
+		}
+
+		/// <summary>
+		/// Pushes the notification <paramref name="notification"/> to the connection of user <paramref name="userId"/>, as
+		/// the real server does when a game event of its own starts it (for tests: an opponent's move, a solver task).
+		/// </summary>
+		public void Push(long userId, string notification, JsonObject parameters)
+		{
+			var output = new List<KeyValuePair<Connection, string>>();
+			Connection connection;
+			lock (_gate)
+			{
+				connection = ConnectionOf(userId);
+				if (connection == null) throw new InvalidOperationException("User " + userId + " is not connected.");
+				new Request(this, connection, null, null, output).Reply(notification, parameters);
+			}
+			Send(connection, output[0].Value, _stopping.Token).GetAwaiter().GetResult();
 		}
 
 		/// <summary>Starts listening on 127.0.0.1:<paramref name="requestedPort"/> (0: a free port); returns the port.</summary>
@@ -374,8 +399,12 @@ namespace GameServer
 						Log("#" + connection.number + " not a JSON-RPC request: " + Shorten(text));
 						continue;
 					}
-					lock (_received) _received.Add(method);
 					var parameters = request["params"] as JsonObject ?? new JsonObject();
+					lock (_received)
+					{
+						_received.Add(method);
+						_receivedRequests.Add(new KeyValuePair<string, JsonObject>(method, parameters));
+					}
 					if (method != "system.ping") Log("#" + connection.number + " -> " + method + " " + Shorten(parameters.ToJsonString()));
 					Action<Request> handler;
 					if (!_methods.TryGetValue(method, out handler))

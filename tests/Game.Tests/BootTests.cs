@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
-using Components;
-using Components.ChooseServerScene;
 using Model;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,62 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The program's start, as the host joins it, against the game server stand-in on a free loopback port.</summary>
-	public class BootTests : EngineTest
+	public class BootTests : StartedGameTest
 	{
-		readonly GameServer.StandInServer _server = new GameServer.StandInServer();
-
-		public BootTests()
-		{
-			_server.Start(0);
-			StartEngine();
-			SceneManager.sceneLoaded += Program.CreateSceneComponents;
-		}
-
-		void StartEngine()
-		{
-			Program.PointSettingsAt(_server.port);
-			Program.CreatePermanentView();
-		}
-
-		public override void Dispose()
-		{
-			SceneManager.sceneLoaded -= Program.CreateSceneComponents;
-			EngineLoop.Reset(dataFolder, GameRoot); // the scenes' objects go while the model is there, as on a restart
-			typeof(Main.Game).GetMethod("ClearModel", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-			_server.Dispose();
-			base.Dispose();
-		}
-
-		static void PressStart(string host)
-		{
-			var boot = new GameObject("InitModelWithServer").AddComponent<InitModelWithServer>();
-			boot.Host = host;
-			boot.InitModel();
-		}
-
-		/// <summary>Runs frames in real time (the network is real) until the condition holds.</summary>
-		static bool RunUntil(Func<bool> condition, double seconds = 30)
-		{
-			var end = DateTime.UtcNow.AddSeconds(seconds);
-			while (!condition())
-			{
-				if (DateTime.UtcNow > end) return false;
-				Thread.Sleep(5);
-				EngineLoop.Step(0.05f);
-			}
-			return true;
-		}
-
-		static IGameModel Model()
-		{
-			return UnityEngine.Object.FindObjectOfType<GameModelProvider>().GetModel();
-		}
-
-		static bool ActiveSceneIs(string name)
-		{
-			return SceneManager.GetActiveScene().name == name;
-		}
-
 		[Fact]
 		public void NewUserBootsToTheJourney()
 		{
@@ -89,8 +31,8 @@ namespace Game.Tests
 			Assert.Equal(1, model.profileController.profile.journeyStepId);
 			Assert.Equal(GameViews.Journey, model.viewController.current);
 			Assert.Equal(model.userInfo.userId.ToString(), PlayerPrefs.GetString("127.0.0.1.userId"));
-			Assert.Contains("user.create", _server.receivedMethods);
-			Assert.DoesNotContain("session.start", _server.receivedMethods);
+			Assert.Contains("user.create", server.receivedMethods);
+			Assert.DoesNotContain("session.start", server.receivedMethods);
 		}
 
 		[Fact]
@@ -110,7 +52,7 @@ namespace Game.Tests
 		public void ReturningUserWhoseJourneyIsOverStartsASessionInTheMainMenu()
 		{
 			PressStart("127.0.0.1");
-			Assert.True(RunUntil(() => ActiveSceneIs("Journey")), "first: " + string.Join(",", _server.receivedMethods));
+			Assert.True(RunUntil(() => ActiveSceneIs("Journey")), "first: " + string.Join(",", server.receivedMethods));
 			var profile = Model().profileController.profile;
 			while (profile.journeyStepId != 0)
 			{
@@ -124,10 +66,10 @@ namespace Game.Tests
 			EngineLoop.Reset(dataFolder, GameRoot);
 			StartEngine();
 			PressStart("127.0.0.1");
-			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")), string.Join(",", _server.receivedMethods));
+			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")), string.Join(",", server.receivedMethods));
 			Assert.Equal(userId, Model().userInfo.userId);
-			Assert.Single(_server.receivedMethods, m => m == "user.create");
-			Assert.Contains("session.start", _server.receivedMethods);
+			Assert.Single(server.receivedMethods, m => m == "user.create");
+			Assert.Contains("session.start", server.receivedMethods);
 		}
 
 		[Fact]
@@ -135,7 +77,7 @@ namespace Game.Tests
 		{
 			Assert.Throws<ArgumentException>(() => PressStart(""));
 			RunUntil(() => false, 0.5);
-			Assert.Empty(_server.receivedMethods);
+			Assert.Empty(server.receivedMethods);
 		}
 	}
 }

@@ -1,6 +1,12 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
+using Components;
+using Components.ChooseServerScene;
+using Model;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The engine stand-in is one static world: tests run one at a time.
@@ -32,6 +38,71 @@ namespace Game.Tests
 		{
 			EngineLoop.Reset(dataFolder, GameRoot);
 			try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+		}
+	}
+
+	/// <summary>Base of tests that start the program as the host does, against the game server stand-in on a free loopback port.</summary>
+	public abstract class StartedGameTest : EngineTest
+	{
+		protected readonly GameServer.StandInServer server = new GameServer.StandInServer();
+
+		protected StartedGameTest()
+		{
+			server.Start(0);
+			StartEngine();
+			SceneManager.sceneLoaded += Program.CreateSceneComponents;
+		}
+
+		protected void StartEngine()
+		{
+			Program.PointSettingsAt(server.port);
+			Program.CreatePermanentView();
+		}
+
+		public override void Dispose()
+		{
+			SceneManager.sceneLoaded -= Program.CreateSceneComponents;
+			EngineLoop.Reset(dataFolder, GameRoot); // the scenes' objects go while the model is there, as on a restart
+			typeof(Main.Game).GetMethod("ClearModel", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			server.Dispose();
+			base.Dispose();
+		}
+
+		protected static void PressStart(string host)
+		{
+			var boot = new GameObject("InitModelWithServer").AddComponent<InitModelWithServer>();
+			boot.Host = host;
+			boot.InitModel();
+		}
+
+		/// <summary>Runs frames in real time (the network is real) until the condition holds.</summary>
+		protected static bool RunUntil(Func<bool> condition, double seconds = 30)
+		{
+			var end = DateTime.UtcNow.AddSeconds(seconds);
+			while (!condition())
+			{
+				if (DateTime.UtcNow > end) return false;
+				Thread.Sleep(5);
+				EngineLoop.Step(0.05f);
+			}
+			return true;
+		}
+
+		protected static IGameModel Model()
+		{
+			return UnityEngine.Object.FindObjectOfType<GameModelProvider>().GetModel();
+		}
+
+		protected static bool ActiveSceneIs(string name)
+		{
+			return SceneManager.GetActiveScene().name == name;
+		}
+
+		/// <summary>A new user's start: boot, then the view that ViewLoader chooses (the journey).</summary>
+		protected void BootNewUser()
+		{
+			PressStart("127.0.0.1");
+			Assert.True(RunUntil(() => ActiveSceneIs("Journey")), string.Join(",", server.receivedMethods));
 		}
 	}
 }

@@ -174,7 +174,8 @@ namespace UnityEngine
 					return listCopy;
 			}
 			Type type = value.GetType();
-			if (type.IsPrimitive || type.IsEnum || !type.IsDefined(typeof(SerializableAttribute), false) || typeof(Delegate).IsAssignableFrom(type)) return value;
+			// A struct is copied whole (Unity's own, such as Rect, keep their fields private).
+			if (type.IsValueType || !type.IsDefined(typeof(SerializableAttribute), false) || typeof(Delegate).IsAssignableFrom(type)) return value;
 			object copy = Activator.CreateInstance(type, true);
 			CopySerializedFields(value, copy, map);
 			return copy;

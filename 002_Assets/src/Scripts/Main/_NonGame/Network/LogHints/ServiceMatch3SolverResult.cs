@@ -11,7 +11,7 @@ namespace Networking.LogHints
 
         public string BuildHint(JsonObject data)
         {
-            return data.GetString("state");
+            return data.GetString("status");
         }
     }
 }
