@@ -2,7 +2,6 @@ namespace Model
 {
 	public enum GameViews
     {
-        _None,
         Undefined,
         Loading,
         Journey,

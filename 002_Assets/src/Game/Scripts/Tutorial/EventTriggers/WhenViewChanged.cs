@@ -18,7 +18,7 @@ namespace Tutorial.EventTriggers
         public override void StartListenGameEvents()
         {
             this.model.viewController.OnCurrentViewChanged += new ViewControllerSceneChanged(this.OnCurrentViewChanged);
-            if (this._previousView != GameViews._None || this.model.viewController.current != this._newView)
+            if (this._previousView != GameViews.Undefined || this.model.viewController.current != this._newView)
                 return;
             this.FireTrigger();
         }
@@ -50,7 +50,7 @@ namespace Tutorial.EventTriggers
 
         private void OnCurrentViewChanged(GameViews previousView, GameViews newView)
         {
-            if (this._previousView == GameViews._None && this._newView == newView)
+            if (this._previousView == GameViews.Undefined && this._newView == newView)
             {
                 this.FireTrigger();
             }
