@@ -11,7 +11,7 @@ namespace GameServer
 	sealed class DataSet
 	{
 		public JsonNode[] factions, units, arenas, chests, effects, messages, puzzles, journey, purchases;
-		public JsonObject config, news, pve, newUser;
+		public JsonObject config, news, pve, newUser, battle;
 
 		public static DataSet Load(string directory)
 		{
@@ -31,6 +31,7 @@ namespace GameServer
 				news = read("news.json").AsObject(),
 				pve = read("pve.json").AsObject(),
 				newUser = read("new-user.json").AsObject(),
+				battle = read("battle.json").AsObject(),
 			};
 		}
 

@@ -42,14 +42,38 @@
 //                                   client.user.event (ChestContent), client.user.profile, client.user.collection.units
 //   user.chest.content {id}      -> client.user.event.deleted
 //   battle.finish, battle.finishPve, user.arena.change, user.bonus.open {id}, user.rate.complete {eventId}
-//                                -> client.user.event.deleted (when the user has that event)
+//                                -> client.user.event.deleted (when the user has that event); battle.finish(Pve) also
+//                                   closes the user's battle
+// The battle (Battle.cs; one per user, against the bot of data/battle.json). Every battle.action.* names the battle by
+// battleId: one the server did not start for this user (or one in another phase) is logged and not answered.
+//   battle.start.pvp.request, battle.start.pve.start {opponentId}
+//                                -> client.battle.battleActiveInfo {idArena, idGame} (a new battle)
+//   battle.action.start          -> client.battle.battleState; the current phase: client.battle.timers, client.battle.doAction
+//   battle.action.unitChoose     -> client.battle.userUnitBoardAdd; the next phase (timers, doAction unitMove when the
+//                                   player has units on the board, else match3)
+//   battle.action.spellChoose    -> client.battle.userSpellApply; the next phase
+//   battle.action.spellHeroChoose -> client.battle.userSpellHeroApply; the next phase
+//   battle.action.unitMove       -> client.battle.userUnitBoardMove per unit; timers, doAction match3
+//   battle.action.skipAction     -> the next phase (after match3: the end of the turn, as after battle.action.match3)
+//   battle.action.match3 (after match3Partial's)
+//                                -> client.battle.userMatch3Turn, battleActions, turnFinish; the bot's turn: turnStart,
+//                                   opponentState unitChoose, timers, userUnitBoardAdd, opponentState match3, timers,
+//                                   client.service.match3Solver.task
+//   service.match3Solver.result (the battle's task)
+//                                -> client.battle.userMatch3Turn (the bot's), battleActions, turnFinish; turnStart,
+//                                   battleState, timers, doAction unitChoose (the player's next round)
+//   battle.action.giveup         -> client.battle.userGiveup, client.user.event (FinishBattle/FinishBattlePve),
+//                                   client.battle.battleFinish
 //   user.pve.status              -> client.user.pve.status
 //   user.pve.changeOpponent {id} -> client.user.pve.status (+ client.user.profile when the change was paid)
 //   purchase.configuration       -> client.purchase.items {list}
 //   purchase.confirm             -> client.purchase.confirm {status}; client.user.profile (+ ChestContent event, collection)
 //   notify.user2user             -> client.notify.user2user {idSender, proxyData} to the receiver
 // Accepted without an answer (the game expects none): user.option.set (stored), system.exception.create (logged),
-// user.rate.windowsTrack (logged), service.match3Solver.result (logged). Any other method is logged as unknown and not answered.
+// user.rate.windowsTrack (logged), service.match3Solver.result for no battle's task (logged), battle.start.pvp.cancel
+// (the battle goes; the client fires its own RequestCancelled), battle.action.beginMatch3 (a new move), match3Partial
+// (kept for the move's final packet), iAmHere, beginTurn, userActivity. Any other method is logged as unknown and not
+// answered.
 //
 // HTTP on the same port: POST /funnel/start -> [{"params":{"id":N}}] (N = 1, 2, ...); POST /funnel/step and
 // /funnel/finish -> [{"params":{}}]; GET /bundles/<platform>/manifest_v<version>.json -> {"bundles":[]}.
@@ -130,13 +154,29 @@ namespace GameServer
 				{ "user.chest.speedUp", ForUser(ChestSpeedUp) },
 				{ "user.chest.open", ForUser(ChestOpen) },
 				{ "user.chest.content", ForUser(u => DeleteEvent(u, "ChestContent")) },
-				{ "battle.finish", ForUser(u => DeleteEvent(u, "FinishBattle")) },
-				{ "battle.finishPve", ForUser(u => DeleteEvent(u, "FinishBattlePve")) },
+				{ "battle.finish", ForUser(u => BattleFinished(u, "FinishBattle")) },
+				{ "battle.finishPve", ForUser(u => BattleFinished(u, "FinishBattlePve")) },
+				{ "battle.start.pvp.request", ForUser(u => BattleStart(u, 0)) },
+				{ "battle.start.pve.start", ForUser(u => BattleStart(u, Json.Long(u.parameters, "opponentId", u.user.pveOpponent))) },
+				{ "battle.start.pvp.cancel", ForUser(BattleCancel) },
+				{ "battle.action.start", ForBattle(BattleState) },
+				{ "battle.action.unitChoose", ForBattle(UnitChoose, "unitChoose") },
+				{ "battle.action.spellChoose", ForBattle(SpellChoose, "unitChoose") },
+				{ "battle.action.spellHeroChoose", ForBattle(SpellHeroChoose, "unitChoose") },
+				{ "battle.action.unitMove", ForBattle(UnitMove, "unitMove") },
+				{ "battle.action.skipAction", ForBattle(SkipAction, "unitChoose", "unitMove", "match3") },
+				{ "battle.action.beginMatch3", ForBattle((u, b) => b.moveParts.Clear(), "match3") },
+				{ "battle.action.match3Partial", ForBattle((u, b) => b.moveParts.Add(u.parameters), "match3") },
+				{ "battle.action.match3", ForBattle(Match3, "match3") },
+				{ "battle.action.giveup", ForBattle(GiveUp, "unitChoose", "unitMove", "match3", "bot") },
+				{ "battle.action.iAmHere", ForBattle((u, b) => { }) },
+				{ "battle.action.beginTurn", ForBattle((u, b) => { }) },
+				{ "battle.action.userActivity", ForBattle((u, b) => { }) },
 				{ "user.arena.change", ForUser(u => DeleteEvent(u, "NewArena")) },
 				{ "user.bonus.open", ForUser(u => DeleteEvent(u, "Bonus")) },
 				{ "user.rate.complete", ForUser(u => DeleteEvent(u, "RateUs")) },
 				{ "user.rate.windowsTrack", ForUser(u => Log("  rate window: " + u.parameters.ToJsonString())) },
-				{ "service.match3Solver.result", ForUser(u => Log("  solver result: " + u.parameters.ToJsonString())) },
+				{ "service.match3Solver.result", ForUser(SolverResult) },
 				{ "user.pve.status", ForUser(u => u.Reply("client.user.pve.status", PveJson(u.user))) },
 				{ "user.pve.changeOpponent", ForUser(PveChangeOpponent) },
 				{ "purchase.configuration", ForUser(u => u.Reply("client.purchase.items", List(_data.purchases))) },

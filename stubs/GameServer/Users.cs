@@ -215,9 +215,34 @@ namespace GameServer
 			};
 		}
 
-		static JsonObject DecksJson(User u)
+		JsonObject DecksJson(User u)
 		{
-			return new JsonObject { ["list"] = new JsonArray(u.decks.Select(x => (JsonNode)x.ToJson()).ToArray()) };
+			return new JsonObject
+			{
+				["list"] = new JsonArray(u.decks.Select(x =>
+				{
+					var deck = x.ToJson();
+					deck["isCorrect"] = IsDeckComplete(u, x);
+					return (JsonNode)deck;
+				}).ToArray()),
+			};
+		}
+
+		/// <summary>
+		/// A deck is complete as the client's deck editor builds one (EditDeckState, UserDeckInfo): exactly config
+		/// deck.units.total cards, all of the deck's faction, no card more times than its rarity allows (deck.units) or
+		/// than the user owns it.
+		/// </summary>
+		bool IsDeckComplete(User u, Deck deck)
+		{
+			return deck.units.Length == Json.Int(_data.config["deck"]?["units"], "total")
+				&& deck.units.GroupBy(id => id).All(g =>
+				{
+					var unit = _data.Unit(g.Key);
+					Card card;
+					return unit != null && Json.Int(unit, "idFaction") == deck.factionId && g.Count() <= _data.MaxInDeck(Json.Int(unit, "rarity"))
+						&& u.collection.TryGetValue(g.Key, out card) && g.Count() <= card.quantity;
+				});
 		}
 
 		static JsonObject EventsJson(User u)

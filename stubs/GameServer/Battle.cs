@@ -1,0 +1,498 @@
+// Stand-in for the game's server (not available here): the battle, one per user, in memory, against a bot
+// (data/battle.json). It speaks the protocol of the client's BattleRequest, BattleContext and BattleEvents: the battle
+// state, the phases of the player's turn (unitChoose, unitMove when the player has units on the board, match3) and the
+// bot's turn, whose match-3 move the player's own client finds (client.service.match3Solver.task). Match-3 moves are
+// replayed with the game's own rules (M3.Game); the actions after a move come from battle.json's scripted list. No other
+// rule is played: no mana spent, no damage to units, no battle end but the give-up.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using M3;
+
+namespace GameServer
+{
+	/// <summary>A card of a battle: in a player's deck (the hand is its first cards), or on the board at x, y.</summary>
+	sealed class BattleCard
+	{
+		public int id, x, y;
+		public JsonObject unit;
+	}
+
+	sealed class BattleSide
+	{
+		public long id, cups;
+		public string name;
+		public int heroId, heroHealth, idFaction;
+		public readonly List<BattleCard> deck = new List<BattleCard>();
+		public readonly List<BattleCard> board = new List<BattleCard>();
+	}
+
+	sealed class Battle
+	{
+		public string id;
+		public long number, pveOpponent; // pveOpponent 0: PvP
+		public int arenaId, round = 1, seed;
+		public readonly DateTime started = DateTime.UtcNow;
+		public BattleSide user, bot;
+		public string phase = "unitChoose"; // the player's unitChoose, unitMove or match3; "bot" (the bot's turn); "over"
+		public Field field;
+		public Colors[] colors;
+		public string solverToken;
+		public readonly List<JsonObject> moveParts = new List<JsonObject>(); // match3Partial packets of the move so far
+	}
+
+	public sealed partial class StandInServer
+	{
+		readonly Dictionary<long, Battle> _battles = new Dictionary<long, Battle>();
+		long _nextBattle;
+
+		// ---- Start, cancel, state, end ----
+
+		void BattleStart(Request r, long pveOpponent)
+		{
+			var deck = r.user.decks.FirstOrDefault(d => d.id == r.user.currentDeckId);
+			if (deck == null)
+			{
+				Log("  the user has no current deck: not answered");
+				return;
+			}
+			var b = new Battle { number = ++_nextBattle, arenaId = r.user.idArena, pveOpponent = pveOpponent };
+			b.id = "battle-" + b.number;
+			var nextId = 100;
+			var bot = _data.battle["bot"];
+			b.user = Side(r.user.id, r.user.name, r.user.cups, 1, deck.factionId, deck.units, ref nextId);
+			b.bot = Side(Json.Long(bot, "id"), Json.Str(bot, "name"), Json.Long(bot, "cups"), 2, Json.Int(bot, "idFaction"), Json.Ints(bot, "units"), ref nextId);
+			var arena = _data.arenas.FirstOrDefault(a => Json.Int(a, "id") == b.arenaId) ?? _data.arenas[0];
+			b.colors = Json.Ints(arena, "fieldColors").Select(c => (Colors)c).ToArray();
+			// A field with no match, filled from the generator that the client goes on with (seed: its state after the fill).
+			var generator = new ColorGenerator(r.user.random.Next(), b.colors);
+			do
+			{
+				b.field = new Field(Json.Int(arena, "fieldWidth"), Json.Int(arena, "fieldHeight"));
+				b.field.Fill(generator);
+			} while (MatchFinder.FindMatches(b.field, 3) != null);
+			b.seed = generator.GetCurrentState();
+			_battles[r.user.id] = b;
+			r.Reply("client.battle.battleActiveInfo", new JsonObject { ["idArena"] = b.arenaId, ["idGame"] = b.id });
+		}
+
+		BattleSide Side(long id, string name, long cups, int heroId, int idFaction, int[] units, ref int nextId)
+		{
+			var side = new BattleSide { id = id, name = name, cups = cups, heroId = heroId, idFaction = idFaction, heroHealth = Json.Int(_data.battle["hero"], "health") };
+			foreach (var unit in units.Select(_data.Unit).Where(u => u != null))
+				side.deck.Add(new BattleCard { id = nextId++, unit = unit });
+			return side;
+		}
+
+		/// <summary>The client fires its own RequestCancelled (BattleRequest.CancelRequest) and waits for no answer.</summary>
+		void BattleCancel(Request r)
+		{
+			if (_battles.Remove(r.user.id)) Log("  battle cancelled");
+		}
+
+		void BattleState(Request r, Battle b)
+		{
+			r.Reply("client.battle.battleState", StateJson(b));
+			if (b.phase == "bot") r.Reply("client.battle.timers", TimersJson(b, b.bot, "match3"));
+			else if (b.phase != "over") PlayerPhase(r, b, b.phase);
+		}
+
+		void GiveUp(Request r, Battle b)
+		{
+			b.phase = "over";
+			r.Reply("client.battle.userGiveup", new JsonObject { ["idUser"] = b.user.id });
+			// The result window reads this event when battleFinish plays (BattleModelEventsHandler.ProcessBattleFinish).
+			var e = AddEvent(r.user, b.pveOpponent != 0 ? "FinishBattlePve" : "FinishBattle");
+			e.parameters["resultBattle"] = "lose";
+			if (b.pveOpponent != 0)
+			{
+				e.parameters["currentOpponent"] = b.pveOpponent;
+				e.parameters["opponents"] = PveJson(r.user)["opponents"].DeepClone();
+				e.parameters["chestId"] = 0;
+			}
+			else
+			{
+				var cups = Json.Int(_data.arenas.FirstOrDefault(a => Json.Int(a, "id") == b.arenaId), "cups");
+				var next = _data.arenas.Where(a => Json.Int(a, "cups") > cups).OrderBy(a => Json.Int(a, "cups")).FirstOrDefault();
+				e.parameters["cups"] = r.user.cups;
+				e.parameters["cupsEarned"] = 0;
+				e.parameters["currentArena"] = b.arenaId;
+				e.parameters["nextArena"] = Json.Int(next, "id");
+				e.parameters["slot"] = 0;
+			}
+			r.Reply("client.user.event", e.ToJson());
+			r.Reply("client.battle.battleFinish", new JsonObject
+			{
+				["idWinner"] = b.bot.id, ["idPlayerGiveup"] = b.user.id, ["duration"] = (long)(DateTime.UtcNow - b.started).TotalSeconds,
+			});
+		}
+
+		/// <summary>battle.finish, battle.finishPve: the result window closed; its event goes, and so does the battle.</summary>
+		void BattleFinished(Request r, string eventType)
+		{
+			DeleteEvent(r, eventType);
+			if (_battles.Remove(r.user.id)) Log("  battle closed");
+		}
+
+		// ---- The player's turn ----
+
+		void PlayerPhase(Request r, Battle b, string phase)
+		{
+			b.phase = phase;
+			r.Reply("client.battle.timers", TimersJson(b, b.user, phase == "match3" ? "match3" : "units"));
+			JsonNode args = new JsonObject();
+			if (phase == "unitChoose")
+				args = new JsonObject { ["units"] = new JsonArray(Hand(b.user).Select(c => (JsonNode)ChoiceJson(b, c)).ToArray()), ["spell"] = new JsonArray() };
+			else if (phase == "unitMove")
+				args = new JsonArray(b.user.board.Select(c => (JsonNode)new JsonObject { ["idUnit"] = c.id, ["cells"] = CellsJson(MoveCells(b.user, c)) }).ToArray());
+			r.Reply("client.battle.doAction", new JsonObject { ["action"] = phase, ["params"] = args });
+		}
+
+		void UnitChoose(Request r, Battle b)
+		{
+			var card = Hand(b.user).FirstOrDefault(c => c.id == Json.Int(r.parameters, "idUnit"));
+			var cell = new Point(Json.Int(r.parameters, "indX"), Json.Int(r.parameters, "indY"));
+			if (card == null || !FreeCells(b.user, Json.Str(card.unit, "boardAdd")).Contains(cell))
+			{
+				Log("  no such card in the hand, or it may not stand at " + cell + ": not answered");
+				return;
+			}
+			Place(r, b.user, card, cell);
+			AfterChoice(r, b);
+		}
+
+		/// <summary>The client sends the hand card's id under the key idUnitDictionary (BattleContext.SpellChoose).</summary>
+		void SpellChoose(Request r, Battle b)
+		{
+			var hand = Hand(b.user);
+			var index = hand.FindIndex(c => c.id == Json.Int(r.parameters, "idUnitDictionary") && Json.Str(c.unit, "type") == "Spell");
+			if (index < 0)
+			{
+				Log("  no such spell in the hand: not answered");
+				return;
+			}
+			b.user.deck.Remove(hand[index]);
+			r.Reply("client.battle.userSpellApply", new JsonObject
+			{
+				["idUser"] = b.user.id, ["idUnitDictionary"] = Json.Int(hand[index].unit, "id"), ["index"] = index, ["idUnit"] = hand[index].id,
+			});
+			AfterChoice(r, b);
+		}
+
+		void SpellHeroChoose(Request r, Battle b)
+		{
+			r.Reply("client.battle.userSpellHeroApply", new JsonObject { ["idUser"] = b.user.id, ["idUnitDictionary"] = HeroSpell(b.user) });
+			AfterChoice(r, b);
+		}
+
+		void AfterChoice(Request r, Battle b)
+		{
+			PlayerPhase(r, b, b.user.board.Count > 0 ? "unitMove" : "match3");
+		}
+
+		void UnitMove(Request r, Battle b)
+		{
+			foreach (var location in Items(r.parameters, "boardLocations"))
+			{
+				var card = b.user.board.FirstOrDefault(c => c.id == Json.Int(location, "idUnit"));
+				var cell = new Point(Json.Int(location, "locationX"), Json.Int(location, "locationY"));
+				if (card == null || !MoveCells(b.user, card).Contains(cell))
+				{
+					Log("  unit " + Json.Int(location, "idUnit") + " may not move to " + cell + ": stays");
+					continue;
+				}
+				card.x = cell.x;
+				card.y = cell.y;
+				r.Reply("client.battle.userUnitBoardMove", new JsonObject { ["idUnit"] = card.id, ["x"] = cell.x, ["y"] = cell.y, ["idUser"] = b.user.id });
+			}
+			PlayerPhase(r, b, "match3");
+		}
+
+		void SkipAction(Request r, Battle b)
+		{
+			if (b.phase == "unitChoose") AfterChoice(r, b);
+			else if (b.phase == "unitMove") PlayerPhase(r, b, "match3");
+			else EndPlayerTurn(r, b);
+		}
+
+		/// <summary>The final packet of a move: the move is the first packet's cell and the packets' paths joined in order.</summary>
+		void Match3(Request r, Battle b)
+		{
+			b.moveParts.Add(r.parameters);
+			var parts = b.moveParts.OrderBy(p => Json.Int(p, "order")).ToList();
+			b.moveParts.Clear();
+			var start = new Point(Json.Int(parts[0], "indX"), Json.Int(parts[0], "indY"));
+			r.Reply("client.battle.userMatch3Turn", PlayMove(b, b.user, start, string.Concat(parts.Select(p => Json.Str(p, "locationsString")))));
+			EndPlayerTurn(r, b);
+		}
+
+		void EndPlayerTurn(Request r, Battle b)
+		{
+			r.Reply("client.battle.battleActions", ActionsJson(b.user, b.bot));
+			r.Reply("client.battle.turnFinish", TurnJson(b.user, b.round));
+			// The bot's turn: it places its first card that has a free cell; its match-3 move is asked of the player's own
+			// client (the game's solver service) and played when the answer comes (SolverResult).
+			b.phase = "bot";
+			r.Reply("client.battle.turnStart", TurnJson(b.bot, b.round));
+			var hand = Hand(b.bot).Select(c => (JsonNode)new JsonObject { ["count"] = 1, ["isViewed"] = false }).ToArray();
+			r.Reply("client.battle.opponentState", new JsonObject
+			{
+				["state"] = "unitChoose", ["params"] = new JsonObject { ["deckSize"] = b.bot.deck.Count, ["units"] = new JsonArray(hand) },
+			});
+			r.Reply("client.battle.timers", TimersJson(b, b.bot, "units"));
+			var card = Hand(b.bot).FirstOrDefault(c => FreeCells(b.bot, Json.Str(c.unit, "boardAdd")).Count > 0);
+			if (card != null) Place(r, b.bot, card, FreeCells(b.bot, Json.Str(card.unit, "boardAdd"))[0]);
+			r.Reply("client.battle.opponentState", new JsonObject { ["state"] = "match3", ["params"] = new JsonObject() });
+			r.Reply("client.battle.timers", TimersJson(b, b.bot, "match3"));
+			// Goals: the colour demands of the bot's units on the board, else three of the first colour.
+			var goals = b.bot.board.Select(c => c.unit["colors"]?.DeepClone()).Where(g => g != null).ToList();
+			if (goals.Count == 0) goals.Add(new JsonArray(new JsonObject { ["color"] = (int)b.colors[0], ["count"] = 3 }));
+			b.solverToken = b.id + "-" + b.round;
+			r.Reply("client.service.match3Solver.task", new JsonObject
+			{
+				["idGame"] = b.id, ["token"] = b.solverToken, ["board"] = BoardJson(b, null), ["goals"] = new JsonArray(goals.ToArray()),
+			});
+		}
+
+		// ---- The bot's turn ----
+
+		/// <summary>service.match3Solver.result: the bot's move when it answers the battle's task (else only logged).</summary>
+		void SolverResult(Request r)
+		{
+			Battle b;
+			if (!_battles.TryGetValue(r.user.id, out b) || b.phase != "bot" || b.solverToken != Json.Str(r.parameters, "token"))
+			{
+				Log("  solver result: " + r.parameters.ToJsonString());
+				return;
+			}
+			var start = new Point(Json.Int(r.parameters, "x"), Json.Int(r.parameters, "y"));
+			var path = Json.Str(r.parameters, "rudlString");
+			if (Json.Str(r.parameters, "status") != "ok" && !FirstMatchingSwap(b, out start, out path))
+				Log("  no move for the bot: it skips");
+			else
+				r.Reply("client.battle.userMatch3Turn", PlayMove(b, b.bot, start, path));
+			r.Reply("client.battle.battleActions", ActionsJson(b.bot, b.user));
+			r.Reply("client.battle.turnFinish", TurnJson(b.bot, b.round));
+			b.round++;
+			r.Reply("client.battle.turnStart", TurnJson(b.user, b.round));
+			b.phase = "unitChoose";
+			r.Reply("client.battle.battleState", StateJson(b));
+			PlayerPhase(r, b, b.phase);
+		}
+
+		static bool FirstMatchingSwap(Battle b, out Point start, out string path)
+		{
+			foreach (var p in b.field.validPoints)
+				foreach (var step in new[] { Direction.Rigth, Direction.Down })
+				{
+					start = p;
+					path = step == Direction.Rigth ? "R" : "D";
+					if (b.field.isPointValid(PointsPath.MakeStep(p, step))
+						&& new M3.Game(b.field, new ColorGenerator(b.seed, b.colors)).MoveAndCollapse(new Move(p, path)) != null)
+						return true;
+				}
+			start = default(Point);
+			path = null;
+			return false;
+		}
+
+		// ---- Shared ----
+
+		/// <summary>Plays a move on the battle's field with the game's rules; the userMatch3Turn that reports it.</summary>
+		static JsonObject PlayMove(Battle b, BattleSide side, Point start, string path)
+		{
+			var seedBefore = b.seed;
+			var game = new M3.Game(b.field, new ColorGenerator(b.seed, b.colors));
+			game.MoveAndCollapse(new Move(start, path));
+			b.field = game.field;
+			b.seed = game.colorGenerator.GetCurrentState();
+			return new JsonObject
+			{
+				["idUser"] = side.id, ["startX"] = start.x, ["startY"] = start.y, ["path"] = path, ["isBot"] = side == b.bot,
+				["field"] = BoardJson(b, seedBefore),
+			};
+		}
+
+		/// <summary>What each unit on the mover's board does after the move: battle.json's actions, against the other hero.</summary>
+		JsonObject ActionsJson(BattleSide side, BattleSide target)
+		{
+			var actions = new JsonArray();
+			var batch = 0;
+			foreach (var card in side.board.OrderBy(c => c.y).ThenBy(c => c.x))
+			{
+				foreach (var script in Items(_data.battle, "actions"))
+				{
+					var value = Json.Int(card.unit, "attack");
+					target.heroHealth = Math.Max(0, target.heroHealth - value);
+					actions.Add(new JsonObject
+					{
+						["idUnit"] = card.id, ["batch"] = batch, ["act"] = Json.Str(script, "act"), ["idHero"] = target.heroId,
+						["idTarget"] = target.heroId, ["value"] = value, ["health"] = target.heroHealth,
+					});
+				}
+				batch++;
+			}
+			return new JsonObject { ["idUser"] = side.id, ["actions"] = actions };
+		}
+
+		List<BattleCard> Hand(BattleSide side)
+		{
+			return side.deck.Take(Json.Int(_data.battle, "handSize", 3)).ToList();
+		}
+
+		static void Place(Request r, BattleSide side, BattleCard card, Point cell)
+		{
+			side.deck.Remove(card);
+			card.x = cell.x;
+			card.y = cell.y;
+			side.board.Add(card);
+			r.Reply("client.battle.userUnitBoardAdd", new JsonObject { ["idUser"] = side.id, ["x"] = cell.x, ["y"] = cell.y, ["unit"] = UnitJson(card) });
+		}
+
+		/// <summary>
+		/// The free cells of a side's board (3 x 2, the client's BoardInfo: x 0..2, y 0 the front line) in the rows that
+		/// <paramref name="rows"/> (a UnitBoardPlace name) allows: Line1 the front, Line2 the back, Any both.
+		/// </summary>
+		static List<Point> FreeCells(BattleSide side, string rows)
+		{
+			var cells = new List<Point>();
+			for (var y = 0; y < 2; y++)
+				for (var x = 0; x < 3; x++)
+					if ((rows == "Any" || rows == "Line" + (y + 1)) && !side.board.Any(c => c.x == x && c.y == y))
+						cells.Add(new Point(x, y));
+			return cells;
+		}
+
+		/// <summary>Where a unit on the board may move: a free cell of its row, or of any row when it flies.</summary>
+		static List<Point> MoveCells(BattleSide side, BattleCard card)
+		{
+			return FreeCells(side, Json.Str(card.unit, "boardMove") == "Fly" ? "Any" : "Line" + (card.y + 1));
+		}
+
+		int HeroSpell(BattleSide side)
+		{
+			return Json.Int(Items(_data.battle["hero"], "spells").FirstOrDefault(s => Json.Int(s, "idFaction") == side.idFaction), "spell");
+		}
+
+		// ---- What the client reads ----
+
+		JsonObject StateJson(Battle b)
+		{
+			return new JsonObject
+			{
+				["id"] = b.id, ["idExternal"] = b.number, ["round"] = b.round, ["idPlayerCurrent"] = b.phase == "bot" ? b.bot.id : b.user.id,
+				["gameType"] = b.pveOpponent != 0 ? "pve" : "pvp", ["boardMatch3"] = BoardJson(b, null),
+				["players"] = new JsonArray(PlayerJson(b.user), PlayerJson(b.bot)),
+				["boardUnits"] = new JsonArray(BoardUnitsJson(b.user), BoardUnitsJson(b.bot)),
+			};
+		}
+
+		JsonObject PlayerJson(BattleSide side)
+		{
+			var hero = _data.battle["hero"];
+			return new JsonObject
+			{
+				["id"] = side.id, ["name"] = side.name, ["cups"] = side.cups, ["mana"] = Json.Int(hero, "mana"), ["unitsCount"] = side.deck.Count,
+				["hero"] = new JsonObject
+				{
+					["id"] = side.heroId, ["health"] = side.heroHealth, ["idFaction"] = side.idFaction, ["fatigueNext"] = 0,
+					["effects"] = new JsonArray(), ["spellPrice"] = Json.Int(hero, "spellPrice"), ["spellProgress"] = 0,
+					["spell"] = new JsonObject { ["idDictionary"] = HeroSpell(side) },
+				},
+			};
+		}
+
+		static JsonObject BoardUnitsJson(BattleSide side)
+		{
+			var cells = new JsonArray();
+			for (var y = 0; y < 2; y++)
+				for (var x = 0; x < 3; x++)
+				{
+					var cell = new JsonObject { ["x"] = x, ["y"] = y };
+					var card = side.board.FirstOrDefault(c => c.x == x && c.y == y);
+					if (card != null) cell["unit"] = UnitJson(card);
+					cells.Add(cell);
+				}
+			return new JsonObject { ["idUser"] = side.id, ["cells"] = cells };
+		}
+
+		static JsonObject UnitJson(BattleCard card)
+		{
+			var unit = new JsonObject { ["id"] = card.id, ["idDictionary"] = Json.Int(card.unit, "id"), ["effects"] = new JsonArray(), ["options"] = new JsonObject() };
+			foreach (var key in new[] { "type", "health", "healthMaxDelta", "attack", "attackType", "heal", "healType", "attackBase", "healBase" })
+				unit[key] = card.unit[key]?.DeepClone();
+			return unit;
+		}
+
+		/// <summary>A hand card as unitChoose offers it: may it be played (a spell always; a unit where it has a free cell).</summary>
+		static JsonObject ChoiceJson(Battle b, BattleCard card)
+		{
+			var choice = UnitJson(card);
+			var isSpell = Json.Str(card.unit, "type") == "Spell";
+			var cells = isSpell ? new List<Point>() : FreeCells(b.user, Json.Str(card.unit, "boardAdd"));
+			choice["canBeApplied"] = isSpell || cells.Count > 0 ? "yes" : "cantPlace";
+			choice["cells"] = CellsJson(cells);
+			if (isSpell)
+			{
+				choice["confirmType"] = "none";
+				choice["targetHero"] = b.bot.heroId;
+			}
+			return choice;
+		}
+
+		static JsonArray CellsJson(IEnumerable<Point> cells)
+		{
+			return new JsonArray(cells.Select(p => (JsonNode)new JsonArray(p.x, p.y)).ToArray());
+		}
+
+		/// <summary>The match-3 board: the field as columns of M3.Colors values, and the generator's state (seed).</summary>
+		static JsonObject BoardJson(Battle b, int? seedBefore)
+		{
+			var columns = new JsonArray();
+			for (var x = 0; x < b.field.width; x++)
+				columns.Add(new JsonArray(Enumerable.Range(0, b.field.height).Select(y => (JsonNode)(int)b.field[x, y]).ToArray()));
+			var board = new JsonObject
+			{
+				["width"] = b.field.width, ["height"] = b.field.height, ["seed"] = b.seed, ["field"] = columns,
+				["colors"] = new JsonArray(b.colors.Select(c => (JsonNode)(int)c).ToArray()),
+			};
+			if (seedBefore != null) board["seedBefore"] = seedBefore.Value;
+			return board;
+		}
+
+		/// <summary>The running side's timer (state: a TimerState name) with its full time; the other side's is disabled.</summary>
+		JsonObject TimersJson(Battle b, BattleSide running, string state)
+		{
+			var seconds = Json.Int(_data.battle["timers"], state);
+			Func<BattleSide, JsonNode> timer = side => new JsonObject
+			{
+				["idUser"] = side.id, ["state"] = side == running ? state : "disabled", ["remain"] = side == running ? seconds : 0,
+				["total"] = side == running ? seconds : 0, ["isSpeedUp"] = false,
+			};
+			return new JsonObject { ["timers"] = new JsonArray(timer(b.user), timer(b.bot)) };
+		}
+
+		static JsonObject TurnJson(BattleSide side, int round)
+		{
+			return new JsonObject { ["idUser"] = side.id, ["round"] = round };
+		}
+
+		/// <summary>A handler for a battle.action.* method: the user's battle that the request's battleId names, in one of
+		/// <paramref name="phases"/> (any when none); any other battleId or phase is logged and not answered.</summary>
+		Action<Request> ForBattle(Action<Request, Battle> handler, params string[] phases)
+		{
+			return ForUser(r =>
+			{
+				Battle b;
+				var id = Json.Str(r.parameters, "battleId");
+				if (!_battles.TryGetValue(r.user.id, out b) || b.id != id)
+					Log("  " + r.method + ": the user has no battle " + id + ", not answered");
+				else if (phases.Length > 0 && !phases.Contains(b.phase))
+					Log("  " + r.method + " in the phase " + b.phase + ": not answered");
+				else
+					handler(r, b);
+			});
+		}
+	}
+}
