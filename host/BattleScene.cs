@@ -99,7 +99,7 @@ public static partial class Program
 		SetField(small, "_unitCardSelectorController", selector);
 		small.spellSelector = CreateSpellSelector(root, small);
 		var state = Add<BattleSceneStateController>(root, "BattleSceneState");
-		state.GameStatesAnimator = state.gameObject.AddComponent<Animator>();
+		state.GameStatesAnimator = Animated(state.gameObject, ("Stage", "OnAnimationComplete"));
 		SetField(state, "_unitCardSelectorController", selector);
 		view.battleSceneState = state;
 
@@ -109,7 +109,7 @@ public static partial class Program
 		SetField(abilityApplication, "_card", spellCard);
 		view.abilityApplicationComponent = abilityApplication;
 		var opponentCard = Add<OpponentApplicationCard>(root, "OpponentApplicationCard");
-		SetField(opponentCard, "_animator", opponentCard.gameObject.AddComponent<Animator>());
+		SetField(opponentCard, "_animator", Animated(opponentCard.gameObject, ("flip", "AnimationCompleteHandler")));
 		SetField(opponentCard, "_cardBackPrefab", cardBack);
 		SetField(opponentCard, "_cardBackParent", Child(opponentCard.gameObject, "Back").transform);
 		SetField(opponentCard, "_cardVisualPrefab", handCard);
@@ -380,11 +380,30 @@ public static partial class Program
 		return window;
 	}
 
+	/// <summary>
+	/// An Animator with a blank controller whose clips, one a parameter, only send the animation event that the art's
+	/// clip sends at its end.
+	/// </summary>
+	static Animator Animated(GameObject o, params (string parameter, string animationEvent)[] clips)
+	{
+		var animator = o.AddComponent<Animator>();
+		animator.runtimeAnimatorController = new RuntimeAnimatorController
+		{
+			animationClips = clips.Select(c => new AnimationClip
+			{
+				name = c.parameter,
+				events = new[] { new AnimationEvent { functionName = c.animationEvent } },
+			}).ToArray(),
+		};
+		return animator;
+	}
+
 	/// <summary>Matchmaking's window: its animator and the factions' pictures of both sides.</summary>
 	static BaseWindow CreateLookingForOpponentWindow(GameObject placeholders)
 	{
 		var window = CreateWindow<LookingForOpponentWindow>(placeholders);
-		SetField(window, "_animator", window.gameObject.AddComponent<Animator>());
+		SetField(window, "_animator", Animated(window.gameObject,
+			("opponentFound", "OnOpponentAnimationFinished"), ("battleLoaded", "OnStartBattleAnimationFinished")));
 		foreach (var part in new[] { "_userKnightsContainer", "_userAcademyContainer", "_opponentKnightsContainer", "_opponentAcademyContainer" })
 			SetField(window, part, Child(window.gameObject, part));
 		return window;

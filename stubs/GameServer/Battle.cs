@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using M3;
 
 namespace GameServer
@@ -74,8 +75,24 @@ namespace GameServer
 			} while (MatchFinder.FindMatches(b.field, 3) != null);
 			b.seed = generator.GetCurrentState();
 			_battles[r.user.id] = b;
-			r.Reply("client.battle.battleActiveInfo", new JsonObject { ["idArena"] = b.arenaId, ["idGame"] = b.id });
+			var found = new JsonObject { ["idArena"] = b.arenaId, ["idGame"] = b.id };
+			if (matchmakingSeconds <= 0)
+			{
+				r.Reply("client.battle.battleActiveInfo", found);
+				return;
+			}
+			var userId = r.user.id;
+			Task.Delay(TimeSpan.FromSeconds(matchmakingSeconds)).ContinueWith(_ =>
+			{
+				Battle current;
+				lock (_gate)
+					if (!_battles.TryGetValue(userId, out current) || current != b) return;
+				Push(userId, "client.battle.battleActiveInfo", found);
+			});
 		}
+
+		/// <summary>Seconds the matchmaking takes before the opponent is found (0, the default: at once).</summary>
+		public double matchmakingSeconds { get; set; }
 
 		BattleSide Side(long id, string name, long cups, int heroId, int idFaction, int[] units, ref int nextId)
 		{

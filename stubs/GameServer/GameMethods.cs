@@ -38,6 +38,8 @@ namespace GameServer
 		void SessionPushes(Request r, User user)
 		{
 			r.Reply("client.user.profile", ProfileJson(user));
+			// The game's PVESystem asks for its status only to refresh it (its timer): the first one comes with the session.
+			r.Reply("client.user.pve.status", PveJson(user));
 			if (pushNewsUpdate)
 				r.Reply("client.news.update", new JsonObject { ["update"] = _data.news.DeepClone() });
 		}

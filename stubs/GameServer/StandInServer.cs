@@ -6,8 +6,10 @@
 // Every frame it sends is a JSON array of {"jsonrpc":"2.0","method":"client....","params":{...}}.
 //
 // Methods answered (request -> what is sent back, in order):
-//   user.create                  -> client.user.create {_u,_t}; then client.user.profile, client.news.update {update}
-//   session.start (known _u/_t)  -> client.user.profile, client.news.update {update}   (news: see pushNewsUpdate)
+//   user.create                  -> client.user.create {_u,_t}; then client.user.profile, client.user.pve.status,
+//                                   client.news.update {update}
+//   session.start (known _u/_t)  -> client.user.profile, client.user.pve.status, client.news.update {update}
+//                                   (news: see pushNewsUpdate)
 //   system.ping                  -> client.system.ping {message:"PING-PONG-MESSAGE"}
 //   system.config                -> client.system.config
 //   system.countOnline           -> client.system.countOnline {count}
@@ -47,7 +49,8 @@
 // The battle (Battle.cs; one per user, against the bot of data/battle.json). Every battle.action.* names the battle by
 // battleId: one the server did not start for this user (or one in another phase) is logged and not answered.
 //   battle.start.pvp.request, battle.start.pve.start {opponentId}
-//                                -> client.battle.battleActiveInfo {idArena, idGame} (a new battle)
+//                                -> client.battle.battleActiveInfo {idArena, idGame} (a new battle), after
+//                                   matchmakingSeconds (0: at once) unless the request is cancelled first
 //   battle.action.start          -> client.battle.battleState; the current phase: client.battle.timers, client.battle.doAction
 //   battle.action.unitChoose     -> client.battle.userUnitBoardAdd; the next phase (timers, doAction unitMove when the
 //                                   player has units on the board, else match3)

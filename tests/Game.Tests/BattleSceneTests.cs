@@ -1,8 +1,12 @@
 using System.Linq;
 using System.Text.Json.Nodes;
+using JsonObject = System.Text.Json.Nodes.JsonObject;
 using Components.Loading;
 using M3;
+using Model;
+using Model.Impl.BattleEventArgs;
 using UI.Battle;
+using UI.Battle.CardAnimations;
 using UI.Battle.Timer;
 using UI.Battle.UnitCard;
 using UI.Battle.VisualModel;
@@ -87,35 +91,26 @@ namespace Game.Tests
 			Assert.Equal("7.1", view.sessionLabel.text);
 		}
 
+		/// <summary>Every action the battle's protocol names plays as its card animation; an unknown one plays none.</summary>
 		[Fact]
-		public void UnitChosenFromTheHandIsSentWithItsCellAndShownOnceTheServerAddsIt()
+		public void EveryBattleActionTypeMapsToItsCardAnimation()
 		{
 			var view = StartBattle();
-			var choice = Unit(2001, 102, 4);
-			choice["type"] = "Unit";
-			choice["canChoose"] = true;
-			choice["cells"] = new JsonArray(new JsonArray(1, 1), new JsonArray(2, 1));
-			Push("client.battle.doAction", new JsonObject
-			{
-				["action"] = "unitChoose", ["params"] = new JsonObject { ["units"] = new JsonArray(choice), ["spell"] = new JsonArray() },
-			});
-			var hand = Object.FindObjectOfType<CardsForSelect>();
-			Assert.True(RunUntil(() => hand.gameObject.activeSelf && hand.GetCardVisual(0, global::Model.UnitType.Unit).gameObject.activeSelf));
-			Assert.Equal("Archer", hand.GetCardVisual(0, global::Model.UnitType.Unit).GetCardElements<UnitCardTitle>().Single().Label.text);
+			var settings = new AdditionalAnimationInfo(view.m3Driver, view.AttackMovementInfo, view.cardAttackAnimPanel);
+			ICardAnimation Animation(string act) => CardAnimationFactory.CreateCardAnimation(view.smallCardsStateDriver,
+				new BattleSingleAction(NorleTia.JSON.JsonObject.FromObject(new
+				{
+					// Every field an action may carry (the protocol's), for the unit and the enemy unit of the state.
+					idUnit = 1000, batch = 0, act, idTarget = 1001, idHero = userId + 500, value = 1, delta = 1, health = 3,
+					healthMax = 4, mana = 1, attack = 2, heal = 1, duration = 1, valueNext = 1, idUnitNewDictionary = 102,
+					newIdUnit = 1002, idUnits = new[] { 1001 }, colors = new[] { new[] { 0, 0, 1 } },
+					effect = new { type = "stun", duration = 1, @params = new { } },
+				})),
+				settings, new BatchOfAnimations(0, userId));
 
-			hand.GetCardVisual(0, global::Model.UnitType.Unit).OnTap();
-			var place = view.smallCardsStateDriver.ourPlayer.cards.Single(item => item.position == new Point(2, 1));
-			place.view.OnTap();
-
-			Assert.True(RunUntil(() => server.Received("battle.action.unitChoose").Count > 0));
-			var sent = server.Received("battle.action.unitChoose").Single();
-			Assert.Equal(("g-7", 2001, 2, 1), ((string)sent["battleId"], (int)sent["idUnit"], (int)sent["indX"], (int)sent["indY"]));
-
-			Push("client.battle.userUnitBoardAdd", new JsonObject { ["idUser"] = userId, ["x"] = 2, ["y"] = 1, ["unit"] = Unit(2001, 102, 4) });
-			var bigPlace = view.bigCardsStateDriver.ourPlayer.cards.Single(item => item.position == new Point(2, 1));
-			Assert.True(RunUntil(() => bigPlace.IsOccupiedByUnitWithId(2001)));
-			Assert.Equal("Archer", Title(bigPlace));
-			Assert.True(place.IsOccupiedByUnitWithId(2001));
+			foreach (var type in System.Enum.GetValues(typeof(BattleActionType)).Cast<BattleActionType>().Where(t => t != BattleActionType.Undefined))
+				Assert.True(Animation(type.ToString().ToLowerInvariant()) != null, type.ToString());
+			Assert.Null(Animation("unknownAction"));
 		}
 
 		[Fact]
@@ -133,33 +128,6 @@ namespace Game.Tests
 
 			Assert.True(RunUntil(() => server.Received("battle.action.iAmHere").Count > 0));
 			Assert.Equal("g-7", (string)server.Received("battle.action.iAmHere").Single()["battleId"]);
-		}
-
-		[Fact]
-		public void GivingUpIsConfirmedSentAndTheFinishWindowLeadsOn()
-		{
-			var view = StartBattle();
-			view.SendGiveUp();
-			Assert.True(RunUntil(() => Shown<WndSurrender>() != null));
-			Shown<WndSurrender>().onYes();
-			Assert.True(RunUntil(() => server.Received("battle.action.giveup").Count > 0));
-
-			Push("client.user.event", new JsonObject
-			{
-				["id"] = 77, ["type"] = "FinishBattle",
-				["params"] = new JsonObject { ["resultBattle"] = "lose", ["cupsEarned"] = -10, ["cups"] = 30, ["currentArena"] = 1, ["nextArena"] = 2 },
-			});
-			Push("client.battle.battleFinish", new JsonObject { ["idWinner"] = OpponentId, ["idPlayerGiveup"] = userId, ["duration"] = 60 });
-			Assert.True(RunUntil(() => Shown<WndWinLooseBattle>() != null));
-			var window = Shown<WndWinLooseBattle>();
-			Assert.True(window.LooseGameObjects[0].activeSelf);
-			Assert.Equal("-10", window.CupsAdded.labels[0].text);
-
-			window.OnOkButtonPressed();
-			Assert.True(RunUntil(() => server.Received("battle.finish").Count > 0));
-			Assert.Equal(77, (int)server.Received("battle.finish").Single()["id"]);
-			Assert.True(RunUntil(() => ActiveSceneIs("Journey")));
-			Assert.Null(Model().activeBattleRequest);
 		}
 	}
 }

@@ -1,6 +1,8 @@
-// Stand-in for Unity's Animator (engine not available here): no controller assets and nothing animates. A parameter
-// comes into being, with its type, at the first Set or ResetTrigger of its name; parameters lists them.
-// A trigger stays set until ResetTrigger or Rebind, as no transition consumes it.
+// Stand-in for Unity's Animator (engine not available here): nothing animates. A parameter comes into being, with its
+// type, at the first Set or ResetTrigger of its name; parameters lists them. A trigger stays set until ResetTrigger or
+// Rebind, unless the controller (a blank placeholder, see RuntimeAnimatorController) has a clip that it starts: a
+// trigger set, or an int or bool changed, starts the clip of its name, which consumes the trigger and sends the
+// clip's animation events to the GameObject's behaviours after their time.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,6 +30,9 @@ namespace UnityEngine
 		}
 
 		readonly List<Parameter> _parameters = new List<Parameter>();
+		[SerializeField] RuntimeAnimatorController m_Controller;
+
+		public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
 
 		/// <summary>A copy of the parameters, in the order they came into being.</summary>
 		public AnimatorControllerParameter[] parameters
@@ -62,15 +67,30 @@ namespace UnityEngine
 			Parameter p = Find(name);
 			if (p == null)
 			{
-				_parameters.Add(new Parameter { name = name, type = type, value = value });
-				return;
+				p = new Parameter { name = name, type = type };
+				_parameters.Add(p);
 			}
-			if (!Fits(p.type, type))
+			else if (!Fits(p.type, type))
 			{
 				Debug.LogWarning("Parameter '" + name + "' does not exist.", this);
 				return;
 			}
+			if (p.value == value) return;
 			p.value = value;
+			if (value != 0 || p.type != AnimatorControllerParameterType.Trigger) Play(p);
+		}
+
+		void Play(Parameter p)
+		{
+			if (m_Controller == null) return;
+			foreach (AnimationClip clip in m_Controller.animationClips)
+			{
+				if (clip.name != p.name) continue;
+				if (p.type == AnimatorControllerParameterType.Trigger) p.value = 0;
+				foreach (AnimationEvent e in clip.events)
+					foreach (MonoBehaviour receiver in GetComponents<MonoBehaviour>())
+						EngineLoop.AddInvoke(receiver, e.functionName, e.time, 0f);
+			}
 		}
 
 		int Get(string name, AnimatorControllerParameterType type)
