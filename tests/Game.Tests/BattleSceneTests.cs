@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using JsonObject = System.Text.Json.Nodes.JsonObject;
+using Battle.Journey;
 using Components.Loading;
 using M3;
 using Model;
@@ -10,10 +12,12 @@ using UI.Battle.CardAnimations;
 using UI.Battle.Timer;
 using UI.Battle.UnitCard;
 using UI.Battle.VisualModel;
+using UI.Journey;
 using UI.Windows.Match3.Wnd.Surrender;
 using UI.Windows.Match3.Wnd.WinLooseBattle;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -44,18 +48,45 @@ namespace Game.Tests
 
 		void Push(string notification, JsonObject parameters) => server.Push(userId, notification, parameters);
 
-		/// <summary>Boot, a battle the server reports as active (one it does not know), the battle scene and its first state.</summary>
-		BattleSceneDriver StartBattle()
+		/// <summary>A choice of the hand (or the hero's ability) that can be played.</summary>
+		static JsonObject Choice(int id, int prototype, string type, params (string key, JsonNode value)[] more)
+		{
+			var choice = Unit(id, prototype, 3);
+			choice["type"] = type;
+			choice["canBeApplied"] = "yes";
+			choice["cells"] = new JsonArray(new JsonArray(1, 0));
+			foreach (var (key, value) in more) choice[key] = value;
+			return choice;
+		}
+
+		bool TurnBegun(string action) => server.Received("battle.action.beginTurn").Any(p => (string)p["placeCurrent"] == action);
+
+		/// <summary>The player's choice phase: the hand's cards and the hero's ability (or none), played through to the view.</summary>
+		void PushUnitChoose(JsonNode heroAbility, params JsonNode[] hand)
+		{
+			Push("client.battle.doAction", new JsonObject
+			{
+				["action"] = "unitChoose", ["params"] = new JsonObject { ["units"] = new JsonArray(hand), ["spell"] = heroAbility ?? new JsonArray() },
+			});
+			Assert.True(RunUntil(() => TurnBegun("UnitChoose")));
+		}
+
+		/// <summary>
+		/// Boot (then <paramref name="beforeBattle"/>), a battle the server reports as active (one it does not know), the
+		/// battle scene and its first state (as <paramref name="changeState"/> changes it).
+		/// </summary>
+		BattleSceneDriver StartBattle(Action<JsonObject> changeState = null, Action beforeBattle = null)
 		{
 			BootNewUser();
 			userId = Model().userInfo.userId;
+			beforeBattle?.Invoke();
 			Push("client.battle.battleActiveInfo", new JsonObject { ["idArena"] = 1, ["idGame"] = "g-7" });
 			Assert.True(RunUntil(() => Model().activeBattleRequest != null));
 			ViewLoader.LoadNeededView();
 			Assert.True(RunUntil(() => server.Received("battle.action.start").Count > 0));
 			var field = new JsonArray(Enumerable.Range(0, 6).Select(x => (JsonNode)new JsonArray(
 				Enumerable.Range(0, 6).Select(y => (JsonNode)(1 + (x + 2 * y) % 4)).ToArray())).ToArray());
-			Push("client.battle.battleState", new JsonObject
+			var state = new JsonObject
 			{
 				["id"] = "g-7", ["idExternal"] = 7, ["round"] = 1, ["idPlayerCurrent"] = userId, ["gameType"] = "pvp",
 				["boardMatch3"] = new JsonObject { ["width"] = 6, ["height"] = 6, ["seed"] = 1, ["field"] = field, ["colors"] = new JsonArray(1, 2, 3, 4) },
@@ -63,7 +94,9 @@ namespace Game.Tests
 				["boardUnits"] = new JsonArray(
 					new JsonObject { ["idUser"] = userId, ["cells"] = new JsonArray(Cell(0, 0, Unit(1000, 101, 4))) },
 					new JsonObject { ["idUser"] = OpponentId, ["cells"] = new JsonArray(Cell(2, 1, Unit(1001, 102, 3))) }),
-			});
+			};
+			changeState?.Invoke(state);
+			Push("client.battle.battleState", state);
 			var view = Object.FindObjectOfType<BattleSceneDriver>();
 			Assert.True(RunUntil(() => view.bigCardsStateDriver.enemyPlayer.player.player != null));
 			return view;
@@ -128,6 +161,109 @@ namespace Game.Tests
 
 			Assert.True(RunUntil(() => server.Received("battle.action.iAmHere").Count > 0));
 			Assert.Equal("g-7", (string)server.Received("battle.action.iAmHere").Single()["battleId"]);
+		}
+
+		[Fact]
+		public void SpellFromTheHandIsCastOnTheTargetItsSelectorOffers()
+		{
+			var view = StartBattle();
+			PushUnitChoose(null, Choice(2000, 206, "Spell", ("confirmType", "unitChooseEnemy"), ("targets", new JsonArray(1001)), ("targetHero", OpponentId + 500)));
+
+			Object.FindObjectOfType<CardsForSelect>().GetCardVisual(0, UnitType.Spell).OnTap();
+			view.smallCardsStateDriver.enemyPlayer.GetBoardItemById(1001).view.OnTap();
+
+			Assert.True(RunUntil(() => server.Received("battle.action.spellChoose").Count > 0));
+			var sent = server.Received("battle.action.spellChoose").Single();
+			Assert.Equal("g-7", (string)sent["battleId"]);
+			Assert.Equal(2000, (int)sent["idUnitDictionary"]);
+			Assert.Equal(1001, (int)sent["spellInfo"]["idTarget"]);
+			Assert.Equal(0, (int)server.Received("battle.action.userActivity").Single()["chunk"][0]["unitIndex"]);
+		}
+
+		[Fact]
+		public void ChargedHeroAbilityIsCastOnTheUnitItTargets()
+		{
+			var view = StartBattle(state => state["players"][0]["hero"]["spellProgress"] = 5);
+			var ability = Choice(3000, 106, "Spell", ("confirmType", "unitChooseMy"), ("targets", new JsonArray(1000)));
+			ability.Remove("canBeApplied");
+			ability["canChoose"] = true;
+			PushUnitChoose(ability, Choice(2000, 101, "Unit"));
+
+			view.heroAbility.abiliyVisual.ShowDescription(); // the ability's tap
+			view.smallCardsStateDriver.ourPlayer.GetBoardItemById(1000).view.OnTap();
+
+			Assert.True(RunUntil(() => server.Received("battle.action.spellHeroChoose").Count > 0));
+			var sent = server.Received("battle.action.spellHeroChoose").Single();
+			Assert.Equal(1000, (int)sent["idTarget"]);
+			Assert.Equal(1000, (int)sent["spellInfo"]["idTarget"]);
+			Assert.Empty(server.Received("battle.action.spellChoose"));
+		}
+
+		[Fact]
+		public void SkipButtonPutsTheHandAwayAndSkipsTheChoice()
+		{
+			var view = StartBattle();
+			PushUnitChoose(null, Choice(2000, 101, "Unit"));
+			var hand = Object.FindObjectOfType<CardsForSelect>();
+			Assert.True(hand.gameObject.activeInHierarchy);
+
+			view.battleSceneState.userUnitCardSelectorController.OnSkip();
+
+			Assert.True(RunUntil(() => server.Received("battle.action.skipAction").Count > 0));
+			Assert.Equal("g-7", (string)server.Received("battle.action.skipAction").Single()["battleId"]);
+			Assert.False(hand.gameObject.activeInHierarchy);
+			Assert.Empty(server.Received("battle.action.unitChoose"));
+		}
+
+		[Fact]
+		public void UnitMovedToAFreeCellIsSentAndTheServersMoveShowsItThere()
+		{
+			var view = StartBattle();
+			Push("client.battle.doAction", new JsonObject
+			{
+				["action"] = "unitMove",
+				["params"] = new JsonArray(new JsonObject { ["idUnit"] = 1000, ["cells"] = new JsonArray(new JsonArray(1, 0), new JsonArray(0, 1)) }),
+			});
+			Assert.True(RunUntil(() => TurnBegun("UnitMove")));
+			var ours = view.smallCardsStateDriver.ourPlayer;
+
+			ours.GetBoardItemById(1000).view.OnTap();
+			ours.cards.Single(item => item.position == new Point(1, 0)).view.OnTap();
+			Assert.Equal(new Point(1, 0), ours.GetBoardItemById(1000).position);
+			ours.OnOkMove();
+
+			Assert.True(RunUntil(() => server.Received("battle.action.unitMove").Count > 0));
+			var location = server.Received("battle.action.unitMove").Single()["boardLocations"].AsArray().Single();
+			Assert.Equal((1000, 1, 0), ((int)location["idUnit"], (int)location["locationX"], (int)location["locationY"]));
+			Push("client.battle.userUnitBoardMove", new JsonObject { ["idUnit"] = 1000, ["x"] = 1, ["y"] = 0, ["idUser"] = userId });
+			Assert.True(RunUntil(() => view.bigCardsStateDriver.ourPlayer.GetBoardItemById(1000)?.position == new Point(1, 0)));
+			Assert.Equal(new Point(1, 0), ours.GetBoardItemById(1000).position);
+		}
+
+		/// <summary>The dialogue of the journey's battle step shows once, on the player's turn of the first rounds, until tapped.</summary>
+		[Fact]
+		public void JourneyBattleDialogueShowsOnThePlayersFirstTurnOnce()
+		{
+			var view = StartBattle(state => state["idPlayerCurrent"] = OpponentId, () =>
+			{
+				var profile = Model().profileController.profile;
+				Model().journeyController.CompleteCurrentStep();
+				Assert.True(RunUntil(() => profile.journeyStepId == 2)); // the battle step that step 3's dialogue belongs to
+			});
+			var dialogue = Object.FindObjectOfType<JourneyBattleDialogueHandler>().GetComponentInChildren<JourneyDialogue>();
+			Assert.False(RunUntil(() => dialogue.isShown, 0.5)); // the opponent's turn
+
+			JsonObject Turn(long id, int round) => new JsonObject { ["idUser"] = id, ["round"] = round };
+			Push("client.battle.turnStart", Turn(userId, 1));
+			Assert.True(RunUntil(() => dialogue.isShown));
+			Assert.Contains(dialogue.GetComponentsInChildren<UILabel>(), label => label.text == "Match three gems to charge your cards.");
+
+			dialogue.Tap();
+			Assert.False(dialogue.isShown);
+			Assert.False(dialogue.gameObject.activeSelf);
+			Push("client.battle.turnStart", Turn(userId, 2));
+			Assert.True(RunUntil(() => view.sessionLabel.text == "7.2"));
+			Assert.False(RunUntil(() => dialogue.isShown, 0.5));
 		}
 	}
 }
