@@ -31,16 +31,6 @@ namespace Game.Tests
 			throw new InvalidOperationException("No move makes a match.");
 		}
 
-		static void Drag(Match3Field field, Point from, Point to)
-		{
-			foreach (var (cell, message, arg) in new (Point, string, object)[] { (from, "OnPress", true), (to, "OnDrag", Vector2.zero), (to, "OnPress", false) })
-			{
-				UICamera.lastEventPosition = field.Camera.WorldToScreenPoint(field.transform.TransformPoint(field.CalcLocalPosition(cell)));
-				field.SendMessage(message, arg);
-				EngineLoop.Step(0.05f);
-			}
-		}
-
 		BattleSceneDriver EnterTheLobbyAndPress<TProcess>() where TProcess : StartBattleProcess
 		{
 			BootNewUser();

@@ -4,6 +4,8 @@ using System.Reflection;
 using System.Threading;
 using Components;
 using Components.ChooseServerScene;
+using M3;
+using M3.Components;
 using Model;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -96,6 +98,28 @@ namespace Game.Tests
 		protected static bool ActiveSceneIs(string name)
 		{
 			return SceneManager.GetActiveScene().name == name;
+		}
+
+		/// <summary>The finger on the field at a cell, as NGUI's event camera reports it.</summary>
+		protected static void PointAt(Match3Field field, Point cell)
+		{
+			var world = field.transform.TransformPoint(field.CalcLocalPosition(cell));
+			UICamera.lastEventPosition = field.Camera.WorldToScreenPoint(world);
+		}
+
+		protected static void Drag(Match3Field field, Point from, params Point[] through)
+		{
+			Assert.True(field.isEnabled, "the field takes no touch while paused");
+			PointAt(field, from);
+			field.SendMessage("OnPress", true);
+			foreach (var cell in through)
+			{
+				EngineLoop.Step(0.05f);
+				PointAt(field, cell);
+				field.SendMessage("OnDrag", Vector2.zero);
+			}
+			EngineLoop.Step(0.05f);
+			field.SendMessage("OnPress", false);
 		}
 
 		/// <summary>A new user's start: boot, then the view that ViewLoader chooses (the journey).</summary>

@@ -88,28 +88,6 @@ namespace Game.Tests
 			return driver;
 		}
 
-		/// <summary>The finger on the field at a cell, as NGUI's event camera reports it.</summary>
-		static void PointAt(Match3Field field, Point cell)
-		{
-			var world = field.transform.TransformPoint(field.CalcLocalPosition(cell));
-			UICamera.lastEventPosition = field.Camera.WorldToScreenPoint(world);
-		}
-
-		static void Drag(Match3Field field, Point from, params Point[] through)
-		{
-			Assert.True(field.isEnabled, "the field takes no touch while paused");
-			PointAt(field, from);
-			field.SendMessage("OnPress", true);
-			foreach (var cell in through)
-			{
-				EngineLoop.Step(0.05f);
-				PointAt(field, cell);
-				field.SendMessage("OnDrag", Vector2.zero);
-			}
-			EngineLoop.Step(0.05f);
-			field.SendMessage("OnPress", false);
-		}
-
 		[Fact]
 		public void PlayersDragIsPlayedOnTheBoardAndSentAsTheMove()
 		{

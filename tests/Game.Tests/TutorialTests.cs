@@ -1,0 +1,83 @@
+using System.Linq;
+using NorleTia.WinSystem;
+using Tutorial;
+using UI.Windows.Match3.Puzzle;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The tutorial system from the program's start: the scene's TutorialExecutionContext runs it.</summary>
+	public class TutorialTests : StartedGameTest
+	{
+		/// <summary>The lobby, and a training puzzle started as the puzzle list starts one (PuzzleListWindow.PuzzleStartHandler).</summary>
+		static PuzzleSolveWindow OpenPuzzle()
+		{
+			Model().viewController.SetView(global::Model.GameViews.MainMenu);
+			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu") && Object.FindObjectOfType<TutorialExecutionContext>()?.tutorialSystemData != null));
+			var model = Model();
+			var puzzles = model.profileController.puzzleController;
+			puzzles.OnPuzzleStarted += puzzle => WinManager.instance.ShowWindow(
+				new PuzzleSolveWindowInfo(puzzle, puzzles, model.catalog.puzzlesCollection, model.catalog));
+			puzzles.StartPuzzle(1);
+			PuzzleSolveWindow window = null;
+			Assert.True(RunUntil(() => (window = Object.FindObjectOfType<PuzzleSolveWindow>()) != null));
+			return window;
+		}
+
+		[Fact]
+		public void TutorialTriggeredRunsItsScenarioOnceAndIsKeptAsCompleted()
+		{
+			BootNewUser();
+			OpenPuzzle();
+			var view = Object.FindObjectOfType<TutorialView>();
+			// explainPuzzleSolutionUI: the solve window started; it highlights the goal, shows its arrow and hint, and waits for a tap.
+			Assert.True(RunUntil(() => view.isWorking && Model().tutorialSystem.IsTutorialPlayedNow("explainPuzzleSolutionUI")));
+			Assert.True(RunUntil(() => view.GetComponentsInChildren<TutorialHintView>().Any(h => h.gameObject.activeSelf)));
+			Assert.DoesNotContain(server.Received("user.option.set"), o => (string)o["key"] == "tc.explainPuzzleSolutionUI");
+
+			UICamera.onClick(view.gameObject);
+			Assert.True(RunUntil(() => !Model().tutorialSystem.isTutorialRunning && server.Received("user.option.set").Count > 0));
+			var set = server.Received("user.option.set").Single(o => (string)o["key"] == "tc.explainPuzzleSolutionUI");
+			Assert.Equal("1", (string)set["value"]);
+			Assert.False(view.isWorking);
+
+			// The next start: the server keeps the option, and the tutorial does not run again.
+			PlayerPrefs.Save();
+			EngineLoop.Reset(dataFolder, GameRoot);
+			StartEngine();
+			PressStart("127.0.0.1");
+			Assert.True(RunUntil(() => ActiveSceneIs("Journey")));
+			OpenPuzzle();
+			RunUntil(() => false, 1);
+			Assert.False(Model().tutorialSystem.isTutorialRunning);
+			Assert.False(Object.FindObjectOfType<TutorialView>().isWorking);
+		}
+
+		[Fact]
+		public void TutorialWhoseConditionDoesNotHoldWaitsUntilItHolds()
+		{
+			BootNewUser();
+			var window = OpenPuzzle();
+			var tutorials = Model().tutorialSystem;
+			Assert.True(RunUntil(() => tutorials.IsTutorialPlayedNow("explainPuzzleSolutionUI")));
+			UICamera.onClick(window.gameObject);
+			Assert.True(RunUntil(() => !tutorials.isTutorialRunning));
+
+			// A move that misses the goal: the attempt's result window is asked for, and the solve window may close.
+			var driver = window.GetComponentInChildren<M3.Components.Match3Driver>();
+			Drag(driver.Field, new M3.Point(0, 0), new M3.Point(1, 0));
+			var puzzleComplete = (UI.Windows.Match3.M3WindowType)UI.Windows.Match3.EWindowType.PuzzleComplete;
+			Assert.True(RunUntil(() => WinManager.instance.IsWindowPended(puzzleComplete)));
+			Assert.True(RunUntil(() => window.transform.Find("TryAgain").gameObject.activeSelf));
+			window.TryClose();
+
+			// sayContinueWithTraining: the solve window closed, but it waits while another window is open or asked for.
+			RunUntil(() => false, 1);
+			Assert.False(tutorials.isTutorialRunning);
+			Assert.DoesNotContain(server.Received("user.option.set"), o => (string)o["key"] == "tc.sayContinueWithTraining");
+			WinManager.instance.CloseWindow(puzzleComplete);
+			Assert.True(RunUntil(() => server.Received("user.option.set").Any(o => (string)o["key"] == "tc.sayContinueWithTraining")));
+		}
+	}
+}
