@@ -69,6 +69,10 @@ public static partial class Program
 		view.sessionLabel = Add<UILabel>(root, "SessionLabel");
 		view.MoveCardHintLabel = Add<UILabel>(root, "MoveCardHint");
 		view.cardAttackAnimPanel = Child(root, "CardAttackAnimPanel").transform;
+		// The objects the battle's tutorials point at (the settings button is art; the hint's place is layout).
+		Tag(board.gameObject, "battle.m3Field");
+		Tag(Child(root, "SettingsButton"), "battle.settings");
+		Tag(Child(root, "HintCenter"), "battle.hint.center");
 
 		var small = Add<SmallCardsStateDriver>(root, "SmallCards");
 		SetBoards(small, PrefabsCreator.Prefabs.CardSmall, factory, events, cardBack);
@@ -76,6 +80,7 @@ public static partial class Program
 		SetBoards(big, PrefabsCreator.Prefabs.CardBig, factory, events, cardBack);
 		view.smallCardsStateDriver = small;
 		view.bigCardsStateDriver = big;
+		Tag(small.ourPlayer.gameObject, "battle.playerField");
 		var turnMark = Add<M3StageCardsNextTurnMark>(root, "M3StageCardsNextTurnMark");
 		turnMark.SmallCards = small;
 		view.M3StageCardsNextTurnMark = turnMark;
@@ -83,6 +88,7 @@ public static partial class Program
 		var heroAbility = Add<HeroAbilityController>(root, "HeroAbility");
 		heroAbility.abiliyVisual = CreateHeroAbilityVisual(heroAbility.gameObject, factory);
 		var result = Add<M3ResultWindow>(root, "M3Result");
+		Tag(result.gameObject, "battle.match3Result");
 		result.animator = result.gameObject.AddComponent<Animator>();
 		result.balls = CreateColorDemands(result.gameObject, "Balls");
 		result.heroAbilityInResultWindow = CreateHeroAbilityVisual(result.gameObject, factory);
@@ -310,6 +316,11 @@ public static partial class Program
 		var controller = Add<UserUnitCardSelectorController>(parent, "UserUnitCardSelector");
 		var cards = Add<CardsForSelect>(controller.gameObject, "Cards");
 		cards.CardPlaces = Places(cards.gameObject, "Place", 3);
+		for (var i = 0; i < cards.CardPlaces.Length; i++)
+		{
+			Tag(cards.CardPlaces[i].gameObject, "battle.characterSelect." + (i + 1));
+			Tag(Child(cards.CardPlaces[i].gameObject, "ArrowPlace"), "battle.arrow.selectCard" + (i + 1));
+		}
 		cards.UnitCardPrefab = handCard;
 		cards.SpellCardPrefab = handCard;
 		var selector = controller.gameObject.AddComponent<UserUnitCardSelector>();

@@ -106,6 +106,36 @@ namespace Game.Tests
 
 		static T Shown<T>() where T : Component => Object.FindObjectsOfType<T>().FirstOrDefault(w => w.gameObject.activeInHierarchy);
 
+		/// <summary>
+		/// The first tutorial battle: its tutorials read the battle's type, the server's hint and the hand; with one card
+		/// that can be played, "explain the unit choice" (priority 100) runs and drops the lower ones pended with it; a
+		/// shutdown ends it.
+		/// </summary>
+		[Fact]
+		public void FirstTutorialBattleExplainsTheOneCardThatCanBePlayed()
+		{
+			var begun = new System.Collections.Generic.List<string>();
+			Application.LogCallback record = (message, stack, type) => { if (message.StartsWith("[TS] Begin: ")) begun.Add(message.Substring(12)); };
+			Application.logMessageReceived += record;
+			StartBattle(state => state["gameType"] = "tutorial");
+			Push("client.battle.tutorialHints", new JsonObject { ["data"] = new JsonObject { ["tutorialBattle1"] = new JsonObject() } });
+			var tooDear = Choice(2002, 102, "Unit");
+			tooDear["canBeApplied"] = "notEnoughMana";
+			PushUnitChoose(null, Choice(2001, 101, "Unit"), tooDear);
+
+			Assert.True(RunUntil(() => begun.Contains("explainUnitChooseFirst")));
+			RunUntil(() => false, 1);
+			Application.logMessageReceived -= record;
+			Assert.Equal(new[] { "explainUnitChooseFirst" }, begun);
+			Assert.True(Model().tutorialSystem.IsTutorialPlayedNow("explainUnitChooseFirst"));
+
+			// A lost connection shuts the tutorial down (ConnectionIndicator): its view stops, its scenario ends unfinished.
+			var view = Object.FindObjectOfType<Tutorial.TutorialView>();
+			Assert.True(view.isWorking);
+			global::Main.Game.ShutdownTutorial();
+			Assert.False(view.isWorking);
+		}
+
 		[Fact]
 		public void InitialStateReachesBothPlayersBoardsAndHeroes()
 		{

@@ -8,6 +8,7 @@ using Model;
 using NorleTia.WinSystem;
 using UI.Windows.Match3;
 using UI.Windows.Match3.Puzzle;
+using Tutorial;
 using UnityEngine;
 using Xunit;
 
@@ -159,6 +160,47 @@ namespace Game.Tests
 			Drag(driver.Field, new Point(2, 1), new Point(1, 1), new Point(0, 1));
 			EngineLoop.Step(0.05f);
 			Assert.Empty(Shown());
+		}
+
+		/// <summary>
+		/// The tutorial "make exact move": the server's hint match3Path starts two tutorials, the higher priority first
+		/// (it allocates the hint that the other shows); the drag is held to the hinted path.
+		/// </summary>
+		[Fact]
+		public void ExactMoveTutorialHoldsTheDragToTheHintedPath()
+		{
+			var driver = StartBattleWithBoard(StartField(), 5);
+			var begun = new List<string>();
+			Application.LogCallback record = (message, stack, type) => { if (message.StartsWith("[TS] Begin: ")) begun.Add(message.Substring(12)); };
+			Application.logMessageReceived += record;
+			var events = new List<string>();
+			Model().tutorialSystem.tutorialEvents += events.Add;
+
+			server.Push(Model().userInfo.userId, "client.battle.tutorialHints", new JsonObject
+			{
+				["data"] = new JsonObject
+				{
+					["match3Path"] = new JsonObject { ["x"] = 2, ["y"] = 1, ["path"] = "LL", ["nextColors"] = new JsonArray(1, 2, 3) },
+				},
+			});
+			// The path is shown (the tutorial's first "wrongMatch3Move") and the hint told once both scenarios ran.
+			Assert.True(RunUntil(() => begun.Count == 2 && events.Contains("wrongMatch3Move") && Object.FindObjectOfType<TutorialHintView>()?.gameObject.activeSelf == true));
+			Assert.Equal(new[] { "battleMakeExactMove", "battleMakeExactMoveShow" }, begun);
+			Application.logMessageReceived -= record;
+
+			// A move off the hinted path is refused: the board stays, nothing is sent, the tutorial says so again.
+			driver.ResumeUserInteractions();
+			Drag(driver.Field, new Point(0, 0), new Point(1, 0));
+			RunUntil(() => !driver.AnimationPlayer.isRunning);
+			Assert.Equal(2, events.Count(e => e == "wrongMatch3Move"));
+			Assert.Equal(StartField().ToString(), driver.game.field.ToString());
+
+			Drag(driver.Field, new Point(2, 1), new Point(1, 1), new Point(0, 1));
+			Assert.True(RunUntil(() => server.Received("battle.action.match3").Count > 0));
+			Assert.Contains("correctMatch3Move", events);
+			Assert.Equal("LL", string.Concat(server.Received("battle.action.match3Partial").Concat(server.Received("battle.action.match3"))
+				.Select(part => (string)part["locationsString"])));
+			Assert.True(RunUntil(() => server.Received("user.option.set").Any(o => (string)o["key"] == "tc.battleMakeExactMoveShow")));
 		}
 
 		[Fact]
