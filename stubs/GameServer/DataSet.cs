@@ -1,6 +1,8 @@
 // Stand-in for the game's server (not available here): its data set, read from the JSON files under data/ (built into
-// the assembly; a folder given to the server replaces them). The files may start with // comments.
+// the assembly; a folder given to the server replaces them). The files may start with // comments. The asset bundles
+// it serves are the files under data/bundles/ (plain data: the engine stand-in's bundles hold no Unity assets).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -12,6 +14,8 @@ namespace GameServer
 	{
 		public JsonNode[] factions, units, arenas, chests, effects, messages, puzzles, journey, purchases;
 		public JsonObject config, news, pve, newUser, battle;
+		/// <summary>The asset bundles' files by file name.</summary>
+		public Dictionary<string, byte[]> bundles;
 
 		public static DataSet Load(string directory)
 		{
@@ -32,7 +36,29 @@ namespace GameServer
 				pve = read("pve.json").AsObject(),
 				newUser = read("new-user.json").AsObject(),
 				battle = read("battle.json").AsObject(),
+				bundles = ReadBundles(directory),
 			};
+		}
+
+		static Dictionary<string, byte[]> ReadBundles(string directory)
+		{
+			var files = new Dictionary<string, byte[]>();
+			if (directory != null)
+			{
+				var folder = Path.Combine(directory, "bundles");
+				if (Directory.Exists(folder))
+					foreach (var file in Directory.GetFiles(folder)) files[Path.GetFileName(file)] = File.ReadAllBytes(file);
+				return files;
+			}
+			var assembly = typeof(DataSet).Assembly;
+			foreach (var name in assembly.GetManifestResourceNames().Where(n => n.StartsWith("data/bundles/", StringComparison.Ordinal)))
+				using (var stream = assembly.GetManifestResourceStream(name))
+				using (var copy = new MemoryStream())
+				{
+					stream.CopyTo(copy);
+					files[name.Substring("data/bundles/".Length)] = copy.ToArray();
+				}
+			return files;
 		}
 
 		static string ReadText(string directory, string name)

@@ -78,9 +78,12 @@
 // (kept for the move's final packet), iAmHere, beginTurn, userActivity. Any other method is logged as unknown and not
 // answered.
 //
-// HTTP on the same port: POST /funnel/start -> [{"params":{"id":N}}] (N = 1, 2, ...); POST /funnel/step and
-// /funnel/finish -> [{"params":{}}]; GET /bundles/<platform>/manifest_v<version>.json -> {"bundles":[]}.
-// A WebSocket upgrade is accepted on any path.
+// HTTP on the same port: POST /funnel/start -> [{"params":{"id":N}}] (N = 1, 2, ...; [{"params":{}}] while
+// funnelStartsWithoutId > 0); POST /funnel/step and /funnel/finish -> [{"params":{}}];
+// GET /bundles/<platform>/manifest_v<version>.json -> {"bundles":[{name, size, url, md5, hash, directDependencies}]}, one
+// a file of data/bundles/ (name: the file's name less its extension; url: the file's name; hash: its MD5);
+// GET /bundles/<platform>/<file> -> that file (404 while bundleFilesMissing). Received lists them as "POST /funnel/start",
+// "GET /bundles/android/common.bundle", ... with the POSTed JSON. A WebSocket upgrade is accepted on any path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -201,7 +204,13 @@ namespace GameServer
 		/// </summary>
 		public bool pushNewsUpdate { get; set; } = true;
 
-		/// <summary>The methods received so far, in order (for tests).</summary>
+		/// <summary>For tests: how many of the next POST /funnel/start are answered without an id.</summary>
+		public int funnelStartsWithoutId { get; set; }
+
+		/// <summary>For tests: the bundle files answer 404, as a server that lost them (the manifest still lists them).</summary>
+		public bool bundleFilesMissing { get; set; }
+
+		/// <summary>The methods received so far, in order, HTTP requests among them as "GET /path" (for tests).</summary>
 		public IReadOnlyList<string> receivedMethods
 		{
 			get { lock (_received) return _received.ToArray(); }
@@ -288,11 +297,13 @@ namespace GameServer
 				string body;
 				using (var reader = new StreamReader(context.Request.Body, Encoding.UTF8))
 					body = await reader.ReadToEndAsync();
+				Record(method + " " + path, body);
 				string answer;
 				switch (path)
 				{
 					case "/funnel/start":
-						answer = "[{\"params\":{\"id\":" + Interlocked.Increment(ref _nextGameStartId) + "}}]";
+						answer = FunnelStartWithoutId() ? "[{\"params\":{}}]"
+							: "[{\"params\":{\"id\":" + Interlocked.Increment(ref _nextGameStartId) + "}}]";
 						break;
 					case "/funnel/step":
 					case "/funnel/finish":
@@ -306,15 +317,68 @@ namespace GameServer
 				await Answer(context, answer);
 				return;
 			}
-			if (method == "GET" && path.StartsWith("/bundles/", StringComparison.Ordinal)
-				&& Path.GetFileName(path).StartsWith("manifest_v", StringComparison.Ordinal) && path.EndsWith(".json", StringComparison.Ordinal))
+			if (method == "GET" && path.StartsWith("/bundles/", StringComparison.Ordinal))
 			{
-				Log("HTTP GET " + path + " -> empty bundle manifest");
-				await Answer(context, "{\"bundles\":[]}");
-				return;
+				Record(method + " " + path, null);
+				var file = Path.GetFileName(path);
+				if (file.StartsWith("manifest_v", StringComparison.Ordinal) && file.EndsWith(".json", StringComparison.Ordinal))
+				{
+					Log("HTTP GET " + path + " -> bundle manifest: " + string.Join(", ", _data.bundles.Keys));
+					await Answer(context, BundleManifest());
+					return;
+				}
+				byte[] bundle;
+				if (!bundleFilesMissing && _data.bundles.TryGetValue(file, out bundle))
+				{
+					Log("HTTP GET " + path + " -> " + bundle.Length + " bytes");
+					context.Response.ContentType = "application/octet-stream";
+					await context.Response.Body.WriteAsync(bundle, 0, bundle.Length);
+					return;
+				}
 			}
-			Log("HTTP " + method + " " + path + " -> 404 (unknown)");
+			Log("HTTP " + method + " " + path + " -> 404");
 			await Answer(context, null);
+		}
+
+		bool FunnelStartWithoutId()
+		{
+			lock (_gate)
+			{
+				if (funnelStartsWithoutId <= 0) return false;
+				funnelStartsWithoutId--;
+				return true;
+			}
+		}
+
+		/// <summary>Keeps an HTTP request for Received: its JSON body, or empty params.</summary>
+		void Record(string request, string body)
+		{
+			JsonObject parameters = null;
+			try { parameters = string.IsNullOrEmpty(body) ? null : JsonNode.Parse(body) as JsonObject; }
+			catch (System.Text.Json.JsonException) { }
+			lock (_received)
+			{
+				_received.Add(request);
+				_receivedRequests.Add(new KeyValuePair<string, JsonObject>(request, parameters ?? new JsonObject()));
+			}
+		}
+
+		string BundleManifest()
+		{
+			var bundles = _data.bundles.Select(pair =>
+			{
+				var md5 = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(pair.Value)).ToLowerInvariant();
+				return (JsonNode)new JsonObject
+				{
+					["name"] = Path.GetFileNameWithoutExtension(pair.Key),
+					["size"] = pair.Value.Length,
+					["url"] = pair.Key,
+					["md5"] = md5,
+					["hash"] = md5,
+					["directDependencies"] = new JsonArray(),
+				};
+			});
+			return new JsonObject { ["bundles"] = new JsonArray(bundles.ToArray()) }.ToJsonString();
 		}
 
 		sealed class QuietLifetime : IHostLifetime

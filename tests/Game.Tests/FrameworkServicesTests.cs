@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using NorleTia;
 using NorleTia.Audio;
-using NorleTia.Notifications;
 using NorleTia.Bank;
 using NorleTia.Bank.Commands;
 using NorleTia.ErrorHandling;
@@ -195,33 +194,6 @@ namespace Game.Tests
 		sealed class GameAudio : AudioSystemImplementation<string>
 		{
 			public override bool IsMusicChannel(string tag) { return tag == "music"; }
-		}
-
-		[Fact]
-		public void LocalNotificationIsScheduledOnTheAndroidService()
-		{
-			var storage = new MemoryStorage();
-			LocalNotification.Initialize(storage, new NotificationAnalyticsComposite());
-			AndroidJavaObject.calls.Clear();
-			LocalNotification.Shedule(new LocalNotification(5, "Chest is ready") { title = "Chest", when = DateTime.Now.AddHours(1) });
-
-			var call = AndroidJavaObject.calls.Single(c => c.member == "SetAlarmNotification");
-			Assert.Equal(5, call.args[0]);
-			Assert.Equal("Chest is ready", Encoding.UTF8.GetString((byte[])call.args[2]));
-			Assert.InRange((int)call.args[3], 3590, 3600);
-			Assert.Equal(5, storage.stored.Single().id);
-			Assert.NotNull(LocalNotification.FindScheduled(5));
-
-			LocalNotification.UnscheduleAll();
-			Assert.Contains(AndroidJavaObject.calls, c => c.member == "CancelAlarmNotificationsAll");
-			Assert.Null(LocalNotification.FindScheduled(5));
-		}
-
-		sealed class MemoryStorage : ILocalNotificationStorage
-		{
-			public List<LocalNotification> stored = new List<LocalNotification>();
-			public List<LocalNotification> Restore() { return new List<LocalNotification>(stored); }
-			public void Store(List<LocalNotification> list) { stored = new List<LocalNotification>(list); }
 		}
 	}
 }

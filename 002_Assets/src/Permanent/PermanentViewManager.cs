@@ -20,6 +20,7 @@ namespace UI.Permanent
         protected AudioContainer _audioContainer;
         [SerializeField]
         protected ConnectionIndicator _connectionIndicator;
+        public readonly NorleTia.Social.ISocialNetwork socialNetwork = new NorleTia.Social.FacebookNS.FBBehavior();
 
         private IGameModel _model;
         private bool _isInit = false;

@@ -32,6 +32,7 @@ namespace Notifications
 			FillConfig();
 
 			InitStorage();
+			GC.KeepAlive(NotificationToken.isAvailable);
 
 			isInited = true;
 		}

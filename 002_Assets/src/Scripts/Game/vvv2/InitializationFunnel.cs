@@ -295,7 +295,7 @@ namespace Funnel
                 return createRequest(FunnelRequest.Start, data);
             }
 
-            private static readonly GameSettingsInfo Settings = GameSettings.GetGameSettings();
+            private static GameSettingsInfo Settings { get { return Main.Game.settings; } }
 
             public static IObject extractCommandResult(WWW www)
             {

@@ -15,6 +15,7 @@ namespace Main {
 
 		[CanBeNull] static GameModel _gameModel;
 		static GameSettingsInfo _settings;
+		internal static GameSettingsInfo settings { get { return _settings; } }
 		static IAssetBundleManager _mockBundleManager;
 		static bool _systemIsShutdowned;
 
