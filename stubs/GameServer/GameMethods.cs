@@ -40,12 +40,17 @@ namespace GameServer
 			r.Reply("client.user.profile", ProfileJson(user));
 			// The game's PVESystem asks for its status only to refresh it (its timer): the first one comes with the session.
 			r.Reply("client.user.pve.status", PveJson(user));
-			if (pushNewsUpdate)
-				r.Reply("client.news.update", new JsonObject { ["update"] = _data.news.DeepClone() });
+			if (newsUpdate != null)
+			{
+				var update = (JsonObject)_data.news.DeepClone();
+				update["update"] = newsUpdate;
+				r.Reply("client.news.update", new JsonObject { ["update"] = update });
+			}
 		}
 
 		void SystemPing(Request r)
 		{
+			if (!answerPings) return;
 			r.Reply("client.system.ping", new JsonObject { ["message"] = PingText });
 		}
 
@@ -391,7 +396,7 @@ namespace GameServer
 		/// <summary>An acknowledged event (a result window closed, contents taken, ...) goes away.</summary>
 		void DeleteEvent(Request r, string type)
 		{
-			var id = IdParameter(r.parameters, "id", "eventId", "value");
+			var id = IdParameter(r.parameters, "id", "eventId", "value", "data");
 			var e = r.user.events.FirstOrDefault(x => x.id == id && x.type == type);
 			if (e == null)
 			{
@@ -402,8 +407,8 @@ namespace GameServer
 			r.Reply("client.user.event.deleted", new JsonObject { ["id"] = e.id });
 		}
 
-		/// <summary>The id a request carries; the wrappers the client sends it in (MessageWithId, Message, ValuePayload) are
-		/// not in the tree, so the first of these names that is present counts.</summary>
+		/// <summary>The id a request carries, under the name of the wrapper the client sends it in (MessageWithId: id,
+		/// ValuePayload: value, Message: data, or a plain eventId): the first of these names that is present counts.</summary>
 		static int IdParameter(JsonObject parameters, params string[] names)
 		{
 			foreach (var name in names)
@@ -418,15 +423,30 @@ namespace GameServer
 			var id = Json.Long(r.parameters, "id", -1);
 			var known = Items(_data.pve, "opponents").Any(o => Json.Long(o, "id") == id);
 			var cost = Json.Long(_data.pve, "opponentChangeCost");
-			if (!known || id == r.user.pveOpponent || cost > r.user.moneySoft)
+			var paid = false;
+			if (!CanChangeOpponent(r.user))
+				Log("  opponent change not allowed for " + PveChangeSecondsLeft(r.user) + " s more: refused");
+			else if (!known || id == r.user.pveOpponent || cost > r.user.moneyHard)
 				Log("  opponent " + id + " unknown, current already, or the user cannot pay " + cost + ": unchanged");
 			else
 			{
 				r.user.pveOpponent = id;
-				r.user.moneySoft -= cost;
+				r.user.moneyHard -= cost;
+				r.user.pveChangeAllowedAt = DateTime.UtcNow.AddSeconds(Json.Int(_data.pve, "changeOpponentSeconds"));
+				paid = cost > 0;
 			}
 			r.Reply("client.user.pve.status", PveJson(r.user));
-			if (r.user.pveOpponent == id && cost > 0) r.Reply("client.user.profile", ProfileJson(r.user));
+			if (paid) r.Reply("client.user.profile", ProfileJson(r.user));
+		}
+
+		bool CanChangeOpponent(User u)
+		{
+			return Items(_data.pve, "opponents").Count() > 1 && PveChangeSecondsLeft(u) == 0;
+		}
+
+		static int PveChangeSecondsLeft(User u)
+		{
+			return Math.Max(0, (int)Math.Ceiling((u.pveChangeAllowedAt - DateTime.UtcNow).TotalSeconds));
 		}
 
 		// ---- Bank ----
@@ -444,9 +464,15 @@ namespace GameServer
 			}
 			if (!chestPurchase)
 			{
-				// A store purchase: the same receipt twice is a duplicate.
-				var receipt = r.parameters["info"]?.ToJsonString() ?? "";
-				if (!u.confirmedPurchases.Add(receipt))
+				// A store purchase: the store's outcome is in its receipt; a paid one carries a purchase token, once.
+				var token = StorePurchaseToken(r.parameters["info"]);
+				if (token == null)
+				{
+					Log("  store purchase of bank card " + Json.Int(card, "id") + " without a paid receipt: error");
+					r.Reply("client.purchase.confirm", new JsonObject { ["status"] = "error" });
+					return;
+				}
+				if (!u.confirmedPurchases.Add(token))
 				{
 					r.Reply("client.purchase.confirm", new JsonObject { ["status"] = "duplicate" });
 					return;
@@ -472,6 +498,21 @@ namespace GameServer
 				GiveChest(r, Json.Int(card, "idChest"));
 			else
 				r.Reply("client.user.profile", ProfileJson(u));
+		}
+
+		/// <summary>The purchase token of the store's receipt (info.purchaseData, the store's JSON as a string); null for none.</summary>
+		static string StorePurchaseToken(JsonNode info)
+		{
+			var data = Json.Str(info, "purchaseData");
+			if (string.IsNullOrEmpty(data)) return null;
+			try
+			{
+				return Json.Str(JsonNode.Parse(data), "purchaseToken");
+			}
+			catch (System.Text.Json.JsonException)
+			{
+				return null;
+			}
 		}
 
 		// ---- Between users ----

@@ -7,10 +7,9 @@
 //
 // Methods answered (request -> what is sent back, in order):
 //   user.create                  -> client.user.create {_u,_t}; then client.user.profile, client.user.pve.status,
-//                                   client.news.update {update}
-//   session.start (known _u/_t)  -> client.user.profile, client.user.pve.status, client.news.update {update}
-//                                   (news: see pushNewsUpdate)
-//   system.ping                  -> client.system.ping {message:"PING-PONG-MESSAGE"}
+//                                   client.news.update {update} (only when newsUpdate is set: see there)
+//   session.start (known _u/_t)  -> client.user.profile, client.user.pve.status, client.news.update {update} (idem)
+//   system.ping                  -> client.system.ping {message:"PING-PONG-MESSAGE"} (unless answerPings is off)
 //   system.config                -> client.system.config
 //   system.countOnline           -> client.system.countOnline {count}
 //   dictionary.unit              -> client.dictionary.units {list}
@@ -23,7 +22,7 @@
 //   dictionary.journey           -> client.dictionary.journey {list}
 //   user.events                  -> client.user.events {list}
 //   user.option.list             -> client.user.option.listOptions {list:{key:value}}
-//   user.setSettings {lang}      -> client.user.profile
+//   user.setSettings {lang}      -> client.user.profile (its lang the one asked for)
 //   user.collection.unit         -> client.user.collection.units {list, redundantCardsPrices}
 //   user.unit.epicChoice         -> client.user.collection.units (the chosen start epic card added)
 //   user.deck.show               -> client.user.deck.info {list}
@@ -38,12 +37,14 @@
 //   user.tutorial.finish         -> client.user.tutorial.finish {id, chestId, progress}; client.user.tutorial.progress
 //                                   (+ client.user.event ChestContent, client.user.profile, collection on the first 3 stars)
 //   user.journey.stepFinish      -> client.user.profile (journeyStage moved on)
-//   user.chest.activate {id}     -> client.user.event (the chest, Active)
-//   user.chest.speedUp {id}      -> client.user.event (the chest, Ready), client.user.profile (hard money paid)
+//   user.chest.activate {id}     -> client.user.event (the chest, params.state Active, remaining its unlockSeconds;
+//                                   unchanged, Idle, while another chest unlocks)
+//   user.chest.speedUp {id}      -> client.user.event (the chest, Ready), client.user.profile (hard money paid: one a
+//                                   config chest.timeForOneHardMoney seconds left); unchanged when the user has less
 //   user.chest.open {id}         -> client.user.event.deleted (battle chest) or client.user.event (free chest, restarted);
 //                                   client.user.event (ChestContent), client.user.profile, client.user.collection.units
 //   user.chest.content {id}      -> client.user.event.deleted
-//   battle.finish, battle.finishPve, user.arena.change, user.bonus.open {id}, user.rate.complete {eventId}
+//   battle.finish, battle.finishPve, user.bonus.open {id}, user.arena.change {data}, user.rate.complete {eventId}
 //                                -> client.user.event.deleted (when the user has that event); battle.finish(Pve) also
 //                                   closes the user's battle
 // The battle (Battle.cs; one per user, against the bot of data/battle.json). Every battle.action.* names the battle by
@@ -68,9 +69,17 @@
 //   battle.action.giveup         -> client.battle.userGiveup, client.user.event (FinishBattle/FinishBattlePve),
 //                                   client.battle.battleFinish
 //   user.pve.status              -> client.user.pve.status
-//   user.pve.changeOpponent {id} -> client.user.pve.status (+ client.user.profile when the change was paid)
+//   user.pve.changeOpponent {id} -> client.user.pve.status (+ client.user.profile when the change was paid, in hard
+//                                   money); refused (status unchanged) while canChangeOpponent is 0: for
+//                                   pve.json changeOpponentSeconds after a change (opponentResetPriceRemain counts them)
 //   purchase.configuration       -> client.purchase.items {list}
-//   purchase.confirm             -> client.purchase.confirm {status}; client.user.profile (+ ChestContent event, collection)
+//   purchase.confirm {idPurchase} (a bank card for game money)
+//                                -> client.purchase.confirm {status: success, or error when the user cannot pay};
+//                                   client.user.profile (+ ChestContent event, collection)
+//   purchase.confirm {purchaseItemId, info} (a store product)
+//                                -> client.purchase.confirm {status}: the store's outcome, as its receipt (info.purchaseData)
+//                                   tells it: success for a paid one (a purchase token), duplicate for a token seen
+//                                   before, error for none (the store stand-in pays nothing unless a test pays)
 //   notify.user2user             -> client.notify.user2user {idSender, proxyData} to the receiver
 // Accepted without an answer (the game expects none): user.option.set (stored), system.exception.create (logged),
 // user.rate.windowsTrack (logged), service.match3Solver.result for no battle's task (logged), battle.start.pvp.cancel
@@ -198,11 +207,14 @@ namespace GameServer
 		public string url { get { return "http://127.0.0.1:" + port; } }
 
 		/// <summary>
-		/// Whether user.create and session.start are followed by client.news.update (true by default). The game stops its
-		/// boot when that news says "Must"; its MandatoryUpdateController (when a scene holds one) shuts the game down on
-		/// any news about an update, so a host with that controller turns this off.
+		/// The kind of app update that user.create and session.start announce with client.news.update (data/news.json):
+		/// "Must" or "Optional"; null (the default) sends no news. The game stops its boot on "Must", and its
+		/// MandatoryUpdateController (the Loading scene's) shuts the game down and asks for the update on any such news.
 		/// </summary>
-		public bool pushNewsUpdate { get; set; } = true;
+		public string newsUpdate { get; set; }
+
+		/// <summary>Whether system.ping is answered (true by default); for tests, false: a connection that has gone quiet.</summary>
+		public bool answerPings { get; set; } = true;
 
 		/// <summary>For tests: how many of the next POST /funnel/start are answered without an id.</summary>
 		public int funnelStartsWithoutId { get; set; }
@@ -237,6 +249,25 @@ namespace GameServer
 				new Request(this, connection, null, null, output).Reply(notification, parameters);
 			}
 			Send(connection, output[0].Value, _stopping.Token).GetAwaiter().GetResult();
+		}
+
+		/// <summary>
+		/// Gives user <paramref name="userId"/> a server event of <paramref name="type"/> (NewArena {arenaId}, RateUs
+		/// {stage, action}, ...) and pushes it (client.user.event), as the real server does when the game reaches one (for
+		/// tests); returns its id. The request that acknowledges it deletes it.
+		/// </summary>
+		public int PushEvent(long userId, string type, JsonObject parameters)
+		{
+			UserEvent e;
+			lock (_gate)
+			{
+				User user;
+				if (!_users.TryGetValue(userId, out user)) throw new InvalidOperationException("No user " + userId + ".");
+				e = AddEvent(user, type);
+				e.parameters = (JsonObject)parameters.DeepClone();
+			}
+			Push(userId, "client.user.event", e.ToJson());
+			return e.id;
 		}
 
 		/// <summary>Starts listening on 127.0.0.1:<paramref name="requestedPort"/> (0: a free port); returns the port.</summary>

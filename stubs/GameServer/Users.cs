@@ -23,6 +23,7 @@ namespace GameServer
 		public readonly Dictionary<int, int> puzzleStars = new Dictionary<int, int>();
 		public readonly HashSet<string> confirmedPurchases = new HashSet<string>();
 		public long pveOpponent;
+		public DateTime pveChangeAllowedAt;   // no opponent change before then
 		public bool epicChosen;
 		public int nextDeckId = 1, nextEventId = 1;
 		public Random random;
@@ -317,10 +318,10 @@ namespace GameServer
 			return new JsonObject
 			{
 				["opponents"] = new JsonArray(opponents),
-				["canChangeOpponent"] = opponents.Length > 1 ? 1 : 0,
+				["canChangeOpponent"] = CanChangeOpponent(u) ? 1 : 0,
 				["currentOpponent"] = u.pveOpponent,
 				["opponentChangeCost"] = Json.Long(_data.pve, "opponentChangeCost"),
-				["opponentResetPriceRemain"] = 0,
+				["opponentResetPriceRemain"] = PveChangeSecondsLeft(u),
 				["prizeChestId"] = Json.Int(_data.pve, "prizeChestId"),
 			};
 		}

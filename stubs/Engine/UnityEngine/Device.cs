@@ -1,4 +1,5 @@
-// Stand-in for Unity's SystemInfo, Screen and Input (engine not available here): the device this machine is, no screen, no input.
+// Stand-in for Unity's SystemInfo, Screen and Input (engine not available here): the device this machine is, no screen,
+// no input but a key a test presses.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -109,7 +110,22 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool anyKey { get { return false; } }
 		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return key == s_testKey && Time.frameCount == s_testKeyFrame; }
+
+		static KeyCode s_testKey;
+		static int s_testKeyFrame = -1;
+
+		/// <summary>
+		/// For tests only (the game and the host never call it): <paramref name="key"/> goes down during the next frame, as
+		/// a device's key does (Android's back button is KeyCode.Escape).
+		/// </summary>
+		public static void testOnlyPressKey(KeyCode key)
+		{
+			s_testKey = key;
+			s_testKeyFrame = Time.frameCount + 1;
+		}
+
+		internal static void Reset() { s_testKeyFrame = -1; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }

@@ -45,6 +45,7 @@ namespace UnityEngine
 			s_posted.Clear();
 			quitRequested = false;
 			Time.Reset();
+			Input.Reset();
 			SceneManager.Reset();
 			Directory.CreateDirectory(dataFolder);
 			Application.Reset(dataFolder, gameRoot);
