@@ -34,8 +34,7 @@ namespace Game.Tests
 		BattleSceneDriver EnterTheLobbyAndPress<TProcess>() where TProcess : StartBattleProcess
 		{
 			BootNewUser();
-			Model().viewController.SetView(global::Model.GameViews.MainMenu);
-			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")));
+			EnterTheLobby();
 			UnityEngine.Object.FindObjectsOfType<StartBattleProcess>().Single(p => p.GetType() == typeof(TProcess)).StartBattleRequest();
 			Assert.True(RunUntil(() => ActiveSceneIs("BattleScene")), string.Join(",", server.receivedMethods));
 			return UnityEngine.Object.FindObjectOfType<BattleSceneDriver>();
@@ -88,8 +87,7 @@ namespace Game.Tests
 		{
 			server.matchmakingSeconds = 1;
 			BootNewUser();
-			Model().viewController.SetView(global::Model.GameViews.MainMenu);
-			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")));
+			EnterTheLobby();
 			UnityEngine.Object.FindObjectsOfType<StartBattleProcess>().Single(p => p.GetType() == typeof(StartBattleProcess)).StartBattleRequest();
 			Assert.True(RunUntil(() => Shown<LookingForOpponentWindow>() != null));
 
@@ -124,8 +122,7 @@ namespace Game.Tests
 			var decks = Model().profileController.deckController;
 			decks.DeleteDeck(decks.decks.Single().id);
 			Assert.True(RunUntil(() => decks.decks.Length == 0));
-			Model().viewController.SetView(global::Model.GameViews.MainMenu);
-			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")));
+			EnterTheLobby();
 
 			UnityEngine.Object.FindObjectsOfType<StartBattleProcess>().Single(p => p.GetType() == typeof(StartBattleProcess)).StartBattleRequest();
 			Assert.True(WinManager.instance.IsWindowPended((M3WindowType)EWindowType.MessageBox));

@@ -122,6 +122,18 @@ namespace Game.Tests
 			field.SendMessage("OnPress", false);
 		}
 
+		/// <summary>
+		/// The lobby (MainMenu), its first-visit tutorials (the PVP mode's explanation, the way to the collection) seen, as
+		/// a player sees them once: until then they hold the lobby behind their click blocker.
+		/// </summary>
+		protected static void EnterTheLobby()
+		{
+			Model().tutorialSystem.MarkTutorialAsCompleted("newArenaWithTimers");
+			Model().tutorialSystem.MarkTutorialAsCompleted("dustDes.toNextScreen");
+			Model().viewController.SetView(GameViews.MainMenu);
+			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")));
+		}
+
 		/// <summary>A new user's start: boot, then the view that ViewLoader chooses (the journey).</summary>
 		protected void BootNewUser()
 		{

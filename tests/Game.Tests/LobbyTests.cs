@@ -50,7 +50,7 @@ namespace Game.Tests
 		LobbyScreen EnterLobby()
 		{
 			BootNewUser();
-			Model().viewController.SetView(global::Model.GameViews.MainMenu);
+			EnterTheLobby();
 			LobbyScreen screen = null;
 			Assert.True(RunUntil(() => (screen = Object.FindObjectOfType<LobbyScreen>()) != null
 				&& screen.currentScreenState != LobbyScreen.CurrentScreenState.Undefined));
@@ -244,7 +244,7 @@ namespace Game.Tests
 
 			// The game starts again in Russian; the menu still has the sounds off, and support is the Russian page.
 			Assert.True(RunUntil(() => server.Received("session.start").Count == 1 && ActiveSceneIs("Journey")));
-			Model().viewController.SetView(global::Model.GameViews.MainMenu);
+			EnterTheLobby();
 			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu") && Object.FindObjectOfType<LobbyShowInGameMenu>() != null));
 			RunUntil(() => false, 0.2);
 			Object.FindObjectOfType<LobbyShowInGameMenu>().ShowInGameMenu();

@@ -207,8 +207,7 @@ namespace Game.Tests
 		public void PuzzleBoardPlaysThePuzzlesFieldAndChecksItsColourGoal()
 		{
 			BootNewUser();
-			Model().viewController.SetView(GameViews.MainMenu);
-			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")));
+			EnterTheLobby();
 			var model = Model();
 			var puzzles = model.profileController.puzzleController;
 			// What the puzzle list does with the puzzle it started (PuzzleListWindow.PuzzleStartHandler).

@@ -13,7 +13,7 @@ namespace Game.Tests
 		/// <summary>The lobby, and a training puzzle started as the puzzle list starts one (PuzzleListWindow.PuzzleStartHandler).</summary>
 		static PuzzleSolveWindow OpenPuzzle()
 		{
-			Model().viewController.SetView(global::Model.GameViews.MainMenu);
+			EnterTheLobby();
 			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu") && Object.FindObjectOfType<TutorialExecutionContext>()?.tutorialSystemData != null));
 			var model = Model();
 			var puzzles = model.profileController.puzzleController;
