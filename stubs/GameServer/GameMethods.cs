@@ -111,6 +111,68 @@ namespace GameServer
 			r.Reply("client.user.collection.units", CollectionJson(r.user));
 		}
 
+		// ---- Card craft and disenchant (method names of the build's UserCollectionInfo) ----
+
+		/// <summary>One card made from its faction's dust (buyPrice), when the unit is dustable and the dust is enough.</summary>
+		void UnitCraft(Request r)
+		{
+			var unit = _data.Unit(Json.Int(r.parameters, "idUnit", -1));
+			var factionId = Json.Int(unit, "idFaction");
+			long dust;
+			r.user.dusts.TryGetValue(factionId, out dust);
+			if (unit == null || !Json.Bool(unit, "isDustable") || Json.Long(unit, "buyPrice") > dust)
+				Log("  unit unknown, not dustable, or more than the faction's " + dust + " dust: not made");
+			else
+			{
+				r.user.dusts[factionId] = dust - Json.Long(unit, "buyPrice");
+				r.user.AddCards(Json.Int(unit, "id"), 1);
+			}
+			CollectionChanged(r, false);
+		}
+
+		/// <summary>One card turned into its faction's dust (sellPrice).</summary>
+		void UnitDisenchant(Request r)
+		{
+			var id = Json.Int(r.parameters, "idUnit", -1);
+			var unit = _data.Unit(id);
+			Card card;
+			if (unit == null || !Json.Bool(unit, "isDustable") || !r.user.collection.TryGetValue(id, out card) || card.quantity == 0)
+				Log("  unit " + id + " not dustable or not owned: unchanged");
+			else
+				Sell(r.user, unit, card, 1);
+			CollectionChanged(r, true);
+		}
+
+		/// <summary>Every card of the faction beyond the most a deck may hold (the excess the collection lists) turned into dust.</summary>
+		void UnitDisenchantAll(Request r)
+		{
+			var factionId = Json.Int(r.parameters, "factionId", -1);
+			foreach (var pair in r.user.collection)
+			{
+				var unit = _data.Unit(pair.Key);
+				if (IsExcessCounted(unit, factionId))
+					Sell(r.user, unit, pair.Value, Math.Max(0, pair.Value.quantity - _data.MaxInDeck(Json.Int(unit, "rarity"))));
+			}
+			CollectionChanged(r, false);
+		}
+
+		static void Sell(User u, JsonObject unit, Card card, int count)
+		{
+			card.quantity -= count;
+			var factionId = Json.Int(unit, "idFaction");
+			long dust;
+			u.dusts.TryGetValue(factionId, out dust);
+			u.dusts[factionId] = dust + count * Json.Long(unit, "sellPrice");
+		}
+
+		/// <summary>The dust (profile), the collection and, when a deck may have lost a card, the decks.</summary>
+		void CollectionChanged(Request r, bool decks)
+		{
+			r.Reply("client.user.profile", ProfileJson(r.user));
+			r.Reply("client.user.collection.units", CollectionJson(r.user));
+			if (decks) r.Reply("client.user.deck.info", DecksJson(r.user));
+		}
+
 		// ---- Decks ----
 
 		void DeckCreate(Request r)
@@ -215,7 +277,8 @@ namespace GameServer
 			int before;
 			r.user.puzzleStars.TryGetValue(id, out before);
 			r.user.puzzleStars[id] = Math.Max(before, stars);
-			var chestId = stars >= 3 && before < 3 ? Json.Int(puzzle, "chestId") : 0;
+			// The chest is the reward of the first 3 stars without the hint (the client's puzzle list shows it so).
+			var chestId = stars >= 3 && before < 3 && !Json.Bool(r.parameters, "isHintUsed") ? Json.Int(puzzle, "chestId") : 0;
 			r.Reply("client.user.tutorial.finish", new JsonObject { ["id"] = id, ["chestId"] = chestId, ["progress"] = stars });
 			r.Reply("client.user.tutorial.progress", PuzzleProgressJson(r.user));
 			if (chestId != 0) GiveChest(r, chestId);

@@ -25,6 +25,12 @@
 //   user.setSettings {lang}      -> client.user.profile (its lang the one asked for)
 //   user.collection.unit         -> client.user.collection.units {list, redundantCardsPrices}
 //   user.unit.epicChoice         -> client.user.collection.units (the chosen start epic card added)
+//   user.unit.craft {idUnit}     -> client.user.profile (the faction's dust less buyPrice), client.user.collection.units
+//                                   (the card added; unchanged when the dust is not enough)
+//   user.unit.disenchant {idUnit} -> client.user.profile (dust plus sellPrice), client.user.collection.units (one card
+//                                   less), client.user.deck.info (decks may have broken)
+//   user.unit.disenchantAll {factionId}
+//                                -> client.user.profile, client.user.collection.units (the faction's excess sold)
 //   user.deck.show               -> client.user.deck.info {list}
 //   user.deck.create             -> client.user.deck.crudState {idDeck, operation:"create"}
 //   user.deck.update             -> client.user.deck.crudState {idDeck, operation:"update"} (or crudError)
@@ -35,7 +41,8 @@
 //   user.tutorial.progress       -> client.user.tutorial.progress {secondsToUnlock, list}
 //   user.tutorial.start {id}     -> client.user.tutorial.start {field, hint}
 //   user.tutorial.finish         -> client.user.tutorial.finish {id, chestId, progress}; client.user.tutorial.progress
-//                                   (+ client.user.event ChestContent, client.user.profile, collection on the first 3 stars)
+//                                   (+ client.user.event ChestContent, client.user.profile, collection on the first 3 stars
+//                                   made without the hint)
 //   user.journey.stepFinish      -> client.user.profile (journeyStage moved on)
 //   user.chest.activate {id}     -> client.user.event (the chest, params.state Active, remaining its unlockSeconds;
 //                                   unchanged, Idle, while another chest unlocks)
@@ -155,6 +162,9 @@ namespace GameServer
 				{ "user.setSettings", ForUser(SetSettings) },
 				{ "user.collection.unit", ForUser(u => u.Reply("client.user.collection.units", CollectionJson(u.user))) },
 				{ "user.unit.epicChoice", ForUser(EpicChoice) },
+				{ "user.unit.craft", ForUser(UnitCraft) },
+				{ "user.unit.disenchant", ForUser(UnitDisenchant) },
+				{ "user.unit.disenchantAll", ForUser(UnitDisenchantAll) },
 				{ "user.deck.show", ForUser(u => u.Reply("client.user.deck.info", DecksJson(u.user))) },
 				{ "user.deck.create", ForUser(DeckCreate) },
 				{ "user.deck.update", ForUser(DeckUpdate) },

@@ -260,19 +260,20 @@ namespace GameServer
 				list.Add(new JsonObject { ["idUnit"] = pair.Key, ["quantity"] = pair.Value.quantity, ["isNew"] = pair.Value.isNew });
 				pair.Value.isNew = false;
 			}
-			// Cards beyond the most copies a deck may hold, by faction and rarity, and the dust they sell for.
+			// Cards beyond the most copies a deck may hold, by faction and rarity, and the dust they sell for: the dustable
+			// cards from uncommon up (rarity 2..5, the rows of the client's DisenchantWindow).
 			var redundant = new JsonArray();
 			foreach (var faction in _data.factions)
 			{
 				var factionId = Json.Int(faction, "id");
 				var byRarity = new JsonArray();
-				for (var rarity = 1; rarity <= 5; rarity++)
+				for (var rarity = 2; rarity <= 5; rarity++)
 				{
 					int count = 0, dust = 0;
 					foreach (var pair in u.collection)
 					{
 						var unit = _data.Unit(pair.Key);
-						if (unit == null || Json.Int(unit, "idFaction") != factionId || Json.Int(unit, "rarity") != rarity) continue;
+						if (!IsExcessCounted(unit, factionId) || Json.Int(unit, "rarity") != rarity) continue;
 						var excess = Math.Max(0, pair.Value.quantity - _data.MaxInDeck(rarity));
 						count += excess;
 						dust += excess * Json.Int(unit, "sellPrice");
@@ -282,6 +283,11 @@ namespace GameServer
 				redundant.Add(new JsonObject { ["factionId"] = factionId, ["redundantCardsPrice"] = byRarity });
 			}
 			return new JsonObject { ["list"] = list, ["redundantCardsPrices"] = redundant };
+		}
+
+		static bool IsExcessCounted(JsonObject unit, int factionId)
+		{
+			return unit != null && Json.Int(unit, "idFaction") == factionId && Json.Int(unit, "rarity") >= 2 && Json.Bool(unit, "isDustable");
 		}
 
 		/// <summary>Every puzzle, in order; the first is open, each next one opens when the one before has a star.</summary>

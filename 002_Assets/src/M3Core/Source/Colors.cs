@@ -2,8 +2,8 @@ namespace M3
 {
     public enum Colors
     {
-        Undefined = 0,
-        None = -1,
+        Undefined = -1,
+        None = 0,
         Blue = 1,
         Green = 2,
         Navy = 3,
