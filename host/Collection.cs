@@ -24,8 +24,8 @@ using UnityEngine;
 public static partial class Program
 {
 	/// <summary>
-	/// The MainMenu's collection page (CollectionWindow: filters, one page of cards a faction, the deck button) and the
-	/// windows of the collection, decks and training: card craft, disenchant, deck selection and edition, puzzle list.
+	/// The MainMenu's windows of the collection, decks and training: card craft, disenchant, deck selection and edition,
+	/// puzzle list (the collection page itself is the lobby's, see CreateCollectionPage).
 	/// </summary>
 	static void CreateCollectionViews()
 	{
@@ -33,8 +33,6 @@ public static partial class Program
 		root.SetActive(false);
 		var factory = Add<UnitFactory>(root, "UnitFactory");
 		factory.SpriteSettings = new List<UnitFactory.UnitSpriteSetting>();
-		CreateCardPrefabs(root);
-		CreateCollectionPage(root, factory);
 		root.SetActive(true);
 		CreateWindowRegistrator(p => CreateCardCraftWindow(p, factory), CreateDisenchantWindow, CreateDeckSelectionWindow,
 			p => CreateDeckEditionWindow(p, factory), CreatePuzzleListWindow);

@@ -75,11 +75,12 @@ public static partial class Program
 		bottom.collectionNewCardsContainer = Child(bottom.gameObject, "NewCards");
 		bottom.collectionnewCardsValue = Add<UILabel>(bottom.collectionNewCardsContainer, "Value");
 		screen.bottomPanel = bottom;
-		// The collections tab's button, where the disenchant tutorial points.
+		// The collections tab's button, where the craft and disenchant tutorials point, and their hint's place.
 		var collectionsTab = Child(bottom.gameObject, "CollectionsTab");
 		Tag(collectionsTab, "lobby.tab.collections.btn");
 		Tag(Child(collectionsTab, "ArrowPlace"), "lobby.tab.collections.arrow");
 		Tag(Child(collectionsTab, "HintPlace"), "tutor.disenchant.hint");
+		Tag(Child(root, "HintPlace"), "tutor.battle.hint");
 		// The prefabs the lobby's views make: cards' colour demands, hints.
 		var prefabs = Add<PrefabsCreator>(root, "PrefabsCreator");
 		var hintPrefab = Add<HintView>(placeholders, "Hint");
@@ -89,7 +90,7 @@ public static partial class Program
 			Prefab(PrefabsCreator.Prefabs.ItemCardPrice, CreateColorDemands(placeholders, "ItemCardPrice")),
 			Prefab(PrefabsCreator.Prefabs.Hint, hintPrefab),
 		};
-		CreateLobbyCollection(screen, collectionPage, factory, placeholders);
+		CreateLobbyCollection(screen, collectionPage, factory);
 
 		CreateLobbyProfileWidgets(root, screen, pvpPage);
 		var hint = CreateLobbyChestHint(placeholders);
@@ -131,48 +132,12 @@ public static partial class Program
 		return page;
 	}
 
-	/// <summary>The collection page as the lobby screen reaches it: the faction pages of cards, filters, faction buttons, deck button.</summary>
-	static void CreateLobbyCollection(LobbyScreen screen, GameObject page, UnitFactory factory, GameObject placeholders)
+	/// <summary>The collection page (see Collection.cs) as the lobby screen reaches it, with its faction buttons.</summary>
+	static void CreateLobbyCollection(LobbyScreen screen, GameObject page, UnitFactory factory)
 	{
-		var window = page.AddComponent<CollectionWindow>();
-		var gui = Add<CollectionWindowGUI>(page, "GUI");
-		gui.dropDownTweener = gui.gameObject.AddComponent<TweenPosition>();
-		gui.textSearchContainer = Child(gui.gameObject, "Search");
-		gui.rarityContainer = Child(gui.gameObject, "Rarity");
-		gui.manaContainer = Child(gui.gameObject, "Mana");
-		gui.searchInput = Add<UIInput>(gui.textSearchContainer, "Input");
-		gui.dropDownTable = Add<UIGrid>(gui.gameObject, "DropDown");
-		gui.rarityCheckBoxes = Enumerable.Range(0, 5).Select(i => Add<UIToggle>(gui.rarityContainer, "Rarity" + i)).ToList();
-		gui.manaCheckBoxes = Enumerable.Range(1, 7).Select(i => Add<UIToggle>(gui.manaContainer, "Mana" + i)).ToList();
-		gui.craftMarkerContainer = Child(gui.gameObject, "CraftMarker");
-		gui.craftMarkerValue = Add<UILabel>(gui.craftMarkerContainer, "Value");
-		window.gui = gui;
-
-		var pagesControl = Add<CollectionItemsPagesController>(page, "Factions");
-		pagesControl.scrollItemsContainer = Child(pagesControl.gameObject, "Container").transform;
-		pagesControl.scrollItemsGrid = pagesControl.scrollItemsContainer.gameObject.AddComponent<UIGrid>();
-		var items = ScrollView(pagesControl.scrollItemsContainer.gameObject, "Faction", UIScrollView.Movement.Vertical).gameObject.AddComponent<CollectionWindowItems>();
-		items.scrollView = items.GetComponent<UIScrollView>();
-		items.cardInstance = CreateCard(placeholders, "CollectionCard", factory);
-		items.spellCardInstance = CreateCard(placeholders, "CollectionSpellCard", factory);
-		items.titleInstance = Add<UILabel>(placeholders, "GroupTitle");
-		items.dustAmountLabel = Add<UILabel>(items.gameObject, "Dust");
-		items.dustButtonIconEnabled = FactionIcons(items.gameObject, "DustButtonEnabled");
-		items.dustButtonIconDisabled = FactionIcons(items.gameObject, "DustButtonDisabled");
-		items.dustValueIcon = FactionIcons(items.gameObject, "DustIcon");
-		items.gridCG = Add<CGGridWTitles>(items.gameObject, "Grid");
-		items.gridCG.columns = 4;
-		items.gridCG.cellSize = new Vector2(CellSize, CellSize);
-		items.pool = Add<CardsPool>(items.gameObject, "Pool");
-		pagesControl.scrollItem = items;
-		window.PagesItemsControl = pagesControl;
-		screen.collectionsController = pagesControl;
-
-		var deckButton = Add<EditOrCreateDeckButton>(page, "DeckButton");
-		deckButton.editDeckButton = Child(deckButton.gameObject, "Edit");
-		deckButton.createDeckButton = Child(deckButton.gameObject, "Create");
-		window.deckButton = deckButton;
+		var window = CreateCollectionPage(page, factory);
 		screen.collectionWindow = window;
+		screen.collectionsController = window.PagesItemsControl;
 
 		var select = Add<CollectionSelectButtons>(page, "FactionButtons");
 		SetField(select, "animator", select.gameObject.AddComponent<Animator>());
@@ -191,14 +156,6 @@ public static partial class Program
 		SetField(select, "currentFactionNewContainer", newMarker);
 		SetField(select, "currentFactionNewCount", Add<UILabel>(newMarker, "Count"));
 		SetField(screen, "collectionSelectButtons", select);
-	}
-
-	/// <summary>One object a faction (ids 1, 2), shown for its faction.</summary>
-	static SetActiveById FactionIcons(GameObject parent, string name)
-	{
-		var icons = Add<SetActiveById>(parent, name);
-		icons.containers = new[] { 1, 2 }.Select(id => new SetActiveById.GameObjectById { id = id, gameObject = Child(icons.gameObject, "Faction" + id) }).ToList();
-		return icons;
 	}
 
 	/// <summary>The profile's widgets: cups and their bar, arena name and picture, the PVP tab's header and locks.</summary>

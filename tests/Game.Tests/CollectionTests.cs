@@ -17,6 +17,8 @@ using UI.Windows.Match3.Wnd.Disenchant;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
 using User;
+using UI.Lobby;
+using UI.Windows.Match3.Wnd.OpenChest;
 using Xunit;
 
 namespace Game.Tests
@@ -27,20 +29,20 @@ namespace Game.Tests
 	/// </summary>
 	public class CollectionTests : StartedGameTest
 	{
-		/// <summary>The lobby (its scene's collection page and windows).</summary>
-		static IGameModel EnterTheLobby()
+		/// <summary>The lobby, its first-visit tutorials seen.</summary>
+		static new IGameModel EnterTheLobby()
 		{
-			Model().viewController.SetView(GameViews.MainMenu);
-			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu") && Object.FindObjectOfType<CollectionWindow>() != null));
+			StartedGameTest.EnterTheLobby();
 			return Model();
 		}
 
-		/// <summary>The collection page, as the lobby screen starts it (LobbyScreen.Start: CollectionWindow.Init).</summary>
+		/// <summary>The collection page, once the lobby screen has started it (LobbyScreen.Start: CollectionWindow.Init).</summary>
 		static CollectionWindow OpenTheCollection()
 		{
-			var page = Object.FindObjectOfType<CollectionWindow>();
-			page.Init(new UserDeckInfo());
-			return page;
+			LobbyScreen screen = null;
+			Assert.True(RunUntil(() => (screen = Object.FindObjectOfType<LobbyScreen>()) != null
+				&& screen.currentScreenState != LobbyScreen.CurrentScreenState.Undefined));
+			return screen.collectionWindow;
 		}
 
 		static T Shown<T>() where T : BaseWindow
@@ -368,6 +370,11 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => Shown<PuzzleSolveWindow>() == null && Shows(Button(1), "Done") && Shows(Button(2), "Enabled")));
 			Assert.True(Shows(Button(1), "Stars/Star2/On"));
 			Assert.True(Shows(Button(2), "Enabled/Chest"));
+			// The puzzle's chest: the lobby shows its content, taken with the chest window's button.
+			OpenChestWindow chest = null;
+			Assert.True(RunUntil(() => (chest = Shown<OpenChestWindow>()) != null && chest.transform.Find("Reward").childCount > 0));
+			chest.GetReward();
+			Assert.True(RunUntil(() => Shown<OpenChestWindow>() == null));
 
 			Button(2).ClickHandler();
 			Assert.True(RunUntil(() => (solve = Shown<PuzzleSolveWindow>()) != null));

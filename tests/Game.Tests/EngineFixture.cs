@@ -123,13 +123,14 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The lobby (MainMenu), its first-visit tutorials (the PVP mode's explanation, the way to the collection) seen, as
+		/// The lobby (MainMenu), its first-visit tutorials (the PVP mode's explanation, the ways to the collection) seen, as
 		/// a player sees them once: until then they hold the lobby behind their click blocker.
 		/// </summary>
 		protected static void EnterTheLobby()
 		{
 			Model().tutorialSystem.MarkTutorialAsCompleted("newArenaWithTimers");
 			Model().tutorialSystem.MarkTutorialAsCompleted("dustDes.toNextScreen");
+			Model().tutorialSystem.MarkTutorialAsCompleted("dustCraft.toNextScreen");
 			Model().viewController.SetView(GameViews.MainMenu);
 			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")));
 		}
