@@ -37,7 +37,8 @@ namespace Game.Tests
 			Assert.DoesNotContain(server.Received("user.option.set"), o => (string)o["key"] == "tc.explainPuzzleSolutionUI");
 
 			UICamera.onClick(view.gameObject);
-			Assert.True(RunUntil(() => !Model().tutorialSystem.isTutorialRunning && server.Received("user.option.set").Count > 0));
+			Assert.True(RunUntil(() => !Model().tutorialSystem.isTutorialRunning
+				&& server.Received("user.option.set").Any(o => (string)o["key"] == "tc.explainPuzzleSolutionUI")));
 			var set = server.Received("user.option.set").Single(o => (string)o["key"] == "tc.explainPuzzleSolutionUI");
 			Assert.Equal("1", (string)set["value"]);
 			Assert.False(view.isWorking);
