@@ -38,11 +38,14 @@ public static partial class Program
 			p => CreateDeckEditionWindow(p, factory), CreatePuzzleListWindow);
 	}
 
-	/// <summary>The journey's window, the start epic card of each faction to choose from, and the prefabs its cards need.</summary>
+	/// <summary>
+	/// The journey's windows: the start epic card of each faction to choose from, the final reward's chest; and the
+	/// prefabs its cards need.
+	/// </summary>
 	static void CreateJourneyWindows()
 	{
 		CreateCardPrefabs(new GameObject("CardPrefabs"));
-		CreateWindowRegistrator(CreateSelectFactionWindow);
+		CreateWindowRegistrator(CreateSelectFactionWindow, CreateOpenChestWindow);
 	}
 
 	/// <summary>The scene's PrefabsCreator with the prefabs that cards (colour demands) and hints instantiate.</summary>

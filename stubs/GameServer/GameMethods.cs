@@ -296,6 +296,20 @@ namespace GameServer
 				return;
 			}
 			r.user.journeyStage = JourneyStageAfter(Json.Int(step, "order"));
+			// The final step's reward (its chest shows a deck that is not the current one): the deck and its cards.
+			var reward = _data.JourneyStep(r.user.journeyStage)?["data"]?["rewardDeck"];
+			if (reward != null)
+			{
+				foreach (var unit in AddDeck(r.user, reward).units)
+				{
+					Card card;
+					if (!r.user.collection.TryGetValue(unit, out card)) r.user.collection[unit] = card = new Card();
+					card.quantity++;
+					card.isNew = true;
+				}
+				r.Reply("client.user.collection.units", CollectionJson(r.user));
+				r.Reply("client.user.deck.info", DecksJson(r.user));
+			}
 			var eventId = Json.Int(r.parameters, "eventId", -1);
 			var e = r.user.events.FirstOrDefault(x => x.id == eventId);
 			if (e != null)

@@ -43,7 +43,8 @@
 //   user.tutorial.finish         -> client.user.tutorial.finish {id, chestId, progress}; client.user.tutorial.progress
 //                                   (+ client.user.event ChestContent, client.user.profile, collection on the first 3 stars
 //                                   made without the hint)
-//   user.journey.stepFinish      -> client.user.profile (journeyStage moved on)
+//   user.journey.stepFinish      -> client.user.profile (journeyStage moved on); on reaching the step with the reward
+//                                   deck: client.user.collection.units, client.user.deck.info (the deck given)
 //   user.chest.activate {id}     -> client.user.event (the chest, params.state Active, remaining its unlockSeconds;
 //                                   unchanged, Idle, while another chest unlocks)
 //   user.chest.speedUp {id}      -> client.user.event (the chest, Ready), client.user.profile (hard money paid: one a

@@ -1,6 +1,7 @@
 using System.Linq;
 using NorleTia.WinSystem;
 using UI.Journey;
+using UI.Windows.Match3.Wnd.OpenChest;
 using UI.Windows.Match3.Wnd.SelectFaction;
 using UnityEngine;
 using User;
@@ -46,6 +47,39 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => !dialogue.isShown));
 			Object.FindObjectsOfType<JourneyStepButton>().Single(b => b.orderId == 2).StartBattle();
 			Assert.True(RunUntil(() => server.Received("battle.start.pvp.request").Count > 0));
+			Assert.Empty(server.Received("system.exception.create"));
+		}
+
+		/// <summary>
+		/// The last step: its final dialogue, then the reward, a chest of the deck the journey gives (the server gives it
+		/// as the journey reaches that step), taken with the chest window's button; the step finished ends the journey.
+		/// </summary>
+		[Fact]
+		public void FinalStepGivesTheRewardDecksChestAndEndsTheJourney()
+		{
+			BootNewUser();
+			var model = Model();
+			var profile = model.profileController.profile;
+			while (profile.journeyStepId != 4)
+			{
+				int step = profile.journeyStepId;
+				model.journeyController.CompleteCurrentStep();
+				Assert.True(RunUntil(() => profile.journeyStepId != step));
+			}
+			Assert.True(RunUntil(() => model.profileController.deckController.decks.Length == 2));
+
+			var final = Object.FindObjectOfType<JourneyScenarioPlayer>().GetComponentInChildren<JourneyFinalDialogue>(true);
+			Assert.True(RunUntil(() => final.gameObject.activeInHierarchy
+				&& final.GetComponentsInChildren<UILabel>().Any(label => label.text == "The road ahead is yours.")));
+			final.Tap();
+			OpenChestWindow chest = null;
+			Assert.True(RunUntil(() => (chest = WinManager.instance.allShowingWindows.OfType<OpenChestWindow>().FirstOrDefault()) != null
+				&& chest.transform.Find("Reward").childCount > 0));
+			chest.GetReward();
+
+			Assert.True(RunUntil(() => profile.journeyStepId == 0));
+			Assert.Equal(4, (int)server.Received("user.journey.stepFinish").Last()["stepId"]);
+			Assert.True(RunUntil(() => WinManager.instance.IsWindowPended((UI.Windows.Match3.M3WindowType)UI.Windows.Match3.EWindowType.JourneyFinished)));
 			Assert.Empty(server.Received("system.exception.create"));
 		}
 	}
