@@ -44,8 +44,7 @@ public static partial class Program
 		var root = new GameObject("BattleView");
 		root.SetActive(false);
 		var placeholders = Placeholders(root);
-		var factory = Add<UnitFactory>(root, "UnitFactory");
-		factory.SpriteSettings = new List<UnitFactory.UnitSpriteSetting>();
+		var factory = BlankUnitFactory(root);
 		var events = driver.Handlers.OfType<BattleSystemEvents>().First();
 
 		var prefabs = Add<PrefabsCreator>(root, "PrefabsCreator");

@@ -31,8 +31,7 @@ public static partial class Program
 	{
 		var root = new GameObject("Collection");
 		root.SetActive(false);
-		var factory = Add<UnitFactory>(root, "UnitFactory");
-		factory.SpriteSettings = new List<UnitFactory.UnitSpriteSetting>();
+		var factory = BlankUnitFactory(root);
 		root.SetActive(true);
 		CreateWindowRegistrator(p => CreateCardCraftWindow(p, factory), CreateDisenchantWindow, CreateDeckSelectionWindow,
 			p => CreateDeckEditionWindow(p, factory), CreatePuzzleListWindow);
@@ -408,8 +407,7 @@ public static partial class Program
 	static BaseWindow CreateSelectFactionWindow(GameObject placeholders)
 	{
 		var window = CreateWindow<WndSelectFaction>(placeholders);
-		var factory = Add<UnitFactory>(window.gameObject, "UnitFactory");
-		factory.SpriteSettings = new List<UnitFactory.UnitSpriteSetting>();
+		var factory = BlankUnitFactory(window.gameObject);
 		foreach (var side in new[] { "left", "right" })
 		{
 			var card = CreateCard(window.gameObject, side + "Card", factory);

@@ -82,14 +82,7 @@ public static partial class Program
 		Tag(Child(collectionsTab, "HintPlace"), "tutor.disenchant.hint");
 		Tag(Child(root, "HintPlace"), "tutor.battle.hint");
 		// The prefabs the lobby's views make: cards' colour demands, hints.
-		var prefabs = Add<PrefabsCreator>(root, "PrefabsCreator");
-		var hintPrefab = Add<HintView>(placeholders, "Hint");
-		hintPrefab.textValue = Add<UILabel>(hintPrefab.gameObject, "Text");
-		prefabs.prefabsList = new List<PrefabsCreator.PrefabData>
-		{
-			Prefab(PrefabsCreator.Prefabs.ItemCardPrice, CreateColorDemands(placeholders, "ItemCardPrice")),
-			Prefab(PrefabsCreator.Prefabs.Hint, hintPrefab),
-		};
+		CreateCardPrefabs(root);
 		CreateLobbyCollection(screen, collectionPage, factory);
 
 		CreateLobbyProfileWidgets(root, screen, pvpPage);
