@@ -24,7 +24,6 @@ using UI.TimerView;
 using UI.Windows;
 using UI.Windows.Match3.Wnd.LookingForOpp;
 using UI.Windows.Match3.Wnd.Surrender;
-using UI.Windows.Match3.Wnd.Wait;
 using UI.Windows.Match3.Wnd.WinLooseBattle;
 using UI.Windows.Match3.Wnd.WinLoosePVEBattle;
 using UnityEngine;
@@ -155,7 +154,7 @@ public static partial class Program
 		driver.Handlers = driver.Handlers.Concat(new BattleHandler[] { model, timerController, dialogue }).ToArray();
 		root.SetActive(true);
 
-		CreateWindowRegistrator(CreateWinLooseBattleWindow, CreateWinLoosePVEBattleWindow, CreateWindow<WndSurrender>, CreateWindow<WndAreYouHere>, CreateWindow<WaitWindow>);
+		CreateWindowRegistrator(CreateWinLooseBattleWindow, CreateWinLoosePVEBattleWindow, CreateWindow<WndSurrender>, CreateWindow<WndAreYouHere>);
 	}
 
 	static T Add<T>(GameObject parent, string name) where T : Component

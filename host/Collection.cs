@@ -38,13 +38,38 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// The journey's windows: the start epic card of each faction to choose from, the final reward's chest; and the
-	/// prefabs its cards need.
+	/// The journey's windows: the start epic card of each faction to choose from (with the card's window, its info), the
+	/// final reward's chest, the journey's end, the journey battle's result; and the prefabs its cards need.
 	/// </summary>
 	static void CreateJourneyWindows()
 	{
-		CreateCardPrefabs(new GameObject("CardPrefabs"));
-		CreateWindowRegistrator(CreateSelectFactionWindow, CreateOpenChestWindow);
+		var root = new GameObject("CardPrefabs");
+		root.SetActive(false);
+		CreateCardPrefabs(root);
+		var factory = BlankUnitFactory(root);
+		root.SetActive(true);
+		CreateWindowRegistrator(CreateSelectFactionWindow, p => CreateCardCraftWindow(p, factory), CreateOpenChestWindow,
+			CreateWindow<JourneyFinishedWindow>, p => CreateJourneyBattleFinishedWindow(p, factory));
+	}
+
+	/// <summary>The journey battle's result: the win (its character, line, reward card) or the loss (character, line), the button's label.</summary>
+	static BaseWindow CreateJourneyBattleFinishedWindow(GameObject placeholders, UnitFactory factory)
+	{
+		var window = CreateWindow<JourneyBattleFinishedWindow>(placeholders);
+		var o = window.gameObject;
+		foreach (var side in new[] { "win", "lose" })
+		{
+			var container = Child(o, side);
+			SetField(window, "_" + side + "Container", container);
+			SetField(window, "_" + side + "CharacterParent", Child(container, "Character").transform);
+			SetField(window, "_" + side + "Text", Add<UILabel>(container, "Text"));
+		}
+		var reward = Child(o, "Reward");
+		SetField(window, "_rewardContainer", reward);
+		SetField(window, "_rewardView", CreateChestRewardView(reward, factory));
+		SetField(window, "_buttonText", Add<UILabel>(o, "ButtonText"));
+		SetField(window, "_avatarPrefab", CreateJourneyAvatar(Placeholders(o), factory));
+		return window;
 	}
 
 	/// <summary>The scene's PrefabsCreator with the prefabs that cards (colour demands) and hints instantiate.</summary>
@@ -122,6 +147,11 @@ public static partial class Program
 		items.titleInstance = Add<UILabel>(placeholders, "Title");
 		items.dustAmountLabel = Add<UILabel>(items.gameObject, "Dust");
 		items.dustButtonIconEnabled = IdSwitch(items.gameObject, "DustButtonEnabled");
+		// What the disenchant tutorial points at: the page's disenchant-all button (shown while it has excess cards).
+		var disenchantAll = items.dustButtonIconEnabled.gameObject;
+		Tag(disenchantAll, "collection.desinchantAll");
+		Tag(Child(disenchantAll, "HintPlace"), "collection.desinchantAll.hint");
+		Tag(Child(disenchantAll, "ArrowPlace"), "collection.desinchantAll.arrow");
 		items.dustButtonIconDisabled = IdSwitch(items.gameObject, "DustButtonDisabled");
 		items.dustValueIcon = IdSwitch(items.gameObject, "DustIcon");
 		var scroll = Child(items.gameObject, "Scroll");
@@ -135,6 +165,8 @@ public static partial class Program
 		pages.scrollItem = items;
 		page.PagesItemsControl = pages;
 
+		// The craft tutorial's hint place, off the cards' scroll.
+		Tag(Child(o, "CraftHintPlace"), "collection.canCraft.hintAvoidScroll");
 		page.deckButton = Add<EditOrCreateDeckButton>(o, "DeckButton");
 		page.deckButton.editDeckButton = Child(page.deckButton.gameObject, "Edit");
 		page.deckButton.createDeckButton = Child(page.deckButton.gameObject, "Create");
@@ -188,6 +220,10 @@ public static partial class Program
 		Tag(Child(o, "InfoArrowPlace"), "tutor.deckEdit.cardWindowArrow");
 		Tag(Child(o, "HintPlace"), "tutor.deckEdit.cardWindowHint");
 		Tag(Child(o, "CloseArrowPlace"), "tutor.deckEdit.cardWindowCloseArrow");
+		// And the craft tutorial.
+		Tag(Child(o, "CraftHintPlace"), "craftWnd.hint");
+		Tag(dust.btnCreateEnabled, "craftWnd.btnCreate");
+		Tag(Child(dust.btnCreateEnabled, "ArrowPlace"), "craftWnd.btnCreate.arrow");
 		var card = CreateCollectionCard(o, "Card", factory);
 		window.cardElements = card.CardElements.ToList();
 		window.colorDemands = card.ColorDemands;
@@ -219,6 +255,10 @@ public static partial class Program
 			return item;
 		}).ToList();
 		window.totalDust = Add<UILabel>(o, "TotalDust");
+		// What the disenchant tutorial points at.
+		Tag(window.btnOkTable.gameObject, "disenchantWnd.btn");
+		Tag(Child(o, "ArrowPlace"), "disenchantWnd.btn.arrow");
+		Tag(Child(o, "HintPlace"), "disenchantWnd.hint");
 		return window;
 	}
 

@@ -28,7 +28,6 @@ using UI.Windows.Match3.Wnd.MandatoryUpdate;
 using UI.Windows.Match3.Wnd.NewArena;
 using UI.Windows.Match3.Wnd.OpenChest;
 using UI.Windows.Match3.Wnd.RateUs;
-using UI.Windows.Match3.Wnd.Wait;
 using UnityEngine;
 
 public static partial class Program
@@ -97,7 +96,7 @@ public static partial class Program
 		root.SetActive(true);
 
 		CreateWindowRegistrator(CreateOpenChestWindow, CreateArenasWindow, CreateNewArenaWindow, CreateRateUsWindow,
-			CreateInGameMenuWindow, CreateWindow<WndChooseLocale>, CreateBadConnectionWindow, CreateWindow<WaitWindow>);
+			CreateInGameMenuWindow, CreateWindow<WndChooseLocale>);
 	}
 
 	/// <summary>A unit factory that holds no images (they are art).</summary>
@@ -357,15 +356,7 @@ public static partial class Program
 		SetField(window, "_counterLabel", Add<UILabel>(o, "Counter"));
 		SetField(window, "_rewardPlaceholder", Child(o, "Reward").transform);
 		var rewardPrefabs = Placeholders(o);
-		var reward = Add<ChestRewardView>(rewardPrefabs, "RewardView");
-		SetField(reward, "_animator", reward.gameObject.AddComponent<Animator>());
-		SetField(reward, "_coinsCounter", Add<UILabel>(reward.gameObject, "Coins"));
-		SetField(reward, "_buttonCollider", reward.gameObject.AddComponent<BoxCollider>());
-		var card = CreateCard(reward.gameObject, "Card", BlankUnitFactory(rewardPrefabs));
-		var elements = card.gameObject.AddComponent<UnitCardGroupOfElements>();
-		elements.Elements = card.CardElements;
-		SetField(reward, "_cardElements", elements);
-		SetField(window, "_rewardView", reward);
+		SetField(window, "_rewardView", CreateChestRewardView(rewardPrefabs, BlankUnitFactory(rewardPrefabs)));
 		// The prize grid: for n rewards, the n-th placeholder with n places (a chest gives at most its cards and two moneys).
 		SetField(window, "_placeholdersList", Enumerable.Range(1, 12).Select(count =>
 		{
@@ -374,6 +365,20 @@ public static partial class Program
 			return places;
 		}).ToList());
 		return window;
+	}
+
+	/// <summary>A reward of a chest: its card (its elements) or coins.</summary>
+	static ChestRewardView CreateChestRewardView(GameObject parent, UnitFactory factory)
+	{
+		var reward = Add<ChestRewardView>(parent, "RewardView");
+		SetField(reward, "_animator", reward.gameObject.AddComponent<Animator>());
+		SetField(reward, "_coinsCounter", Add<UILabel>(reward.gameObject, "Coins"));
+		SetField(reward, "_buttonCollider", reward.gameObject.AddComponent<BoxCollider>());
+		var card = CreateCard(reward.gameObject, "Card", factory);
+		var elements = card.gameObject.AddComponent<UnitCardGroupOfElements>();
+		elements.Elements = card.CardElements;
+		SetField(reward, "_cardElements", elements);
+		return reward;
 	}
 
 	/// <summary>The arenas' window: a centred scroll of arena views (cups, name, field, gems, cards), next and previous buttons.</summary>
@@ -492,13 +497,6 @@ public static partial class Program
 		SetField(window.openCloseAnimation, "_openTrigger", "open");
 		SetField(window.openCloseAnimation, "_closeTrigger", "close");
 		SetField(window.openCloseAnimation, "_animator", Animated(o, ("open", "OnAnimationComplete"), ("close", "OnAnimationComplete")));
-		return window;
-	}
-
-	static BaseWindow CreateBadConnectionWindow(GameObject placeholders)
-	{
-		var window = CreateWindow<BadConnectionWindow>(placeholders);
-		SetField(window, "_animation", window.gameObject.AddComponent<Animation>());
 		return window;
 	}
 }

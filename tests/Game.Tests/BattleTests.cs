@@ -125,7 +125,7 @@ namespace Game.Tests
 			EnterTheLobby();
 
 			UnityEngine.Object.FindObjectsOfType<StartBattleProcess>().Single(p => p.GetType() == typeof(StartBattleProcess)).StartBattleRequest();
-			Assert.True(WinManager.instance.IsWindowPended((M3WindowType)EWindowType.MessageBox));
+			ShownMessageBox();
 			Assert.Null(Model().activeBattleRequest);
 			RunUntil(() => false, 0.5);
 			Assert.Empty(server.Received("battle.start.pvp.request"));

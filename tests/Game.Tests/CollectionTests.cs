@@ -57,12 +57,6 @@ namespace Game.Tests
 			return pended.OfType<T>().LastOrDefault();
 		}
 
-		/// <summary>A message box's button, as the box's button calls it.</summary>
-		static void Press(WinMessageBoxInfo box, MessageBoxButtonType type)
-		{
-			box.buttonsInfo.Single(b => b.type == type).onPressButton();
-		}
-
 		/// <summary>The cards a faction's page shows, in order: a group title, or a card's title and amount.</summary>
 		static string[] PageOf(CollectionWindow page, int factionIndex)
 		{
@@ -174,12 +168,10 @@ namespace Game.Tests
 			Assert.True(window.dustBlock.btnDisenchantHalfEnabled.activeSelf);
 
 			window.OnDisenchantWithConfirmationTap();
-			var warning = Pended<WinMessageBoxInfo>();
-			Assert.Contains("Order", warning.message);
-			RunUntil(() => false, 0.3);
+			Assert.Contains("Order", ShownMessageBox());
 			Assert.Empty(server.Received("user.unit.disenchant"));
 
-			Press(warning, MessageBoxButtonType.CustomGreen);
+			PressMessageBox(MessageBoxButtonType.CustomGreen);
 			Assert.True(RunUntil(() => collection.userUnits.GetItemCount(104) == 0));
 			Assert.Equal(104, (int)server.Received("user.unit.disenchant").Single()["idUnit"]);
 			Assert.Equal(25, collection.GetDustAmountForFaction(1));
@@ -306,9 +298,9 @@ namespace Game.Tests
 			Assert.True(decks.decks[0].isCorrect);
 
 			edition.guiBottom.OnDeleteButton();
-			RunUntil(() => false, 0.3);
+			ShownMessageBox();
 			Assert.Empty(server.Received("user.deck.delete"));
-			Press(Pended<WinMessageBoxInfo>(), MessageBoxButtonType.CustomRed);
+			PressMessageBox(MessageBoxButtonType.CustomRed);
 			Assert.True(RunUntil(() => decks.decks.Length == 0));
 			Assert.Equal(1, (int)server.Received("user.deck.delete").Single()["iddeck"]);
 			Assert.True(RunUntil(() => Shown<DeckEditionWindow>() == null && Shown<DeckSelectionWindow>() == null));
@@ -380,7 +372,7 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => (solve = Shown<PuzzleSolveWindow>()) != null));
 			solve.ShowHint();
 			Assert.False(puzzles.CheckIfHintWasUsed(2));
-			Press(Pended<WinMessageBoxInfo>(), MessageBoxButtonType.CustomGreen);
+			PressMessageBox(MessageBoxButtonType.CustomGreen);
 			Assert.True(puzzles.CheckIfHintWasUsed(2));
 			Assert.False(solve.transform.Find("Hint").gameObject.activeSelf);
 			Assert.True(RunUntil(() => !Shows(Button(2), "Enabled/Chest")));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Components;
@@ -7,6 +8,9 @@ using Components.ChooseServerScene;
 using M3;
 using M3.Components;
 using Model;
+using NorleTia.WinSystem;
+using UI.Lobby;
+using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -133,6 +137,35 @@ namespace Game.Tests
 			Model().tutorialSystem.MarkTutorialAsCompleted("dustCraft.toNextScreen");
 			Model().viewController.SetView(GameViews.MainMenu);
 			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")));
+		}
+
+		/// <summary>
+		/// The lobby's screen once it has started and its first centring (on a tab) is over: the screen takes no other
+		/// tab while it centres.
+		/// </summary>
+		protected static LobbyScreen StartedLobbyScreen()
+		{
+			LobbyScreen screen = null;
+			Assert.True(RunUntil(() => (screen = UnityEngine.Object.FindObjectOfType<LobbyScreen>()) != null
+				&& screen.currentScreenState != LobbyScreen.CurrentScreenState.Undefined
+				&& screen.centerComponent.GetComponentInParent<SpringPanel>()?.enabled != true));
+			return screen;
+		}
+
+		/// <summary>The message box once it shows, with its text.</summary>
+		protected static string ShownMessageBox()
+		{
+			WndMessageBox box = null;
+			Assert.True(RunUntil(() => (box = WinManager.instance.allShowingWindows.OfType<WndMessageBox>().FirstOrDefault()) != null));
+			return box.transform.Find("Message").GetComponent<UILabel>().text;
+		}
+
+		/// <summary>Presses the shown message box's button of this type (the box shows it).</summary>
+		protected static void PressMessageBox(MessageBoxButtonType type)
+		{
+			ShownMessageBox();
+			WinManager.instance.allShowingWindows.OfType<WndMessageBox>().First()
+				.GetComponentsInChildren<WndMessageBoxButton>().Single(button => button.type == type).Press();
 		}
 
 		/// <summary>A new user's start: boot, then the view that ViewLoader chooses (the journey).</summary>

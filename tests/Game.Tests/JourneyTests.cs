@@ -1,6 +1,7 @@
 using System.Linq;
 using NorleTia.WinSystem;
 using UI.Journey;
+using UI.Windows.Match3.Wnd.CardCraft;
 using UI.Windows.Match3.Wnd.OpenChest;
 using UI.Windows.Match3.Wnd.SelectFaction;
 using UnityEngine;
@@ -33,6 +34,11 @@ namespace Game.Tests
 			WndSelectFaction window = null;
 			Assert.True(RunUntil(() => (window = WinManager.instance.allShowingWindows.OfType<WndSelectFaction>().FirstOrDefault()) != null));
 
+			window.ShowInfoRight(); // the other side's card, in the card's window
+			WndCardCraft info = null;
+			Assert.True(RunUntil(() => (info = WinManager.instance.allShowingWindows.OfType<WndCardCraft>().FirstOrDefault()) != null));
+			info.TryClose();
+			Assert.True(RunUntil(() => !WinManager.instance.allShowingWindows.OfType<WndCardCraft>().Any()));
 			window.SelectLeft(); // the Order's epic card
 			Assert.True(RunUntil(() => model.profileController.collectionInfo.userUnits.GetItemCount(105) == 1));
 			Assert.Equal(105, (int)server.Received("user.unit.epicChoice").Single()["value"]);
@@ -52,10 +58,11 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The last step: its final dialogue, then the reward, a chest of the deck the journey gives (the server gives it
-		/// as the journey reaches that step), taken with the chest window's button; the step finished ends the journey.
+		/// as the journey reaches that step), taken with the chest window's button; the step finished ends the journey:
+		/// its window, whose close loads the MainMenu.
 		/// </summary>
 		[Fact]
-		public void FinalStepGivesTheRewardDecksChestAndEndsTheJourney()
+		public void FinalStepGivesTheRewardDecksChestAndEndsTheJourneyInTheMainMenu()
 		{
 			BootNewUser();
 			var model = Model();
@@ -79,7 +86,10 @@ namespace Game.Tests
 
 			Assert.True(RunUntil(() => profile.journeyStepId == 0));
 			Assert.Equal(4, (int)server.Received("user.journey.stepFinish").Last()["stepId"]);
-			Assert.True(RunUntil(() => WinManager.instance.IsWindowPended((UI.Windows.Match3.M3WindowType)UI.Windows.Match3.EWindowType.JourneyFinished)));
+			JourneyFinishedWindow finished = null;
+			Assert.True(RunUntil(() => (finished = WinManager.instance.allShowingWindows.OfType<JourneyFinishedWindow>().FirstOrDefault()) != null));
+			finished.TryClose();
+			Assert.True(RunUntil(() => ActiveSceneIs("MainMenu")));
 			Assert.Empty(server.Received("system.exception.create"));
 		}
 	}

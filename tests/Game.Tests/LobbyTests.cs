@@ -17,6 +17,7 @@ using UI.Windows.Match3;
 using UI.Windows.Match3.Wnd.ArenasInfo;
 using UI.Windows.Match3.Wnd.ChooseLocale;
 using UI.Windows.Match3.Wnd.InGameMenu;
+using UI.Windows.Match3.Wnd.MessageBox;
 using UI.Windows.Match3.Wnd.NewArena;
 using UI.Windows.Match3.Wnd.OpenChest;
 using UI.Windows.Match3.Wnd.RateUs;
@@ -51,10 +52,7 @@ namespace Game.Tests
 		{
 			BootNewUser();
 			EnterTheLobby();
-			LobbyScreen screen = null;
-			Assert.True(RunUntil(() => (screen = Object.FindObjectOfType<LobbyScreen>()) != null
-				&& screen.currentScreenState != LobbyScreen.CurrentScreenState.Undefined));
-			return screen;
+			return StartedLobbyScreen();
 		}
 
 		[Fact]
@@ -77,7 +75,7 @@ namespace Game.Tests
 		[Fact]
 		public void ChestSlotIsActivatedItsSpeedUpAsksForGoldAndAReadyChestIsOpenedAndTaken()
 		{
-			EnterLobby();
+			var screen = EnterLobby();
 			var events = Model().eventManager;
 			var slot = Named<LobbyChestSlot>("Slot2");
 			var chest = events.GetEvent<IChestInSlot>(c => c.slotIndex == 2);
@@ -91,15 +89,16 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => events.GetEvent<IChestInSlot>(c => c.slotIndex == 2).state == ChestInSlotState.Active));
 			Assert.True(RunUntil(() => slot.RemainingGameObject.activeSelf));
 
-			// Speeding it up costs a hard money a minute left: an hour's is more than the new user's 50.
-			Assert.False(WinManager.instance.IsWindowPended(MessageBox));
+			// Speeding it up costs a hard money a minute left: an hour's is more than the new user's 50. The box's
+			// button goes to the bank.
 			slot.OnButtonClick();
 			var hint = slot.hintPlaceholder.GetComponentsInChildren<LobbyChestHint>().Last();
 			EngineLoop.Step();
 			Assert.Equal("60", hint.hintContent.openPayValue.text);
 			hint.Tap();
-			Assert.True(WinManager.instance.IsWindowPended(MessageBox));
-			RunUntil(() => false, 0.5);
+			Assert.Equal("Not enough gold", ShownMessageBox());
+			PressMessageBox(MessageBoxButtonType.CustomGreen);
+			Assert.True(RunUntil(() => screen.currentScreenState == LobbyScreen.CurrentScreenState.Bank && !WinManager.instance.IsWindowOpened(MessageBox)));
 			Assert.Empty(server.Received("user.chest.speedUp"));
 
 			// A free chest is ready: opened, its content shown in the chest's window, taken with its button.
@@ -132,10 +131,8 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => Shown<OpenChestWindow>() != null));
 
 			// A card for real money goes to the store, which is not paid: an error, and nothing to confirm.
-			Assert.False(WinManager.instance.IsWindowPended(MessageBox));
 			cards.First(c => c.name.Contains("HardCurrency")).OnTap();
-			Assert.True(RunUntil(() => WinManager.instance.IsWindowPended(MessageBox)));
-			RunUntil(() => false, 0.5);
+			ShownMessageBox();
 			Assert.Single(server.Received("purchase.confirm"));
 			Assert.False(WinManager.instance.IsWindowOpened((M3WindowType)EWindowType.WaitWindow));
 		}
@@ -160,8 +157,7 @@ namespace Game.Tests
 			Assert.False(other.gameObject.activeSelf);
 			other.ChangeOpponent();
 			new PVERealController(pve).ChangeOpponent(pve.state.opponents[2]);
-			Assert.True(WinManager.instance.IsWindowPended(MessageBox));
-			RunUntil(() => false, 0.5);
+			Assert.Equal("You can't change the opponent right now.", ShownMessageBox());
 			Assert.Single(server.Received("user.pve.changeOpponent"));
 			Assert.Equal(2, pve.state.currentOpponent.id);
 		}
@@ -259,24 +255,33 @@ namespace Game.Tests
 		{
 			server.newsUpdate = "Must";
 			PressStart("127.0.0.1");
-			Assert.True(RunUntil(() => WinManager.instance.IsWindowPended(MessageBox)));
+			ShownMessageBox();
+			// Its button goes to the store's page and leaves the box up: the game stays stopped.
+			PressMessageBox(MessageBoxButtonType.CustomGreen);
+			Assert.Equal("market://details?id=" + Application.identifier, Application.openedUrls.Last());
 			RunUntil(() => false, 1);
+			Assert.True(WinManager.instance.IsWindowOpened(MessageBox));
 			Assert.True(ActiveSceneIs("Loading"));
 			Assert.Contains("user.create", server.receivedMethods);
 			Assert.DoesNotContain("system.config", server.receivedMethods);
 			Assert.Null(Object.FindObjectOfType<UI.Permanent.ConnectionIndicator>());
 		}
 
+		/// <summary>In the Journey (the permanent view shows these windows in every scene); the box's button restarts the game.</summary>
 		[Fact]
 		public void QuietConnectionShowsBadConnectionThenAsksForARestart()
 		{
-			EnterLobby();
+			BootNewUser();
 			server.answerPings = false;
 			var badConnection = (M3WindowType)EWindowType.BadConnection;
 			Assert.True(RunUntil(() => WinManager.instance.IsWindowOpened(badConnection)));
 			Assert.NotNull(Shown<BadConnectionWindow>());
-			Assert.True(RunUntil(() => WinManager.instance.IsWindowPended(MessageBox)));
+			Assert.Equal("Connection lost. Please restart the game.", ShownMessageBox());
 			Assert.False(WinManager.instance.IsWindowOpened(badConnection));
+
+			server.answerPings = true;
+			PressMessageBox(MessageBoxButtonType.CustomGreen);
+			Assert.True(RunUntil(() => server.Received("session.start").Count == 1 && ActiveSceneIs("Journey")));
 		}
 
 		[Fact]
@@ -297,11 +302,12 @@ namespace Game.Tests
 			// No window: a press asks for a second one (the toast), and a second press in time quits.
 			var calls = AndroidJavaObject.calls.Count;
 			PressBack();
-			Assert.True(RunUntil(() => AndroidJavaObject.calls.Skip(calls).Any(c => c.member == "currentActivity")));
+			Assert.True(RunUntil(() => AndroidJavaObject.calls.Skip(calls).Any(c => c.member == "runOnUiThread")));
 			Assert.False(EngineLoop.quitRequested);
 			PressBack();
 			PressBack();
 			Assert.True(EngineLoop.quitRequested);
+			Assert.Empty(server.Received("system.exception.create"));
 		}
 
 		static void PressBack()

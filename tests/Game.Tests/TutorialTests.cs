@@ -1,8 +1,14 @@
 using System.Linq;
 using NorleTia.WinSystem;
+using Model;
 using Tutorial;
+using UI.Collection;
+using UI.Lobby;
+using UI.Windows.Match3.Wnd.CardCraft;
+using UI.Windows.Match3.Wnd.Disenchant;
 using UI.Windows.Match3.Puzzle;
 using UnityEngine;
+using User;
 using Xunit;
 
 namespace Game.Tests
@@ -53,6 +59,74 @@ namespace Game.Tests
 			RunUntil(() => false, 1);
 			Assert.False(Model().tutorialSystem.isTutorialRunning);
 			Assert.False(Object.FindObjectOfType<TutorialView>().isWorking);
+		}
+
+		/// <summary>The lobby's collections tab (its tab button: ScrollToCollections).</summary>
+		static LobbyScreen OpenTheCollectionsTab()
+		{
+			EnterTheLobby();
+			var screen = StartedLobbyScreen();
+			screen.ScrollToCollections();
+			Assert.True(RunUntil(() => screen.currentScreenState == LobbyScreen.CurrentScreenState.Collection));
+			return screen;
+		}
+
+		/// <summary>
+		/// The craft tutorial (dustCraft.selectCard): in the collection tab, with the dust for a card (the new user's 60
+		/// Academy dust), it pages to that card and highlights it; in the card's window it points at the create button,
+		/// whose press completes it.
+		/// </summary>
+		[Fact]
+		public void CraftTutorialLeadsToTheCardWindowsCreateButton()
+		{
+			BootNewUser();
+			var tutorials = Model().tutorialSystem;
+			var collection = Model().profileController.collectionInfo;
+			var screen = OpenTheCollectionsTab();
+			Assert.True(RunUntil(() => tutorials.IsTutorialPlayedNow("dustCraft.selectCard")));
+
+			var card = collection.GetCardThatCanBeCraftedByDefault();
+			int owned = collection.userUnits.GetItemCount(card.id);
+			CollectionWindowItems page = null;
+			Assert.True(RunUntil(() => (page = screen.collectionWindow.PagesItemsControl.GetCurrentPage()).GetCard(card.id) != null
+				&& Object.FindObjectOfType<TutorialView>().GetComponentsInChildren<TutorialHintView>().Any(h => h.gameObject.activeSelf)));
+			page.GetCard(card.id).OnTap();
+			WndCardCraft window = null;
+			Assert.True(RunUntil(() => (window = WinManager.instance.allShowingWindows.OfType<WndCardCraft>().FirstOrDefault()) != null));
+			var view = Object.FindObjectOfType<TutorialView>();
+			Assert.True(RunUntil(() => view.GetComponentsInChildren<TutorialArrowView>().Any(a => a.gameObject.activeSelf)));
+
+			window.OnCreateUnitTap();
+			Assert.True(RunUntil(() => server.Received("user.option.set").Any(o => (string)o["key"] == "tc.dustCraft.selectCard")));
+			Assert.True(RunUntil(() => collection.userUnits.GetItemCount(card.id) == owned + 1));
+			Assert.Empty(server.Received("system.exception.create"));
+		}
+
+		/// <summary>
+		/// The disenchant tutorials: in the collection tab, with excess cards (the new user's Order cards), one pages to
+		/// them and points at the page's disenchant-all button; in its window the other points at the window's button,
+		/// whose press completes both.
+		/// </summary>
+		[Fact]
+		public void DisenchantTutorialsLeadToTheDisenchantWindowsButton()
+		{
+			BootNewUser();
+			Model().tutorialSystem.MarkTutorialAsCompleted("dustCraft.selectCard");
+			var tutorials = Model().tutorialSystem;
+			var screen = OpenTheCollectionsTab();
+			var view = Object.FindObjectOfType<TutorialView>();
+			Assert.True(RunUntil(() => tutorials.IsTutorialPlayedNow("dustDes.urgeDisenchantWnd")
+				&& view.GetComponentsInChildren<TutorialArrowView>().Any(a => a.gameObject.activeSelf)));
+
+			screen.collectionWindow.SellUnusedCards(); // the page's button
+			DisenchantWindow window = null;
+			Assert.True(RunUntil(() => (window = WinManager.instance.allShowingWindows.OfType<DisenchantWindow>().FirstOrDefault()) != null));
+			Assert.True(RunUntil(() => tutorials.IsTutorialPlayedNow("dustDes.urgeDisenchantAll")
+				&& view.GetComponentsInChildren<TutorialArrowView>().Any(a => a.gameObject.activeSelf)));
+			window.DisenchantAll();
+			Assert.True(RunUntil(() => server.Received("user.option.set").Any(o => (string)o["key"] == "tc.dustDes.urgeDisenchantAll")));
+			Assert.Single(server.Received("user.unit.disenchantAll"));
+			Assert.Empty(server.Received("system.exception.create"));
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaRunnable, AndroidJNIHelper; there is
 // no Android and no Java here): every call into Java is recorded in AndroidJavaObject.calls and answers the default value
-// of the asked type (null for objects and strings, 0, false). No Java code runs, so a runnable handed to Java never runs.
+// of the asked type (null for objects and strings, 0, false), but for an object-typed static field, which gives a reference
+// to that Java object whose calls are recorded too. No Java code runs, so a runnable handed to Java never runs.
 using System;
 using System.Collections.Generic;
 
@@ -54,6 +55,7 @@ namespace UnityEngine
 		public T GetStatic<T>(string fieldName)
 		{
 			Record("GetStatic", fieldName, new object[0]);
+			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(false, _className + "." + fieldName);
 			return default(T);
 		}
 
