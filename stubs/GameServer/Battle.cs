@@ -2,8 +2,10 @@
 // (data/battle.json). It speaks the protocol of the client's BattleRequest, BattleContext and BattleEvents: the battle
 // state, the phases of the player's turn (unitChoose, unitMove when the player has units on the board, match3) and the
 // bot's turn, whose match-3 move the player's own client finds (client.service.match3Solver.task). Match-3 moves are
-// replayed with the game's own rules (M3.Game); the actions after a move come from battle.json's scripted list. No other
-// rule is played: no mana spent, no damage to units, no battle end but the give-up.
+// replayed with the game's own rules (M3.Game); the actions after a move come from battle.json's scripted list. A side's
+// hero ability charges with the gems its moves clear and, cast, hits an enemy unit for battle.json's spellDamage. The
+// battle ends when a hero falls or a player gives up: cups, a chest, a new arena or the next PVE opponent for a win
+// (battle.json's win and lose). No other rule is played: no mana spent, no damage to units but the ability's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +18,7 @@ namespace GameServer
 	/// <summary>A card of a battle: in a player's deck (the hand is its first cards), or on the board at x, y.</summary>
 	sealed class BattleCard
 	{
-		public int id, x, y;
+		public int id, x, y, health;
 		public JsonObject unit;
 	}
 
@@ -24,7 +26,7 @@ namespace GameServer
 	{
 		public long id, cups;
 		public string name;
-		public int heroId, heroHealth, idFaction;
+		public int heroId, heroHealth, idFaction, spellProgress;
 		public readonly List<BattleCard> deck = new List<BattleCard>();
 		public readonly List<BattleCard> board = new List<BattleCard>();
 	}
@@ -98,7 +100,7 @@ namespace GameServer
 		{
 			var side = new BattleSide { id = id, name = name, cups = cups, heroId = heroId, idFaction = idFaction, heroHealth = Json.Int(_data.battle["hero"], "health") };
 			foreach (var unit in units.Select(_data.Unit).Where(u => u != null))
-				side.deck.Add(new BattleCard { id = nextId++, unit = unit });
+				side.deck.Add(new BattleCard { id = nextId++, unit = unit, health = Json.Int(unit, "health") });
 			return side;
 		}
 
@@ -117,31 +119,77 @@ namespace GameServer
 
 		void GiveUp(Request r, Battle b)
 		{
-			b.phase = "over";
 			r.Reply("client.battle.userGiveup", new JsonObject { ["idUser"] = b.user.id });
-			// The result window reads this event when battleFinish plays (BattleModelEventsHandler.ProcessBattleFinish).
-			var e = AddEvent(r.user, b.pveOpponent != 0 ? "FinishBattlePve" : "FinishBattle");
-			e.parameters["resultBattle"] = "lose";
+			Finish(r, b, b.bot, b.user);
+		}
+
+		/// <summary>
+		/// The battle's end: the user's result event (read by the result window when battleFinish plays,
+		/// BattleModelEventsHandler.ProcessBattleFinish), then battleFinish. PvP: a win gives battle.json's win cups (the
+		/// arena above when they reach its cups: a NewArena event), its chest into the first free slot, its exp; a loss
+		/// takes the lose cups, never below 0. PvE: a win defeats the current opponent, the next one becomes current, and
+		/// the last one's defeat gives pve.json's prize chest.
+		/// </summary>
+		void Finish(Request r, Battle b, BattleSide winner, BattleSide gaveUp)
+		{
+			b.phase = "over";
+			var u = r.user;
+			var win = winner == b.user;
+			var result = _data.battle[win ? "win" : "lose"];
+			var e = AddEvent(u, b.pveOpponent != 0 ? "FinishBattlePve" : "FinishBattle");
+			e.parameters["resultBattle"] = win ? "win" : "lose";
+			var chestId = 0;
 			if (b.pveOpponent != 0)
 			{
+				if (win)
+				{
+					u.pveDefeated.Add(b.pveOpponent);
+					var next = Items(_data.pve, "opponents").Select(o => Json.Long(o, "id")).FirstOrDefault(id => !u.pveDefeated.Contains(id));
+					if (next != 0) u.pveOpponent = next;
+					else chestId = Json.Int(_data.pve, "prizeChestId");
+				}
 				e.parameters["currentOpponent"] = b.pveOpponent;
-				e.parameters["opponents"] = PveJson(r.user)["opponents"].DeepClone();
-				e.parameters["chestId"] = 0;
+				e.parameters["opponents"] = PveJson(u)["opponents"].DeepClone();
 			}
 			else
 			{
-				var cups = Json.Int(_data.arenas.FirstOrDefault(a => Json.Int(a, "id") == b.arenaId), "cups");
-				var next = _data.arenas.Where(a => Json.Int(a, "cups") > cups).OrderBy(a => Json.Int(a, "cups")).FirstOrDefault();
-				e.parameters["cups"] = r.user.cups;
-				e.parameters["cupsEarned"] = 0;
-				e.parameters["currentArena"] = b.arenaId;
-				e.parameters["nextArena"] = Json.Int(next, "id");
-				e.parameters["slot"] = 0;
+				// The window shows the cups before the battle and those earned, towards the arena above the one it was in.
+				var earned = win ? Json.Int(result, "cups") : -Math.Min(u.cups, Json.Int(result, "cups"));
+				var arenaCups = Json.Int(_data.arenas.FirstOrDefault(a => Json.Int(a, "id") == u.idArena), "cups");
+				var nextArena = _data.arenas.Where(a => Json.Int(a, "cups") > arenaCups).OrderBy(a => Json.Int(a, "cups")).FirstOrDefault();
+				e.parameters["cups"] = u.cups;
+				e.parameters["cupsEarned"] = earned;
+				e.parameters["currentArena"] = u.idArena;
+				e.parameters["nextArena"] = Json.Int(nextArena, "id");
+				u.cups += earned;
+				var arena = _data.arenas.Where(a => Json.Int(a, "cups") <= u.cups).OrderBy(a => Json.Int(a, "cups")).LastOrDefault();
+				if (arena != null && Json.Int(arena, "cups") > arenaCups)
+				{
+					u.idArena = Json.Int(arena, "id");
+					var newArena = AddEvent(u, "NewArena");
+					newArena.parameters["arenaId"] = u.idArena;
+					r.Reply("client.user.event", newArena.ToJson());
+				}
+				e.parameters["expEarned"] = Json.Int(result, "exp");
+				if (win) chestId = Json.Int(result, "chestId");
 			}
+			var slot = Enumerable.Range(1, 4).FirstOrDefault(i => !u.events.Any(x => x.type == "ChestBattle" && Json.Int(x.parameters, "slot") == i));
+			if (chestId != 0 && slot != 0)
+			{
+				var chest = AddEvent(u, "ChestBattle");
+				chest.parameters["chestId"] = chestId;
+				chest.parameters["slot"] = slot;
+				chest.parameters["isTutorial"] = false;
+				r.Reply("client.user.event", chest.ToJson());
+			}
+			e.parameters["chestId"] = slot != 0 ? chestId : 0;
+			e.parameters["slot"] = chestId != 0 ? slot : 0;
 			r.Reply("client.user.event", e.ToJson());
+			r.Reply("client.user.profile", ProfileJson(u));
+			if (b.pveOpponent != 0) r.Reply("client.user.pve.status", PveJson(u));
 			r.Reply("client.battle.battleFinish", new JsonObject
 			{
-				["idWinner"] = b.bot.id, ["idPlayerGiveup"] = b.user.id, ["duration"] = (long)(DateTime.UtcNow - b.started).TotalSeconds,
+				["idWinner"] = winner.id, ["idPlayerGiveup"] = gaveUp?.id ?? 0, ["duration"] = (long)(DateTime.UtcNow - b.started).TotalSeconds,
 			});
 		}
 
@@ -160,7 +208,7 @@ namespace GameServer
 			r.Reply("client.battle.timers", TimersJson(b, b.user, phase == "match3" ? "match3" : "units"));
 			JsonNode args = new JsonObject();
 			if (phase == "unitChoose")
-				args = new JsonObject { ["units"] = new JsonArray(Hand(b.user).Select(c => (JsonNode)ChoiceJson(b, c)).ToArray()), ["spell"] = new JsonArray() };
+				args = new JsonObject { ["units"] = new JsonArray(Hand(b.user).Select(c => (JsonNode)ChoiceJson(b, c)).ToArray()), ["spell"] = HeroAbilityJson(b) };
 			else if (phase == "unitMove")
 				args = new JsonArray(b.user.board.Select(c => (JsonNode)new JsonObject { ["idUnit"] = c.id, ["cells"] = CellsJson(MoveCells(b.user, c)) }).ToArray());
 			r.Reply("client.battle.doAction", new JsonObject { ["action"] = phase, ["params"] = args });
@@ -197,10 +245,29 @@ namespace GameServer
 			AfterChoice(r, b);
 		}
 
+		/// <summary>The charged ability cast on the enemy unit the client names (idTarget).</summary>
 		void SpellHeroChoose(Request r, Battle b)
 		{
-			r.Reply("client.battle.userSpellHeroApply", new JsonObject { ["idUser"] = b.user.id, ["idUnitDictionary"] = HeroSpell(b.user) });
+			var target = b.bot.board.FirstOrDefault(c => c.id == Json.Int(r.parameters, "idTarget", -1));
+			if (b.user.spellProgress < Json.Int(_data.battle["hero"], "spellPrice") || target == null)
+			{
+				Log("  the ability is not charged, or no enemy unit " + Json.Int(r.parameters, "idTarget", -1) + ": not answered");
+				return;
+			}
+			CastHeroAbility(r, b.user, b.bot, target);
 			AfterChoice(r, b);
+		}
+
+		/// <summary>The ability applied (userSpellHeroApply), then its hit on the target as an Attack battle action; a unit at 0 leaves the board.</summary>
+		void CastHeroAbility(Request r, BattleSide side, BattleSide enemy, BattleCard target)
+		{
+			side.spellProgress = 0;
+			var damage = Json.Int(_data.battle["hero"], "spellDamage");
+			target.health = Math.Max(0, target.health - damage);
+			if (target.health == 0) enemy.board.Remove(target);
+			r.Reply("client.battle.userSpellHeroApply", new JsonObject { ["idUser"] = side.id, ["idUnitDictionary"] = HeroSpell(side) });
+			var hit = new JsonObject { ["batch"] = 0, ["act"] = "Attack", ["idTarget"] = target.id, ["value"] = damage, ["health"] = target.health };
+			r.Reply("client.battle.battleActions", new JsonObject { ["idUser"] = side.id, ["actions"] = new JsonArray(hit) });
 		}
 
 		void AfterChoice(Request r, Battle b)
@@ -247,6 +314,11 @@ namespace GameServer
 		void EndPlayerTurn(Request r, Battle b)
 		{
 			r.Reply("client.battle.battleActions", ActionsJson(b.user, b.bot));
+			if (b.bot.heroHealth == 0)
+			{
+				Finish(r, b, b.user, null);
+				return;
+			}
 			r.Reply("client.battle.turnFinish", TurnJson(b.user, b.round));
 			// The bot's turn: it places its first card that has a free cell; its match-3 move is asked of the player's own
 			// client (the game's solver service) and played when the answer comes (SolverResult).
@@ -258,6 +330,9 @@ namespace GameServer
 				["state"] = "unitChoose", ["params"] = new JsonObject { ["deckSize"] = b.bot.deck.Count, ["units"] = new JsonArray(hand) },
 			});
 			r.Reply("client.battle.timers", TimersJson(b, b.bot, "units"));
+			// Its charged ability, on the player's first unit.
+			if (b.bot.spellProgress >= Json.Int(_data.battle["hero"], "spellPrice") && b.user.board.Count > 0)
+				CastHeroAbility(r, b.bot, b.user, b.user.board[0]);
 			var card = Hand(b.bot).FirstOrDefault(c => FreeCells(b.bot, Json.Str(c.unit, "boardAdd")).Count > 0);
 			if (card != null) Place(r, b.bot, card, FreeCells(b.bot, Json.Str(card.unit, "boardAdd"))[0]);
 			r.Reply("client.battle.opponentState", new JsonObject { ["state"] = "match3", ["params"] = new JsonObject() });
@@ -290,6 +365,11 @@ namespace GameServer
 			else
 				r.Reply("client.battle.userMatch3Turn", PlayMove(b, b.bot, start, path));
 			r.Reply("client.battle.battleActions", ActionsJson(b.bot, b.user));
+			if (b.user.heroHealth == 0)
+			{
+				Finish(r, b, b.bot, null);
+				return;
+			}
 			r.Reply("client.battle.turnFinish", TurnJson(b.bot, b.round));
 			b.round++;
 			r.Reply("client.battle.turnStart", TurnJson(b.user, b.round));
@@ -316,12 +396,17 @@ namespace GameServer
 
 		// ---- Shared ----
 
-		/// <summary>Plays a move on the battle's field with the game's rules; the userMatch3Turn that reports it.</summary>
-		static JsonObject PlayMove(Battle b, BattleSide side, Point start, string path)
+		/// <summary>
+		/// Plays a move on the battle's field with the game's rules (each gem it clears charges the mover's ability, up to
+		/// its price); the userMatch3Turn that reports it.
+		/// </summary>
+		JsonObject PlayMove(Battle b, BattleSide side, Point start, string path)
 		{
 			var seedBefore = b.seed;
 			var game = new M3.Game(b.field, new ColorGenerator(b.seed, b.colors));
-			game.MoveAndCollapse(new Move(start, path));
+			var turns = game.MoveAndCollapse(new Move(start, path));
+			var cleared = turns == null ? 0 : Enumerable.Range(0, turns.Count).Sum(i => turns.GetTurn(i).fill.Count());
+			side.spellProgress = Math.Min(Json.Int(_data.battle["hero"], "spellPrice"), side.spellProgress + cleared);
 			b.field = game.field;
 			b.seed = game.colorGenerator.GetCurrentState();
 			return new JsonObject
@@ -414,7 +499,7 @@ namespace GameServer
 				["hero"] = new JsonObject
 				{
 					["id"] = side.heroId, ["health"] = side.heroHealth, ["idFaction"] = side.idFaction, ["fatigueNext"] = 0,
-					["effects"] = new JsonArray(), ["spellPrice"] = Json.Int(hero, "spellPrice"), ["spellProgress"] = 0,
+					["effects"] = new JsonArray(), ["spellPrice"] = Json.Int(hero, "spellPrice"), ["spellProgress"] = side.spellProgress,
 					["spell"] = new JsonObject { ["idDictionary"] = HeroSpell(side) },
 				},
 			};
@@ -437,8 +522,9 @@ namespace GameServer
 		static JsonObject UnitJson(BattleCard card)
 		{
 			var unit = new JsonObject { ["id"] = card.id, ["idDictionary"] = Json.Int(card.unit, "id"), ["effects"] = new JsonArray(), ["options"] = new JsonObject() };
-			foreach (var key in new[] { "type", "health", "healthMaxDelta", "attack", "attackType", "heal", "healType", "attackBase", "healBase" })
+			foreach (var key in new[] { "type", "healthMaxDelta", "attack", "attackType", "heal", "healType", "attackBase", "healBase" })
 				unit[key] = card.unit[key]?.DeepClone();
+			unit["health"] = card.health;
 			return unit;
 		}
 
@@ -456,6 +542,20 @@ namespace GameServer
 				choice["targetHero"] = b.bot.heroId;
 			}
 			return choice;
+		}
+
+		/// <summary>The player's hero ability as unitChoose offers it: cast on an enemy unit once charged (none while not).</summary>
+		JsonNode HeroAbilityJson(Battle b)
+		{
+			if (b.user.spellProgress < Json.Int(_data.battle["hero"], "spellPrice") || b.bot.board.Count == 0)
+				return new JsonArray();
+			var spell = HeroSpell(b.user);
+			var ability = UnitJson(new BattleCard { id = spell, unit = _data.Unit(spell) });
+			ability["canChoose"] = true;
+			ability["confirmType"] = "unitChooseEnemy";
+			ability["targets"] = new JsonArray(b.bot.board.Select(c => (JsonNode)c.id).ToArray());
+			ability["cells"] = new JsonArray();
+			return ability;
 		}
 
 		static JsonArray CellsJson(IEnumerable<Point> cells)

@@ -64,18 +64,23 @@
 //   battle.action.unitChoose     -> client.battle.userUnitBoardAdd; the next phase (timers, doAction unitMove when the
 //                                   player has units on the board, else match3)
 //   battle.action.spellChoose    -> client.battle.userSpellApply; the next phase
-//   battle.action.spellHeroChoose -> client.battle.userSpellHeroApply; the next phase
+//   battle.action.spellHeroChoose {idTarget} (the ability charged: a gem its moves clear a point, up to spellPrice)
+//                                -> client.battle.userSpellHeroApply, battleActions (its hit on that enemy unit); the next
+//                                   phase
 //   battle.action.unitMove       -> client.battle.userUnitBoardMove per unit; timers, doAction match3
 //   battle.action.skipAction     -> the next phase (after match3: the end of the turn, as after battle.action.match3)
 //   battle.action.match3 (after match3Partial's)
 //                                -> client.battle.userMatch3Turn, battleActions, turnFinish; the bot's turn: turnStart,
-//                                   opponentState unitChoose, timers, userUnitBoardAdd, opponentState match3, timers,
-//                                   client.service.match3Solver.task
+//                                   opponentState unitChoose, timers, (its charged ability: userSpellHeroApply,
+//                                   battleActions), userUnitBoardAdd, opponentState match3, timers,
+//                                   client.service.match3Solver.task; the bot's hero at 0: the end, as below
 //   service.match3Solver.result (the battle's task)
 //                                -> client.battle.userMatch3Turn (the bot's), battleActions, turnFinish; turnStart,
-//                                   battleState, timers, doAction unitChoose (the player's next round)
-//   battle.action.giveup         -> client.battle.userGiveup, client.user.event (FinishBattle/FinishBattlePve),
-//                                   client.battle.battleFinish
+//                                   battleState, timers, doAction unitChoose (the player's next round); the player's
+//                                   hero at 0: the end, as below
+//   battle.action.giveup         -> client.battle.userGiveup; the end: client.user.event (a new arena; a won chest in
+//                                   its slot; FinishBattle/FinishBattlePve), client.user.profile (cups, arena),
+//                                   client.user.pve.status (PvE), client.battle.battleFinish {idWinner, idPlayerGiveup}
 //   user.pve.status              -> client.user.pve.status
 //   user.pve.changeOpponent {id} -> client.user.pve.status (+ client.user.profile when the change was paid, in hard
 //                                   money); refused (status unchanged) while canChangeOpponent is 0: for

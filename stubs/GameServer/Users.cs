@@ -23,6 +23,7 @@ namespace GameServer
 		public readonly Dictionary<int, int> puzzleStars = new Dictionary<int, int>();
 		public readonly HashSet<string> confirmedPurchases = new HashSet<string>();
 		public long pveOpponent;
+		public readonly HashSet<long> pveDefeated = new HashSet<long>();
 		public DateTime pveChangeAllowedAt;   // no opponent change before then
 		public bool epicChosen;
 		public int nextDeckId = 1, nextEventId = 1;
@@ -319,7 +320,7 @@ namespace GameServer
 		JsonObject PveJson(User u)
 		{
 			var opponents = Items(_data.pve, "opponents")
-				.Select(o => (JsonNode)new JsonObject { ["id"] = Json.Long(o, "id"), ["avatar"] = Json.Str(o, "avatar"), ["defeated"] = false })
+				.Select(o => (JsonNode)new JsonObject { ["id"] = Json.Long(o, "id"), ["avatar"] = Json.Str(o, "avatar"), ["defeated"] = u.pveDefeated.Contains(Json.Long(o, "id")) })
 				.ToArray();
 			return new JsonObject
 			{

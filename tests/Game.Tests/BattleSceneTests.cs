@@ -211,25 +211,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ChargedHeroAbilityIsCastOnTheUnitItTargets()
-		{
-			var view = StartBattle(state => state["players"][0]["hero"]["spellProgress"] = 5);
-			var ability = Choice(3000, 106, "Spell", ("confirmType", "unitChooseMy"), ("targets", new JsonArray(1000)));
-			ability.Remove("canBeApplied");
-			ability["canChoose"] = true;
-			PushUnitChoose(ability, Choice(2000, 101, "Unit"));
-
-			view.heroAbility.abiliyVisual.ShowDescription(); // the ability's tap
-			view.smallCardsStateDriver.ourPlayer.GetBoardItemById(1000).view.OnTap();
-
-			Assert.True(RunUntil(() => server.Received("battle.action.spellHeroChoose").Count > 0));
-			var sent = server.Received("battle.action.spellHeroChoose").Single();
-			Assert.Equal(1000, (int)sent["idTarget"]);
-			Assert.Equal(1000, (int)sent["spellInfo"]["idTarget"]);
-			Assert.Empty(server.Received("battle.action.spellChoose"));
-		}
-
-		[Fact]
 		public void SkipButtonPutsTheHandAwayAndSkipsTheChoice()
 		{
 			var view = StartBattle();

@@ -3,8 +3,13 @@ using System.Linq;
 using Components.StartBattle;
 using M3;
 using M3.Components;
+using Model;
+using Model.Chest;
+using Model.Events;
+using UI.Lobby;
 using UI.Battle;
 using UI.Battle.UnitCard;
+using UI.Battle.VisualModel;
 using UI.Windows.Match3.Wnd.Surrender;
 using UI.Windows.Match3.Wnd.WinLooseBattle;
 using UI.Windows.Match3.Wnd.WinLoosePVEBattle;
@@ -38,6 +43,54 @@ namespace Game.Tests
 			UnityEngine.Object.FindObjectsOfType<StartBattleProcess>().Single(p => p.GetType() == typeof(TProcess)).StartBattleRequest();
 			Assert.True(RunUntil(() => ActiveSceneIs("BattleScene")), string.Join(",", server.receivedMethods));
 			return UnityEngine.Object.FindObjectOfType<BattleSceneDriver>();
+		}
+
+		static bool ResultShown() => Shown<WndWinLooseBattle>() != null || Shown<WndWinLoosePVEBattle>() != null;
+
+		/// <summary>The phase of the player's turn that the client began last (battle.action.beginTurn).</summary>
+		string Phase() => (string)server.Received("battle.action.beginTurn").LastOrDefault()?["placeCurrent"];
+
+		/// <summary>The player's rounds (see PlayRounds) until the battle's result window shows.</summary>
+		void PlayUntilTheEnd(BattleSceneDriver view, bool placeUnits)
+		{
+			PlayRounds(view, placeUnits, 12);
+			Assert.True(RunUntil(ResultShown));
+		}
+
+		/// <summary>
+		/// The player's rounds, until the battle's result window shows: the hand's first unit on the first cell the server
+		/// offers it (with <paramref name="placeUnits"/> off: the hand's skip button), then the rest of the turn.
+		/// </summary>
+		void PlayRounds(BattleSceneDriver view, bool placeUnits, int rounds)
+		{
+			var hand = UnityEngine.Object.FindObjectOfType<CardsForSelect>();
+			for (var round = 0; round < rounds; round++)
+			{
+				Assert.True(RunUntil(() => ResultShown() || Phase() == "UnitChoose" && hand.gameObject.activeInHierarchy
+					&& hand.GetCardVisual(0, global::Model.UnitType.Unit).gameObject.activeSelf));
+				if (ResultShown()) return;
+				if (placeUnits)
+				{
+					var cells = Battle.BattleSystemEvents.currentBattleSystemEvents.lastDoAction
+						.GetUnitsChooseActionData(Model().catalog).unitChooseInfos[0].allowedCells;
+					hand.GetCardVisual(0, global::Model.UnitType.Unit).OnTap();
+					view.smallCardsStateDriver.ourPlayer.cards.First(item => cells.Contains(item.position)).view.OnTap();
+				}
+				else view.battleSceneState.userUnitCardSelectorController.OnSkip();
+				EndTheTurn(view);
+			}
+		}
+
+		/// <summary>The rest of the player's turn: the move phase's OK (with units on the board), a match-3 move that matches.</summary>
+		void EndTheTurn(BattleSceneDriver view)
+		{
+			var match3 = server.Received("battle.action.match3").Count;
+			Assert.True(RunUntil(() => Phase() != "UnitChoose"));
+			if (Phase() == "UnitMove") view.smallCardsStateDriver.ourPlayer.OnOkMove();
+			Assert.True(RunUntil(() => view.m3Driver.Field != null && view.m3Driver.Field.isEnabled), string.Join(",", server.receivedMethods));
+			var (from, to) = MatchingSwap(view.m3Driver.game);
+			Drag(view.m3Driver.Field, from, to);
+			Assert.True(RunUntil(() => server.Received("battle.action.match3").Count > match3));
 		}
 
 		[Fact]
@@ -80,6 +133,91 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => server.Received("battle.finish").Count > 0));
 			Assert.True(RunUntil(() => ActiveSceneIs("Journey")));
 			Assert.Null(Model().activeBattleRequest);
+		}
+
+		/// <summary>
+		/// A PvP battle played until the bot's hero falls: the win window with the cups earned and the chest, the chest in
+		/// the first free slot, the profile's cups, and the lobby's cups bar moved.
+		/// </summary>
+		[Fact]
+		public void PvpBattleIsWonWhenTheBotsHeroFallsWithItsCupsAndChest()
+		{
+			var view = EnterTheLobbyAndPress<StartBattleProcess>();
+			PlayUntilTheEnd(view, placeUnits: true);
+			var window = Shown<WndWinLooseBattle>();
+			Assert.NotNull(window);
+			Assert.True(window.WinGameObjects[0].activeSelf);
+			Assert.Equal("+30", window.CupsAdded.labels[0].text);
+			Assert.Equal("30/200", window.Cups.labels[0].text);
+			Assert.Equal("Wooden Chest", window.chestTitle.text);
+			Assert.Equal("0", view.smallCardsStateDriver.enemyPlayer.player.healthValue.Label.text);
+
+			window.OnOkButtonPressed();
+			Assert.True(RunUntil(() => server.Received("battle.finish").Count > 0 && ActiveSceneIs("Journey")));
+			var events = Model().eventManager;
+			Assert.Equal(30, Model().profileController.profile.cups);
+			Assert.Equal(ChestInSlotState.Idle, events.GetEvent<IChestInSlot>(c => c.slotIndex == 3).state);
+			EnterTheLobby();
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<CupsProgressView>()?.transform.Find("Progress").GetComponent<UILabel>().text == "30/200"));
+		}
+
+		/// <summary>A battle in which the player places no unit, until the player's hero falls: the loss, no cups below 0.</summary>
+		[Fact]
+		public void PvpBattleIsLostWhenThePlayersHeroFallsAndTheCupsStayAtZero()
+		{
+			var view = EnterTheLobbyAndPress<StartBattleProcess>();
+			PlayUntilTheEnd(view, placeUnits: false);
+			var window = Shown<WndWinLooseBattle>();
+			Assert.True(window.LooseGameObjects[0].activeSelf);
+			Assert.Equal("0", window.CupsAdded.labels[0].text);
+			Assert.Equal("0", view.smallCardsStateDriver.ourPlayer.player.healthValue.Label.text);
+			window.OnOkButtonPressed();
+			Assert.True(RunUntil(() => server.Received("battle.finish").Count > 0));
+			Assert.Equal(0, Model().profileController.profile.cups);
+		}
+
+		/// <summary>A PvE battle won: its window, the opponent defeated and the next one current.</summary>
+		[Fact]
+		public void PveBattleWonDefeatsTheOpponentAndMovesToTheNext()
+		{
+			var view = EnterTheLobbyAndPress<StartPVEBattleProcess>();
+			PlayUntilTheEnd(view, placeUnits: true);
+			var window = Shown<WndWinLoosePVEBattle>();
+			Assert.NotNull(window);
+			Assert.True(window.transform.Find("Win").gameObject.activeSelf);
+			window.OnOkButtonPressed();
+			Assert.True(RunUntil(() => server.Received("battle.finishPve").Count > 0));
+			var pve = Model().pveSystem;
+			Assert.True(RunUntil(() => pve.state.currentOpponent.id == 2));
+			Assert.True(pve.state.opponents.Single(o => o.id == 1).isDefeated);
+		}
+
+		/// <summary>
+		/// The hero ability: charged by the player's moves (a gem cleared a point, up to its price), offered with the hand,
+		/// cast on an enemy unit it targets; the unit takes its damage and the charge starts again.
+		/// </summary>
+		[Fact]
+		public void HeroAbilityIsChargedByMovesAndCastOnAnEnemyUnit()
+		{
+			var view = EnterTheLobbyAndPress<StartBattleProcess>();
+			var hand = UnityEngine.Object.FindObjectOfType<CardsForSelect>();
+			PlayRounds(view, placeUnits: true, rounds: 2);
+			var progress = view.smallCardsStateDriver.ourPlayer.player.abilityProgressValue;
+			Assert.True(RunUntil(() => hand.gameObject.activeInHierarchy && progress.text == "5 / 5"));
+
+			var target = view.smallCardsStateDriver.enemyPlayer.cards.First(item => item.isOccupied);
+			int id = target.GetUnitId(), health = 0;
+			target.CheckUnit(unit => (health = unit.health) > 0);
+			view.heroAbility.abiliyVisual.ShowDescription(); // the ability's tap
+			target.view.OnTap();
+			Assert.True(RunUntil(() => server.Received("battle.action.spellHeroChoose").Count > 0));
+			Assert.Equal(id, (int)server.Received("battle.action.spellHeroChoose").Single()["idTarget"]);
+
+			// The next round's state: the unit hit for 4 (or gone), the charge back at what the next move cleared.
+			EndTheTurn(view);
+			Assert.True(RunUntil(() => hand.gameObject.activeInHierarchy && progress.text != "5 / 5"));
+			var after = view.smallCardsStateDriver.enemyPlayer.GetBoardItemById(id);
+			Assert.True(health <= 4 ? after == null : after.CheckUnit(unit => unit.health == health - 4));
 		}
 
 		[Fact]
