@@ -4,8 +4,10 @@
 // bot's turn, whose match-3 move the player's own client finds (client.service.match3Solver.task). Match-3 moves are
 // replayed with the game's own rules (M3.Game); the actions after a move come from battle.json's scripted list. A side's
 // hero ability charges with the gems its moves clear and, cast, hits an enemy unit for battle.json's spellDamage. The
-// battle ends when a hero falls or a player gives up: cups, a chest, a new arena or the next PVE opponent for a win
-// (battle.json's win and lose). No other rule is played: no mana spent, no damage to units but the ability's.
+// player's phase timers run on the server: one that runs out skips its phase (timerIsUp) and speeds up the next ones until
+// the player says "I am here". The battle ends when a hero falls or a player gives up: cups, a chest, a new arena or the
+// next PVE opponent for a win (battle.json's win and lose). No other rule is played: no mana spent, no damage to units but
+// the ability's.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,6 +44,8 @@ namespace GameServer
 		public Field field;
 		public Colors[] colors;
 		public string solverToken;
+		public int timerNumber; // the player's timers started so far: a timer that runs out counts only while it is the last
+		public bool speedUp;    // the player let a timer run out: the timers are shorter until battle.action.iAmHere
 		public readonly List<JsonObject> moveParts = new List<JsonObject>(); // match3Partial packets of the move so far
 	}
 
@@ -205,13 +209,43 @@ namespace GameServer
 		void PlayerPhase(Request r, Battle b, string phase)
 		{
 			b.phase = phase;
-			r.Reply("client.battle.timers", TimersJson(b, b.user, phase == "match3" ? "match3" : "units"));
+			PlayerTimer(r, b);
 			JsonNode args = new JsonObject();
 			if (phase == "unitChoose")
 				args = new JsonObject { ["units"] = new JsonArray(Hand(b.user).Select(c => (JsonNode)ChoiceJson(b, c)).ToArray()), ["spell"] = HeroAbilityJson(b) };
 			else if (phase == "unitMove")
 				args = new JsonArray(b.user.board.Select(c => (JsonNode)new JsonObject { ["idUnit"] = c.id, ["cells"] = CellsJson(MoveCells(b.user, c)) }).ToArray());
 			r.Reply("client.battle.doAction", new JsonObject { ["action"] = phase, ["params"] = args });
+		}
+
+		/// <summary>
+		/// The player's timer of the current phase, sent and started: when it runs out with the phase unchanged, timerIsUp
+		/// and the phase skipped, and the next timers are sped up.
+		/// </summary>
+		void PlayerTimer(Request r, Battle b)
+		{
+			var phase = b.phase;
+			var state = phase == "match3" ? "match3" : "units";
+			var timers = TimersJson(b, b.user, state);
+			r.Reply("client.battle.timers", timers);
+			var number = ++b.timerNumber;
+			var userId = b.user.id;
+			Task.Delay(TimeSpan.FromSeconds(Json.Int(timers["timers"][0], "total") * timerScale)).ContinueWith(_ => RunFor(userId, t =>
+			{
+				Battle current;
+				if (!_battles.TryGetValue(userId, out current) || current != b || b.timerNumber != number || b.phase != phase) return;
+				t.Reply("client.battle.timerIsUp", new JsonObject { ["timerType"] = state, ["idUser"] = userId });
+				b.speedUp = true;
+				b.moveParts.Clear();
+				SkipAction(t, b);
+			}));
+		}
+
+		/// <summary>The "are you here" window's button: the timers are normal again, the current phase's restarted.</summary>
+		void IAmHere(Request r, Battle b)
+		{
+			b.speedUp = false;
+			if (b.phase == "unitChoose" || b.phase == "unitMove" || b.phase == "match3") PlayerTimer(r, b);
 		}
 
 		void UnitChoose(Request r, Battle b)
@@ -578,14 +612,18 @@ namespace GameServer
 			return board;
 		}
 
-		/// <summary>The running side's timer (state: a TimerState name) with its full time; the other side's is disabled.</summary>
+		/// <summary>
+		/// The running side's timer (state: a TimerState name) with its full time (the player's shorter after one ran out:
+		/// isSpeedUp until the player says "I am here"); the other side's is disabled. The player's timer comes first.
+		/// </summary>
 		JsonObject TimersJson(Battle b, BattleSide running, string state)
 		{
-			var seconds = Json.Int(_data.battle["timers"], state);
+			var speedUp = running == b.user && b.speedUp;
+			var seconds = Json.Int(speedUp ? _data.battle["timers"]["speedUp"] : _data.battle["timers"], state);
 			Func<BattleSide, JsonNode> timer = side => new JsonObject
 			{
 				["idUser"] = side.id, ["state"] = side == running ? state : "disabled", ["remain"] = side == running ? seconds : 0,
-				["total"] = side == running ? seconds : 0, ["isSpeedUp"] = false,
+				["total"] = side == running ? seconds : 0, ["isSpeedUp"] = side == b.user && b.speedUp,
 			};
 			return new JsonObject { ["timers"] = new JsonArray(timer(b.user), timer(b.bot)) };
 		}

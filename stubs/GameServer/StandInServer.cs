@@ -78,6 +78,10 @@
 //                                -> client.battle.userMatch3Turn (the bot's), battleActions, turnFinish; turnStart,
 //                                   battleState, timers, doAction unitChoose (the player's next round); the player's
 //                                   hero at 0: the end, as below
+//   (a phase's timer runs out, the phase unchanged)
+//                                -> client.battle.timerIsUp {timerType, idUser}; the phase skipped (as skipAction), its
+//                                   next timers sped up (isSpeedUp, battle.json's speedUp seconds)
+//   battle.action.iAmHere        -> client.battle.timers of the current phase, at their normal length again
 //   battle.action.giveup         -> client.battle.userGiveup; the end: client.user.event (a new arena; a won chest in
 //                                   its slot; FinishBattle/FinishBattlePve), client.user.profile (cups, arena),
 //                                   client.user.pve.status (PvE), client.battle.battleFinish {idWinner, idPlayerGiveup}
@@ -97,7 +101,7 @@
 // Accepted without an answer (the game expects none): user.option.set (stored), system.exception.create (logged),
 // user.rate.windowsTrack (logged), service.match3Solver.result for no battle's task (logged), battle.start.pvp.cancel
 // (the battle goes; the client fires its own RequestCancelled), battle.action.beginMatch3 (a new move), match3Partial
-// (kept for the move's final packet), iAmHere, beginTurn, userActivity. Any other method is logged as unknown and not
+// (kept for the move's final packet), beginTurn, userActivity. Any other method is logged as unknown and not
 // answered.
 //
 // HTTP on the same port: POST /funnel/start -> [{"params":{"id":N}}] (N = 1, 2, ...; [{"params":{}}] while
@@ -200,7 +204,7 @@ namespace GameServer
 				{ "battle.action.match3Partial", ForBattle((u, b) => b.moveParts.Add(u.parameters), "match3") },
 				{ "battle.action.match3", ForBattle(Match3, "match3") },
 				{ "battle.action.giveup", ForBattle(GiveUp, "unitChoose", "unitMove", "match3", "bot") },
-				{ "battle.action.iAmHere", ForBattle((u, b) => { }) },
+				{ "battle.action.iAmHere", ForBattle(IAmHere) },
 				{ "battle.action.beginTurn", ForBattle((u, b) => { }) },
 				{ "battle.action.userActivity", ForBattle((u, b) => { }) },
 				{ "user.arena.change", ForUser(u => DeleteEvent(u, "NewArena")) },
@@ -235,6 +239,12 @@ namespace GameServer
 		/// <summary>For tests: how many of the next POST /funnel/start are answered without an id.</summary>
 		public int funnelStartsWithoutId { get; set; }
 
+		/// <summary>
+		/// For tests: the phase timers run this share of their seconds (1, the default: as battle.json gives them, the
+		/// seconds the client is sent).
+		/// </summary>
+		public double timerScale { get; set; } = 1;
+
 		/// <summary>For tests: the bundle files answer 404, as a server that lost them (the manifest still lists them).</summary>
 		public bool bundleFilesMissing { get; set; }
 
@@ -256,15 +266,27 @@ namespace GameServer
 		/// </summary>
 		public void Push(long userId, string notification, JsonObject parameters)
 		{
+			if (!RunFor(userId, r => r.Reply(notification, parameters)))
+				throw new InvalidOperationException("User " + userId + " is not connected.");
+		}
+
+		/// <summary>
+		/// Runs <paramref name="act"/> as a request of user <paramref name="userId"/>'s connection would run, then sends what
+		/// it replied; false when the user is not connected.
+		/// </summary>
+		bool RunFor(long userId, Action<Request> act)
+		{
 			var output = new List<KeyValuePair<Connection, string>>();
-			Connection connection;
 			lock (_gate)
 			{
-				connection = ConnectionOf(userId);
-				if (connection == null) throw new InvalidOperationException("User " + userId + " is not connected.");
-				new Request(this, connection, null, null, output).Reply(notification, parameters);
+				var connection = ConnectionOf(userId);
+				if (connection == null) return false;
+				var r = new Request(this, connection, null, null, output);
+				_users.TryGetValue(userId, out r.user);
+				act(r);
 			}
-			Send(connection, output[0].Value, _stopping.Token).GetAwaiter().GetResult();
+			foreach (var frame in output) Send(frame.Key, frame.Value, _stopping.Token).GetAwaiter().GetResult();
+			return true;
 		}
 
 		/// <summary>

@@ -177,23 +177,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SpeedUpTimerAsksWhetherThePlayerIsHereAndTheAnswerIsSent()
-		{
-			StartBattle();
-			JsonObject Timer(long id, bool speedUp) => new JsonObject
-			{
-				["idUser"] = id, ["state"] = "units", ["remain"] = 10, ["total"] = 30, ["isSpeedUp"] = speedUp,
-			};
-			Push("client.battle.timers", new JsonObject { ["timers"] = new JsonArray(Timer(userId, true), Timer(OpponentId, false)) });
-
-			Assert.True(RunUntil(() => Shown<WndAreYouHere>() != null));
-			Shown<WndAreYouHere>().UserIsHerePressed();
-
-			Assert.True(RunUntil(() => server.Received("battle.action.iAmHere").Count > 0));
-			Assert.Equal("g-7", (string)server.Received("battle.action.iAmHere").Single()["battleId"]);
-		}
-
-		[Fact]
 		public void SpellFromTheHandIsCastOnTheTargetItsSelectorOffers()
 		{
 			var view = StartBattle();

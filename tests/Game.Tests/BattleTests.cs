@@ -8,6 +8,7 @@ using Model.Chest;
 using Model.Events;
 using UI.Lobby;
 using UI.Battle;
+using UI.Battle.Timer;
 using UI.Battle.UnitCard;
 using UI.Battle.VisualModel;
 using UI.Windows.Match3.Wnd.Surrender;
@@ -218,6 +219,31 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => hand.gameObject.activeInHierarchy && progress.text != "5 / 5"));
 			var after = view.smallCardsStateDriver.enemyPlayer.GetBoardItemById(id);
 			Assert.True(health <= 4 ? after == null : after.CheckUnit(unit => unit.health == health - 4));
+		}
+
+		/// <summary>
+		/// The phases' timers run on the server (a tenth of their seconds here): the units phase's runs out (the hand goes,
+		/// the match-3 phase follows, its timer sped up: the "are you here" window), then the match-3 one (the bot's turn
+		/// follows); the window's button sends iAmHere and the timers are normal again.
+		/// </summary>
+		[Fact]
+		public void PhaseTimersRunOutAndTheBattleMovesOnUntilThePlayerSaysTheyAreHere()
+		{
+			server.timerScale = 0.1;
+			var view = EnterTheLobbyAndPress<StartBattleProcess>();
+			var hand = UnityEngine.Object.FindObjectOfType<CardsForSelect>();
+			Assert.True(RunUntil(() => Phase() == "UnitChoose" && hand.gameObject.activeInHierarchy));
+
+			Assert.True(RunUntil(() => Phase() == "Match3Move" && !hand.gameObject.activeInHierarchy && Shown<WndAreYouHere>() != null));
+			Assert.Empty(server.Received("battle.action.skipAction"));
+			Assert.True(RunUntil(() => server.Received("service.match3Solver.result").Count > 0 && Phase() == "UnitChoose"));
+			Assert.Empty(server.Received("battle.action.match3"));
+
+			Shown<WndAreYouHere>().UserIsHerePressed();
+			Assert.True(RunUntil(() => server.Received("battle.action.iAmHere").Count == 1 && Shown<WndAreYouHere>() == null));
+			// Normal again: the units phase lasts its 3 s, not the sped-up 1 s.
+			RunUntil(() => false, 1.5);
+			Assert.Equal("UnitChoose", Phase());
 		}
 
 		[Fact]
