@@ -37,6 +37,7 @@ namespace GameServer
 	{
 		public string id;
 		public long number, pveOpponent; // pveOpponent 0: PvP
+		public int journeyStep;          // the journey's Battle step the battle was started at (0: none)
 		public int arenaId, round = 1, seed;
 		public readonly DateTime started = DateTime.UtcNow;
 		public BattleSide user, bot;
@@ -80,6 +81,7 @@ namespace GameServer
 				b.field.Fill(generator);
 			} while (MatchFinder.FindMatches(b.field, 3) != null);
 			b.seed = generator.GetCurrentState();
+			if (Json.Str(_data.JourneyStep(r.user.journeyStage)?["data"], "completionType") == "Battle") b.journeyStep = r.user.journeyStage;
 			_battles[r.user.id] = b;
 			var found = new JsonObject { ["idArena"] = b.arenaId, ["idGame"] = b.id };
 			if (matchmakingSeconds <= 0)
@@ -132,7 +134,8 @@ namespace GameServer
 		/// BattleModelEventsHandler.ProcessBattleFinish), then battleFinish. PvP: a win gives battle.json's win cups (the
 		/// arena above when they reach its cups: a NewArena event), its chest into the first free slot, its exp; a loss
 		/// takes the lose cups, never below 0. PvE: a win defeats the current opponent, the next one becomes current, and
-		/// the last one's defeat gives pve.json's prize chest.
+		/// the last one's defeat gives pve.json's prize chest. A journey battle: a JourneyBattleFinish event instead, with a
+		/// win's reward (the battle step's unit ids), given when its BattleFinish step is finished.
 		/// </summary>
 		void Finish(Request r, Battle b, BattleSide winner, BattleSide gaveUp)
 		{
@@ -140,10 +143,12 @@ namespace GameServer
 			var u = r.user;
 			var win = winner == b.user;
 			var result = _data.battle[win ? "win" : "lose"];
-			var e = AddEvent(u, b.pveOpponent != 0 ? "FinishBattlePve" : "FinishBattle");
+			var e = AddEvent(u, b.journeyStep != 0 ? "JourneyBattleFinish" : b.pveOpponent != 0 ? "FinishBattlePve" : "FinishBattle");
 			e.parameters["resultBattle"] = win ? "win" : "lose";
 			var chestId = 0;
-			if (b.pveOpponent != 0)
+			if (b.journeyStep != 0)
+				e.parameters["reward"] = win ? _data.JourneyStep(b.journeyStep)["data"]["reward"]?.DeepClone() : new JsonArray();
+			else if (b.pveOpponent != 0)
 			{
 				if (win)
 				{
@@ -186,8 +191,11 @@ namespace GameServer
 				chest.parameters["isTutorial"] = false;
 				r.Reply("client.user.event", chest.ToJson());
 			}
-			e.parameters["chestId"] = slot != 0 ? chestId : 0;
-			e.parameters["slot"] = chestId != 0 ? slot : 0;
+			if (b.journeyStep == 0)
+			{
+				e.parameters["chestId"] = slot != 0 ? chestId : 0;
+				e.parameters["slot"] = chestId != 0 ? slot : 0;
+			}
 			r.Reply("client.user.event", e.ToJson());
 			r.Reply("client.user.profile", ProfileJson(u));
 			if (b.pveOpponent != 0) r.Reply("client.user.pve.status", PveJson(u));

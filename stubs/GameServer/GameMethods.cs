@@ -295,7 +295,32 @@ namespace GameServer
 				Log("  journey step " + stepId + " is not the user's current step (" + r.user.journeyStage + "): ignored");
 				return;
 			}
-			r.user.journeyStage = JourneyStageAfter(Json.Int(step, "order"));
+			var order = Json.Int(step, "order");
+			var eventId = Json.Int(r.parameters, "eventId", -1);
+			var e = r.user.events.FirstOrDefault(x => x.id == eventId);
+			var battleResult = r.user.events.FirstOrDefault(x => x.type == "JourneyBattleFinish");
+			if (IsJourneyAction(step, "BattleFinish"))
+			{
+				// The battle's result step, finished with its event: a win gives the reward's units and moves on, a loss
+				// goes back to the battle step.
+				if (e == null || e.type != "JourneyBattleFinish")
+				{
+					Log("  journey step " + stepId + " finished without its battle's result event: ignored");
+					return;
+				}
+				var won = Json.Str(e.parameters, "resultBattle") == "win";
+				if (won)
+				{
+					foreach (var unit in Json.Ints(e.parameters, "reward")) r.user.AddCards(unit, 1);
+					r.Reply("client.user.collection.units", CollectionJson(r.user));
+				}
+				r.user.journeyStage = won ? JourneyStageAfter(order)
+					: Json.Int(_data.journey.FirstOrDefault(s => Json.Int(s, "order") == order && Json.Str(s["data"], "completionType") == "Battle"), "id");
+			}
+			else if (battleResult != null && Json.Str(step["data"], "completionType") == "Battle")
+				r.user.journeyStage = Json.Int(_data.journey.FirstOrDefault(s => Json.Int(s, "order") == order && IsJourneyAction(s, "BattleFinish")), "id");
+			else
+				r.user.journeyStage = JourneyStageAfter(order);
 			// The final step's reward (its chest shows a deck that is not the current one): the deck and its cards.
 			var reward = _data.JourneyStep(r.user.journeyStage)?["data"]?["rewardDeck"];
 			if (reward != null)
@@ -310,8 +335,6 @@ namespace GameServer
 				r.Reply("client.user.collection.units", CollectionJson(r.user));
 				r.Reply("client.user.deck.info", DecksJson(r.user));
 			}
-			var eventId = Json.Int(r.parameters, "eventId", -1);
-			var e = r.user.events.FirstOrDefault(x => x.id == eventId);
 			if (e != null)
 			{
 				r.user.events.Remove(e);
@@ -320,20 +343,22 @@ namespace GameServer
 			r.Reply("client.user.profile", ProfileJson(r.user));
 		}
 
-		/// <summary>The first stage (not a battle dialogue) whose order is past <paramref name="order"/>; 0 past the last.</summary>
+		/// <summary>
+		/// The first stage (not a battle's dialogue or result) whose order is past <paramref name="order"/>; 0 past the last.
+		/// </summary>
 		int JourneyStageAfter(int order)
 		{
 			var next = _data.journey
-				.Where(s => Json.Int(s, "order") > order && !IsBattleDialogue(s))
+				.Where(s => Json.Int(s, "order") > order && !IsJourneyAction(s, "BattleDialogue") && !IsJourneyAction(s, "BattleFinish"))
 				.OrderBy(s => Json.Int(s, "order"))
 				.FirstOrDefault();
 			return next == null ? 0 : Json.Int(next, "id");
 		}
 
-		static bool IsBattleDialogue(JsonNode step)
+		static bool IsJourneyAction(JsonNode step, string actionType)
 		{
 			var first = (step?["data"]?["actions"] as JsonArray)?.FirstOrDefault();
-			return string.Equals(Json.Str(first, "actionType"), "BattleDialogue", StringComparison.OrdinalIgnoreCase);
+			return string.Equals(Json.Str(first, "actionType"), actionType, StringComparison.OrdinalIgnoreCase);
 		}
 
 		// ---- Chests ----

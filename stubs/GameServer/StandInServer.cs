@@ -44,7 +44,10 @@
 //                                   (+ client.user.event ChestContent, client.user.profile, collection on the first 3 stars
 //                                   made without the hint)
 //   user.journey.stepFinish      -> client.user.profile (journeyStage moved on); on reaching the step with the reward
-//                                   deck: client.user.collection.units, client.user.deck.info (the deck given)
+//                                   deck: client.user.collection.units, client.user.deck.info (the deck given). A Battle
+//                                   step with a JourneyBattleFinish event pending moves to its BattleFinish step; that
+//                                   step's {eventId} (the event deleted): a win's reward units (collection) and on, a loss
+//                                   back to the battle step
 //   user.chest.activate {id}     -> client.user.event (the chest, params.state Active, remaining its unlockSeconds;
 //                                   unchanged, Idle, while another chest unlocks)
 //   user.chest.speedUp {id}      -> client.user.event (the chest, Ready), client.user.profile (hard money paid: one a
@@ -83,7 +86,8 @@
 //                                   next timers sped up (isSpeedUp, battle.json's speedUp seconds)
 //   battle.action.iAmHere        -> client.battle.timers of the current phase, at their normal length again
 //   battle.action.giveup         -> client.battle.userGiveup; the end: client.user.event (a new arena; a won chest in
-//                                   its slot; FinishBattle/FinishBattlePve), client.user.profile (cups, arena),
+//                                   its slot; FinishBattle/FinishBattlePve, or JourneyBattleFinish {resultBattle, reward}
+//                                   for a battle started at a journey Battle step), client.user.profile (cups, arena),
 //                                   client.user.pve.status (PvE), client.battle.battleFinish {idWinner, idPlayerGiveup}
 //   user.pve.status              -> client.user.pve.status
 //   user.pve.changeOpponent {id} -> client.user.pve.status (+ client.user.profile when the change was paid, in hard

@@ -11,6 +11,7 @@ using UI.Battle;
 using UI.Battle.Timer;
 using UI.Battle.UnitCard;
 using UI.Battle.VisualModel;
+using UI.Journey;
 using UI.Windows.Match3.Wnd.Surrender;
 using UI.Windows.Match3.Wnd.WinLooseBattle;
 using UI.Windows.Match3.Wnd.WinLoosePVEBattle;
@@ -18,6 +19,7 @@ using NorleTia.WinSystem;
 using UI.Windows.Match3;
 using UI.Windows.Match3.Wnd.LookingForOpp;
 using UnityEngine;
+using User;
 using Xunit;
 
 namespace Game.Tests
@@ -46,7 +48,8 @@ namespace Game.Tests
 			return UnityEngine.Object.FindObjectOfType<BattleSceneDriver>();
 		}
 
-		static bool ResultShown() => Shown<WndWinLooseBattle>() != null || Shown<WndWinLoosePVEBattle>() != null;
+		static bool ResultShown() => Shown<WndWinLooseBattle>() != null || Shown<WndWinLoosePVEBattle>() != null
+			|| Shown<JourneyBattleFinishedWindow>() != null;
 
 		/// <summary>The phase of the player's turn that the client began last (battle.action.beginTurn).</summary>
 		string Phase() => (string)server.Received("battle.action.beginTurn").LastOrDefault()?["placeCurrent"];
@@ -67,7 +70,7 @@ namespace Game.Tests
 			var hand = UnityEngine.Object.FindObjectOfType<CardsForSelect>();
 			for (var round = 0; round < rounds; round++)
 			{
-				Assert.True(RunUntil(() => ResultShown() || Phase() == "UnitChoose" && hand.gameObject.activeInHierarchy
+				Assert.True(RunUntil(() => ResultShown() || Phase() == "UnitChoose" && hand != null && hand.gameObject.activeInHierarchy
 					&& hand.GetCardVisual(0, global::Model.UnitType.Unit).gameObject.activeSelf));
 				if (ResultShown()) return;
 				if (placeUnits)
@@ -244,6 +247,64 @@ namespace Game.Tests
 			// Normal again: the units phase lasts its 3 s, not the sped-up 1 s.
 			RunUntil(() => false, 1.5);
 			Assert.Equal("UnitChoose", Phase());
+		}
+
+		/// <summary>A new user's journey at its battle step (the first step finished), and its battle from the map's step button.</summary>
+		BattleSceneDriver StartTheJourneyBattle()
+		{
+			BootNewUser();
+			var profile = Model().profileController.profile;
+			Model().journeyController.CompleteCurrentStep(); // the choice of the faction (JourneyTests)
+			Assert.True(RunUntil(() => profile.journeyStepId == 2));
+			UnityEngine.Object.FindObjectsOfType<JourneyStepButton>().Single(b => b.orderId == 2).StartBattle();
+			Assert.True(RunUntil(() => ActiveSceneIs("BattleScene")));
+			// The step's battle dialogue, on the player's first turn: tapped, as it holds the battle behind its click blocker.
+			var dialogue = UnityEngine.Object.FindObjectOfType<Battle.Journey.JourneyBattleDialogueHandler>().GetComponentInChildren<JourneyDialogue>();
+			Assert.True(RunUntil(() => dialogue.isShown));
+			dialogue.Tap();
+			return UnityEngine.Object.FindObjectOfType<BattleSceneDriver>();
+		}
+
+		/// <summary>
+		/// The journey's battle won: the Journey shows its result window (the win's line, the reward card); its button gives
+		/// the card and moves the journey on to the next step.
+		/// </summary>
+		[Fact]
+		public void JourneyBattleWonShowsItsRewardAndTheJourneyMovesOn()
+		{
+			var view = StartTheJourneyBattle();
+			var collection = Model().profileController.collectionInfo;
+			var knights = collection.userUnits.GetItemCount(104);
+			PlayUntilTheEnd(view, placeUnits: true);
+			var window = Shown<JourneyBattleFinishedWindow>();
+			Assert.True(ActiveSceneIs("Journey"));
+			Assert.True(window.transform.Find("win").gameObject.activeSelf && window.transform.Find("Reward").gameObject.activeSelf);
+			Assert.Equal("The gate holds! Take this knight with you.", window.transform.Find("win/Text").GetComponent<UILabel>().text);
+
+			RunUntil(() => false, 0.3); // its opening
+			window.GetRewardAndClose();
+			Assert.True(RunUntil(() => Model().profileController.profile.journeyStepId == 4));
+			Assert.Equal((5, true), ((int)server.Received("user.journey.stepFinish").Last()["stepId"], server.Received("user.journey.stepFinish").Last()["eventId"] != null));
+			Assert.True(RunUntil(() => collection.userUnits.GetItemCount(104) == knights + 1));
+			Assert.Empty(server.Received("battle.finish"));
+			Assert.Empty(server.Received("system.exception.create"));
+		}
+
+		/// <summary>The journey's battle lost: the loss's line; its button takes the journey back to the battle step, and the battle is asked for again.</summary>
+		[Fact]
+		public void JourneyBattleLostTakesTheJourneyBackToTheBattle()
+		{
+			var view = StartTheJourneyBattle();
+			PlayUntilTheEnd(view, placeUnits: false);
+			var window = Shown<JourneyBattleFinishedWindow>();
+			Assert.True(window.transform.Find("lose").gameObject.activeSelf);
+			Assert.Equal("They broke through. Regroup and try again.", window.transform.Find("lose/Text").GetComponent<UILabel>().text);
+
+			RunUntil(() => false, 0.3); // its opening
+			window.TryAgain();
+			Assert.True(RunUntil(() => server.Received("battle.start.pvp.request").Count == 2));
+			Assert.Equal(2, Model().profileController.profile.journeyStepId);
+			Assert.Empty(server.Received("system.exception.create"));
 		}
 
 		[Fact]

@@ -21,7 +21,7 @@ namespace Networking
             if (_handlers.TryGetValue(method, out action))
                 action(parameters, context);
 
-            _notificationSubscriptions.ForEach(x => x.OnNotification(method, parameters, context));
+            new List<INotificationsHandler>(_notificationSubscriptions).ForEach(x => x.OnNotification(method, parameters, context));
         }
 
         public void On([NotNull] string method, [NotNull] Action<ObjectOrArray> handler)
