@@ -106,6 +106,11 @@ public static partial class Program
 		state.GameStatesAnimator = Animated(state.gameObject, ("Stage", "OnAnimationComplete"));
 		SetField(state, "_unitCardSelectorController", selector);
 		view.battleSceneState = state;
+		// The state animator's stages show the hero ability in the card selects (the player's, where it is offered, and the
+		// opponent's, where the bot's plays) and hide it in the others, as the art's stage clips do.
+		heroAbility.gameObject.SetActive(false);
+		state.OnSwitchComplete += stage => heroAbility.gameObject.SetActive(
+			stage == BattleSceneStates.StageSelectCard || stage == BattleSceneStates.StageOpponentCardSelect);
 
 		var abilityApplication = Add<AbilityApplicationComponent>(root, "AbilityApplication");
 		var spellCard = CreateCard(abilityApplication.gameObject, "Card", factory);

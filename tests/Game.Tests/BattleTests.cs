@@ -198,30 +198,40 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The hero ability: charged by the player's moves (a gem cleared a point, up to its price), offered with the hand,
-		/// cast on an enemy unit it targets; the unit takes its damage and the charge starts again.
+		/// cast on an enemy unit it targets; the unit takes its damage and the charge starts again; charged again, it is cast
+		/// again. Its view shows in the card selects only (the bot's casts play in the bot's), so each is a new cast.
 		/// </summary>
 		[Fact]
-		public void HeroAbilityIsChargedByMovesAndCastOnAnEnemyUnit()
+		public void HeroAbilityIsChargedByMovesAndCastOnAnEnemyUnitEachTimeItIsCharged()
 		{
 			var view = EnterTheLobbyAndPress<StartBattleProcess>();
+			var casters = new System.Collections.Generic.List<int>();
+			Model().activeBattleRequest.context.events.OnSpellAppliedByHero += spell => casters.Add(spell.idUser);
 			var hand = UnityEngine.Object.FindObjectOfType<CardsForSelect>();
-			PlayRounds(view, placeUnits: true, rounds: 2);
 			var progress = view.smallCardsStateDriver.ourPlayer.player.abilityProgressValue;
-			Assert.True(RunUntil(() => hand.gameObject.activeInHierarchy && progress.text == "5 / 5"));
+			PlayRounds(view, placeUnits: true, rounds: 2);
+			for (var cast = 1; cast <= 2; cast++)
+			{
+				if (cast == 2) PlayRounds(view, placeUnits: true, rounds: 1);
+				Assert.True(RunUntil(() => hand.gameObject.activeInHierarchy && progress.text == "5 / 5" && view.heroAbility.gameObject.activeInHierarchy));
+				var target = view.smallCardsStateDriver.enemyPlayer.cards.First(item => item.isOccupied);
+				int id = target.GetUnitId(), health = 0;
+				target.CheckUnit(unit => (health = unit.health) > 0);
+				view.heroAbility.abiliyVisual.ShowDescription(); // the ability's tap
+				target.view.OnTap();
+				Assert.True(RunUntil(() => server.Received("battle.action.spellHeroChoose").Count == cast));
+				Assert.Equal(id, (int)server.Received("battle.action.spellHeroChoose").Last()["idTarget"]);
 
-			var target = view.smallCardsStateDriver.enemyPlayer.cards.First(item => item.isOccupied);
-			int id = target.GetUnitId(), health = 0;
-			target.CheckUnit(unit => (health = unit.health) > 0);
-			view.heroAbility.abiliyVisual.ShowDescription(); // the ability's tap
-			target.view.OnTap();
-			Assert.True(RunUntil(() => server.Received("battle.action.spellHeroChoose").Count > 0));
-			Assert.Equal(id, (int)server.Received("battle.action.spellHeroChoose").Single()["idTarget"]);
-
-			// The next round's state: the unit hit for 4 (or gone), the charge back at what the next move cleared.
-			EndTheTurn(view);
-			Assert.True(RunUntil(() => hand.gameObject.activeInHierarchy && progress.text != "5 / 5"));
-			var after = view.smallCardsStateDriver.enemyPlayer.GetBoardItemById(id);
-			Assert.True(health <= 4 ? after == null : after.CheckUnit(unit => unit.health == health - 4));
+				// The next round's state: the unit hit for 4 (or gone), the charge back at what the next move cleared (the
+				// first cast's move clears 3 gems, the second's 15).
+				EndTheTurn(view);
+				Assert.True(RunUntil(() => Phase() == "UnitChoose" && hand.gameObject.activeInHierarchy));
+				if (cast == 1) Assert.NotEqual("5 / 5", progress.text);
+				var after = view.smallCardsStateDriver.enemyPlayer.GetBoardItemById(id);
+				Assert.True(health <= 4 ? after == null : after.CheckUnit(unit => unit.health == health - 4));
+			}
+			Assert.Contains(casters, caster => caster != casters[0]); // the bot's too
+			Assert.Empty(server.Received("system.exception.create"));
 		}
 
 		/// <summary>
