@@ -42,6 +42,11 @@ namespace Game.Tests
 		BattleSceneDriver EnterTheLobbyAndPress<TProcess>() where TProcess : StartBattleProcess
 		{
 			BootNewUser();
+			return PressInTheLobby<TProcess>();
+		}
+
+		BattleSceneDriver PressInTheLobby<TProcess>() where TProcess : StartBattleProcess
+		{
 			EnterTheLobby();
 			UnityEngine.Object.FindObjectsOfType<StartBattleProcess>().Single(p => p.GetType() == typeof(TProcess)).StartBattleRequest();
 			Assert.True(RunUntil(() => ActiveSceneIs("BattleScene")), string.Join(",", server.receivedMethods));
@@ -194,6 +199,35 @@ namespace Game.Tests
 			var pve = Model().pveSystem;
 			Assert.True(RunUntil(() => pve.state.currentOpponent.id == 2));
 			Assert.True(pve.state.opponents.Single(o => o.id == 1).isDefeated);
+		}
+
+		/// <summary>
+		/// Two battles from the lobby in one run, a match-3 move in each: the second battle's scene pools gems of its own (the
+		/// first's went with its scene), so its move is sent and its board is the rules' replay of it.
+		/// </summary>
+		[Fact]
+		public void SecondBattleFromTheLobbyIsPlayedWithMatch3MovesAsTheFirst()
+		{
+			var view = EnterTheLobbyAndPress<StartBattleProcess>();
+			for (var battle = 1; battle <= 2; battle++)
+			{
+				if (battle == 2) view = PressInTheLobby<StartBattleProcess>();
+				// The first battle's three rounds free the gems their moves clear; the second's round, a move on a new board.
+				var moves = server.Received("battle.action.match3").Count;
+				var rounds = battle == 1 ? 3 : 1;
+				PlayRounds(view, placeUnits: false, rounds);
+				Assert.Equal(moves + rounds, server.Received("battle.action.match3").Count);
+				var board = view.m3Driver;
+				Assert.True(RunUntil(() => !board.AnimationPlayer.isRunning && board.Field.GetField().ToString() == board.game.field.ToString()));
+
+				view.SendGiveUp();
+				Assert.True(RunUntil(() => Shown<WndSurrender>() != null));
+				Shown<WndSurrender>().onYes();
+				Assert.True(RunUntil(() => Shown<WndWinLooseBattle>() != null));
+				Shown<WndWinLooseBattle>().OnOkButtonPressed();
+				Assert.True(RunUntil(() => server.Received("battle.finish").Count == battle && !ActiveSceneIs("BattleScene")));
+			}
+			Assert.Empty(server.Received("system.exception.create"));
 		}
 
 		/// <summary>
