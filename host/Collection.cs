@@ -216,6 +216,8 @@ public static partial class Program
 		window.effectsDescription = Add<UILabel>(window.effectsContainer, "Description");
 		window.coinsPanel = Child(o, "Coins");
 		window.backButton = Child(o, "Back");
+		// Its top panel, whose bank button takes the lobby to its bank page.
+		Add<WndCardCraftTopPanel>(o, "TopPanel").craftWindow = window;
 		// What the deck editor's tutorial points at in this window.
 		Tag(Child(o, "InfoArrowPlace"), "tutor.deckEdit.cardWindowArrow");
 		Tag(Child(o, "HintPlace"), "tutor.deckEdit.cardWindowHint");

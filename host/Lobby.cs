@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Components;
+using Components.StartBattle;
+using Main.UI.UserProfile;
 using Model.Bank;
 using NorleTia.WinSystem;
 using UI.Bank;
@@ -16,6 +18,8 @@ using UI.Common;
 using UI.Components;
 using UI.Helpers;
 using UI.Lobby;
+using UI.Lobby.BattleButton;
+using UI.Lobby.BattleButton.Elements;
 using UI.Lobby.Controls;
 using UI.Lobby.PVE;
 using UI.Lobby.PVE.ButtonElement;
@@ -44,9 +48,10 @@ public static partial class Program
 	/// <summary>
 	/// The lobby: its screen (a horizontal scroll of the bank, PVP, PVE and collection pages, centred on one), the
 	/// profile widgets (cups bar, arena name and picture, PVP tab and locks), the chest slots with their hint, the bank,
-	/// the PVE tab's opponents, the lobby's buttons (arenas, menu) and events, the back button; then its windows.
+	/// the PVE tab's opponents, the PVP tab's battle button (its process <paramref name="battle"/>), the lobby's buttons
+	/// (training, arenas, menu), money labels, free chests' marker and events, the back button; then its windows.
 	/// </summary>
-	static void CreateLobby(GameModelProvider model)
+	static void CreateLobby(GameModelProvider model, StartBattleProcess battle)
 	{
 		var root = new GameObject("Lobby");
 		root.SetActive(false);
@@ -89,6 +94,18 @@ public static partial class Program
 		CreateLobbyChests(root, hint);
 		CreateLobbyBank(bankPage, hint, placeholders);
 		CreateLobbyPve(pvePage, model, factory);
+		CreateBattleButton(pvpPage, battle);
+		Add<LobbyGoToTrainingButton>(root, "TrainingButton");
+		foreach (var kind in new[] { UserProfileValueView.UserProfileValue.MoneySoft, UserProfileValueView.UserProfileValue.MoneyHard })
+		{
+			var money = Add<UserProfileValueView>(root, kind.ToString());
+			money.ValueKind = kind;
+			money.Label = money.gameObject.AddComponent<UILabel>();
+			money.ModelProvider = model;
+		}
+		var marker = Add<LobbyChestMarker>(root, "ChestMarker");
+		marker.markerContainer = Child(marker.gameObject, "Container");
+		marker.markerValue = Add<UILabel>(marker.markerContainer, "Value");
 		Add<LobbyShowArenaInfo>(root, "ArenasButton");
 		Add<LobbyShowInGameMenu>(root, "MenuButton");
 		Add<LobbyGameEventsProcessing>(root, "GameEvents");
@@ -97,6 +114,32 @@ public static partial class Program
 
 		CreateWindowRegistrator(CreateOpenChestWindow, CreateArenasWindow, CreateNewArenaWindow, CreateRateUsWindow,
 			CreateInGameMenuWindow, CreateWindow<WndChooseLocale>);
+	}
+
+	/// <summary>
+	/// The PVP tab's battle button and its elements: the press, the change or create deck button, the current deck's
+	/// title and faction, the mark of a deck that is not correct.
+	/// </summary>
+	static void CreateBattleButton(GameObject pvpPage, StartBattleProcess process)
+	{
+		var button = Add<CombinedBattleButton>(pvpPage, "BattleButton");
+		var o = button.gameObject;
+		var deckButton = Add<BBEDeckButtonState>(o, "DeckButton");
+		var change = Add<BBEChangeDeck>(deckButton.gameObject, "Change");
+		var create = Add<BBECreateDeck>(deckButton.gameObject, "Create");
+		SetField(deckButton, "_buttonChange", change);
+		SetField(deckButton, "_buttonCreate", create);
+		var deckName = Add<BBEDeckName>(o, "DeckName");
+		SetField(deckName, "_label", Add<UILabel>(deckName.gameObject, "Label"));
+		var faction = Add<BBEFactionItem>(o, "Faction");
+		SetField(faction, "_factionIcon", faction.gameObject.AddComponent<UISprite>());
+		var incomplete = Add<BBEIncompleteDeckMark>(o, "IncompleteDeck");
+		SetField(incomplete, "_mark", Child(incomplete.gameObject, "Mark"));
+		var elements = o.AddComponent<BattleButtonElementsGroup>();
+		SetField(elements, "_elements", new BattleButtonElement[]
+			{ o.AddComponent<BBEStartBattle>(), deckButton, change, create, deckName, faction, incomplete });
+		SetField(button, "_elements", elements);
+		SetField(button, "_startBattleProcess", process);
 	}
 
 	/// <summary>A unit factory that holds no images (they are art).</summary>

@@ -7,6 +7,7 @@ using Model;
 using Model.Chest;
 using Model.Events;
 using UI.Lobby;
+using UI.Lobby.BattleButton.Elements;
 using UI.Battle;
 using UI.Battle.Timer;
 using UI.Battle.UnitCard;
@@ -17,6 +18,8 @@ using UI.Windows.Match3.Wnd.WinLooseBattle;
 using UI.Windows.Match3.Wnd.WinLoosePVEBattle;
 using NorleTia.WinSystem;
 using UI.Windows.Match3;
+using UI.Windows.Match3.Deck;
+using UI.Windows.Match3.Wnd.MessageBox;
 using UI.Windows.Match3.Wnd.LookingForOpp;
 using UnityEngine;
 using User;
@@ -48,7 +51,8 @@ namespace Game.Tests
 		BattleSceneDriver PressInTheLobby<TProcess>() where TProcess : StartBattleProcess
 		{
 			EnterTheLobby();
-			UnityEngine.Object.FindObjectsOfType<StartBattleProcess>().Single(p => p.GetType() == typeof(TProcess)).StartBattleRequest();
+			if (typeof(TProcess) == typeof(StartBattleProcess)) BattleButton().GetComponent<BBEStartBattle>().OnPressed();
+			else UnityEngine.Object.FindObjectOfType<TProcess>().StartBattleRequest();
 			Assert.True(RunUntil(() => ActiveSceneIs("BattleScene")), string.Join(",", server.receivedMethods));
 			return UnityEngine.Object.FindObjectOfType<BattleSceneDriver>();
 		}
@@ -357,7 +361,7 @@ namespace Game.Tests
 			server.matchmakingSeconds = 1;
 			BootNewUser();
 			EnterTheLobby();
-			UnityEngine.Object.FindObjectsOfType<StartBattleProcess>().Single(p => p.GetType() == typeof(StartBattleProcess)).StartBattleRequest();
+			BattleButton().GetComponent<BBEStartBattle>().OnPressed();
 			Assert.True(RunUntil(() => Shown<LookingForOpponentWindow>() != null));
 
 			Shown<LookingForOpponentWindow>().CancelRequest(); // its cancel button
@@ -385,19 +389,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RequestWithoutADeckIsRefusedWithItsMessage()
+		public void RequestWithoutADeckIsRefusedAndTheButtonOffersToCreateOne()
 		{
 			BootNewUser();
 			var decks = Model().profileController.deckController;
 			decks.DeleteDeck(decks.decks.Single().id);
 			Assert.True(RunUntil(() => decks.decks.Length == 0));
 			EnterTheLobby();
+			var button = BattleButton();
+			var create = button.GetComponentInChildren<BBECreateDeck>(true);
+			Assert.True(create.gameObject.activeSelf && !button.GetComponentInChildren<BBEChangeDeck>(true).gameObject.activeSelf);
 
-			UnityEngine.Object.FindObjectsOfType<StartBattleProcess>().Single(p => p.GetType() == typeof(StartBattleProcess)).StartBattleRequest();
+			button.GetComponent<BBEStartBattle>().OnPressed();
 			ShownMessageBox();
 			Assert.Null(Model().activeBattleRequest);
 			RunUntil(() => false, 0.5);
 			Assert.Empty(server.Received("battle.start.pvp.request"));
+			PressMessageBox(MessageBoxButtonType.No);
+			create.OnPressed();
+			Assert.True(RunUntil(() => Shown<DeckEditionWindow>() != null));
 		}
 	}
 }

@@ -17,7 +17,10 @@ using UI.Windows.Match3.Wnd.Disenchant;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
 using User;
+using UI.Helpers;
 using UI.Lobby;
+using UI.Lobby.BattleButton.Elements;
+using UI.Lobby.Controls;
 using UI.Windows.Match3.Wnd.OpenChest;
 using Xunit;
 
@@ -148,6 +151,10 @@ namespace Game.Tests
 			Items(page, 1).GetCard(203).OnTap();
 			Assert.Equal(0, collection.GetNewCount(2));
 			Assert.Single(server.Received("user.unit.craft"));
+			// Its top panel's bank button (once the lobby's first centring is over): the lobby's bank page, the window closed.
+			var screen = StartedLobbyScreen();
+			Shown<WndCardCraft>().GetComponentInChildren<WndCardCraftTopPanel>().OpenBank();
+			Assert.True(RunUntil(() => Shown<WndCardCraft>() == null && screen.currentScreenState == LobbyScreen.CurrentScreenState.Bank));
 			Assert.Empty(server.Received("system.exception.create"));
 		}
 
@@ -221,8 +228,10 @@ namespace Game.Tests
 			BootNewUser();
 			var model = EnterTheLobby();
 			model.tutorialSystem.MarkTutorialAsCompleted("deckEditionModeTutorial"); // a player who has been through it
-			var deckInfo = new UserDeckInfo();
-			WinManager.instance.ShowWindow(new DeckSelectionWindowInfo(deckInfo, false));
+			var button = BattleButton();
+			var deckName = button.GetComponentInChildren<BBEDeckName>().transform.Find("Label").GetComponent<UILabel>();
+			Assert.Equal("Order", deckName.text);
+			button.GetComponentInChildren<BBEChangeDeck>().OnPressed();
 			var selection = Shown<DeckSelectionWindow>();
 			Assert.Equal(new[] { "Order" }, selection.buttonsGrid.GetComponentsInChildren<DeckSelectionButton>().Select(b => b.deckName.text));
 
@@ -245,7 +254,7 @@ namespace Game.Tests
 			edition.guiBottom.OnBackButton();
 			Assert.True(RunUntil(() => Shown<DeckEditionWindow>() == null));
 
-			WinManager.instance.ShowWindow(new DeckSelectionWindowInfo(deckInfo, false));
+			button.GetComponentInChildren<BBEChangeDeck>().OnPressed();
 			Assert.True(RunUntil(() => Shown<DeckSelectionWindow>() != null));
 			var chaos = Shown<DeckSelectionWindow>().buttonsGrid.GetComponentsInChildren<DeckSelectionButton>().Single(b => b.deckName.text == "Chaos");
 			Assert.True(chaos.deckInvalidSign.activeSelf); // 3 cards of 8
@@ -253,6 +262,7 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => model.profileController.profile.currentDeckId != 1 && Shown<DeckSelectionWindow>() == null));
 			Assert.Equal((int)server.Received("user.deck.current").Last()["iddeck"], model.profileController.profile.currentDeckId);
 			Assert.Equal("Chaos", model.profileController.deckController.GetCurrentDeck(model.profileController).title);
+			Assert.True(RunUntil(() => deckName.text == "Chaos"));
 			Assert.Empty(server.Received("system.exception.create"));
 		}
 
@@ -329,9 +339,8 @@ namespace Game.Tests
 			BootNewUser();
 			var model = EnterTheLobby();
 			var puzzles = model.profileController.puzzleController;
-			puzzles.RequestData();
-			WinManager.instance.ShowWindow(new PuzzleListWindowInfo(model.catalog.puzzlesCollection, puzzles, model.catalog));
-			var list = Shown<PuzzleListWindow>();
+			Object.FindObjectOfType<LobbyGoToTrainingButton>().ShowTutorialsList();
+			Assert.True(RunUntil(() => Shown<PuzzleListWindow>() != null));
 			// (found anywhere: a tutorial's highlight takes a button out of the list while it lasts)
 			PuzzleButton Button(int id) => Object.FindObjectsOfType<PuzzleButton>().Single(b => b.name == id.ToString());
 			Assert.True(Shows(Button(1), "Enabled") && Shows(Button(1), "Enabled/Chest") && !Shows(Button(1), "Stars/Star0/On"));

@@ -10,6 +10,8 @@ using M3.Components;
 using Model;
 using NorleTia.WinSystem;
 using UI.Lobby;
+using UI.Lobby.BattleButton;
+using UI.Lobby.BattleButton.Elements;
 using UI.Windows.Match3.Wnd.MessageBox;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -150,6 +152,15 @@ namespace Game.Tests
 				&& screen.currentScreenState != LobbyScreen.CurrentScreenState.Undefined
 				&& screen.centerComponent.GetComponentInParent<SpringPanel>()?.enabled != true));
 			return screen;
+		}
+
+		/// <summary>The PVP tab's battle button once it has set itself up: its deck button shows one of change and create.</summary>
+		protected static CombinedBattleButton BattleButton()
+		{
+			CombinedBattleButton button = null;
+			Assert.True(RunUntil(() => (button = UnityEngine.Object.FindObjectOfType<CombinedBattleButton>()) != null
+				&& button.GetComponentInChildren<BBEChangeDeck>(true).gameObject.activeSelf != button.GetComponentInChildren<BBECreateDeck>(true).gameObject.activeSelf));
+			return button;
 		}
 
 		/// <summary>The message box once it shows, with its text.</summary>

@@ -101,7 +101,11 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => screen.currentScreenState == LobbyScreen.CurrentScreenState.Bank && !WinManager.instance.IsWindowOpened(MessageBox)));
 			Assert.Empty(server.Received("user.chest.speedUp"));
 
-			// A free chest is ready: opened, its content shown in the chest's window, taken with its button.
+			// A free chest is ready (the lobby's marker counts it): opened, its content shown in the chest's window, taken
+			// with its button; the next one is not ready yet.
+			var marker = Object.FindObjectOfType<LobbyChestMarker>();
+			Assert.True(marker.markerContainer.activeSelf);
+			Assert.Equal("1", marker.markerValue.text);
 			Named<LobbyChestTimedSlot>("TimedSlot").OnButtonClick();
 			Assert.True(RunUntil(() => server.Received("user.chest.open").Count == 1));
 			OpenChestWindow window = null;
@@ -112,12 +116,17 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => server.Received("user.chest.content").Count == 1 && events.GetEvent<ChestContentEvent>() == null));
 			Assert.Equal(content.id, (int)server.Received("user.chest.content").Single()["id"]);
 			Assert.True(RunUntil(() => Shown<OpenChestWindow>() == null));
+			Assert.True(RunUntil(() => !marker.markerContainer.activeSelf));
 		}
 
 		[Fact]
 		public void BankShowsItsCardsBuysAChestForHardMoneyAndAStoreProductEndsNotPaid()
 		{
 			EnterLobby();
+			// The lobby's money labels show the profile's.
+			var gold = Named<UILabel>("MoneySoft");
+			var gems = Named<UILabel>("MoneyHard");
+			Assert.True(RunUntil(() => gold.text == "500" && gems.text == "50"));
 			UIBankCard[] cards = null;
 			Assert.True(RunUntil(() => (cards = Object.FindObjectsOfType<UIBankCard>().Where(c => c.gameObject.activeInHierarchy).ToArray()).Length == 4));
 			Assert.Equal(new[] { "Arena 2", "Arena 2" }, cards.Where(c => c.name.Contains("Chest")).Select(c => c.arenaName.text));
@@ -127,7 +136,7 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => server.Received("purchase.confirm").Count == 1));
 			Assert.Equal(4, (int)server.Received("purchase.confirm").Single()["idPurchase"]);
 			var profile = Model().profileController.profile;
-			Assert.True(RunUntil(() => profile.moneyHard < 50 - 40 + 3));
+			Assert.True(RunUntil(() => profile.moneyHard < 50 - 40 + 3 && gems.text == profile.moneyHard.ToString()));
 			Assert.True(RunUntil(() => Shown<OpenChestWindow>() != null));
 
 			// A card for real money goes to the store, which is not paid: an error, and nothing to confirm.
