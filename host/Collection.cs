@@ -412,19 +412,10 @@ public static partial class Program
 
 		var button = Add<PuzzleButton>(Placeholders(o), "PuzzleButton");
 		var b = button.gameObject;
-		var level = Add<LevelLabel>(b, "Level");
-		SetField(level, "_table", level.gameObject.AddComponent<UITable>());
-		SetField(level, "_sprites", Places(level.gameObject, "Digit", 2).Select(t => t.gameObject.AddComponent<UISprite>()).ToList());
-		SetField(button, "_levelLabel", level);
+		SetField(button, "_levelLabel", CreateLevelLabel(b));
 		var stars = Child(b, "Stars");
 		SetField(button, "_starsContainer", stars);
-		SetField(button, "_stars", Places(stars, "Star", 3).Select(t =>
-		{
-			var star = t.gameObject.AddComponent<ProgressStar>();
-			SetField(star, "_enabledView", Child(t.gameObject, "On"));
-			SetField(star, "_disabledView", Child(t.gameObject, "Off"));
-			return star;
-		}).ToList());
+		SetField(button, "_stars", CreateStars(stars).ToList());
 		SetField(button, "_rewardContainer", Child(b, "Reward"));
 		SetField(button, "_contentGrid", b.AddComponent<UIGrid>());
 		var locked = Child(b, "Locked");
@@ -442,6 +433,55 @@ public static partial class Program
 		button.timerValueLbl = Add<UILabel>(button.timerContainer, "Value");
 		SetField(button, "_playButton", Child(b, "Play"));
 		SetField(window, "_puzzleButtonPrefab", button);
+		return window;
+	}
+
+	/// <summary>A puzzle's number: a sprite a digit.</summary>
+	static LevelLabel CreateLevelLabel(GameObject parent)
+	{
+		var level = Add<LevelLabel>(parent, "Level");
+		SetField(level, "_table", level.gameObject.AddComponent<UITable>());
+		SetField(level, "_sprites", Places(level.gameObject, "Digit", 2).Select(t => t.gameObject.AddComponent<UISprite>()).ToList());
+		return level;
+	}
+
+	/// <summary>A puzzle's three stars, each on or off.</summary>
+	static ProgressStar[] CreateStars(GameObject parent)
+	{
+		return Places(parent, "Star", 3).Select(t =>
+		{
+			var star = t.gameObject.AddComponent<ProgressStar>();
+			SetField(star, "_enabledView", Child(t.gameObject, "On"));
+			SetField(star, "_disabledView", Child(t.gameObject, "Off"));
+			return star;
+		}).ToArray();
+	}
+
+	/// <summary>
+	/// A training puzzle's result: the goal met (steps made and for the reward, the reward's chest or none) or not
+	/// (number, stars, chest, steps); its buttons are TryAgain and ReturnToList.
+	/// </summary>
+	static BaseWindow CreatePuzzleCompleteWindow(GameObject placeholders)
+	{
+		var window = CreateWindow<PuzzleCompleteWindow>(placeholders);
+		var complete = Child(window.gameObject, "Complete");
+		SetField(window, "_completeContainer", complete);
+		var reward = Child(complete, "Reward");
+		SetField(window, "_completeRewardContainer", reward);
+		SetField(window, "_completeWithoutRewardContainer", Child(complete, "NoReward"));
+		SetField(window, "_completeChestView", CreateChestView(reward, "Chest"));
+		SetField(window, "_completeStepsForReward", MultiLabel(complete, "StepsForReward"));
+		SetField(window, "_completeYourStepsCounter", MultiLabel(complete, "StepsMade"));
+		SetField(window, "_completeContentGrid", complete.AddComponent<UIGrid>());
+		var incomplete = Child(window.gameObject, "Incomplete");
+		SetField(window, "_notCompleteContainer", incomplete);
+		SetField(window, "_levelLabel", CreateLevelLabel(incomplete));
+		SetField(window, "_stars", CreateStars(Child(incomplete, "Stars")));
+		var chest = Child(incomplete, "Chest");
+		SetField(window, "_chestContainer", chest);
+		SetField(window, "_chestView", CreateChestView(chest, "View"));
+		SetField(window, "_stepsForReward", Add<UILabel>(incomplete, "StepsForReward"));
+		SetField(window, "_yourStepsCounter", Add<UILabel>(incomplete, "StepsMade"));
 		return window;
 	}
 

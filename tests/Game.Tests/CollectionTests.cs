@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using M3;
 using M3.Components;
 using Model;
@@ -51,13 +50,6 @@ namespace Game.Tests
 		static T Shown<T>() where T : BaseWindow
 		{
 			return WinManager.instance.allShowingWindows.OfType<T>().FirstOrDefault();
-		}
-
-		/// <summary>The last request for a window of this info that waits in the queue (its window needs art).</summary>
-		static T Pended<T>() where T : BaseWindowInfo
-		{
-			var pended = (List<BaseWindowInfo>)typeof(WinManager).GetField("mPended", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(WinManager.instance);
-			return pended.OfType<T>().LastOrDefault();
 		}
 
 		/// <summary>The cards a faction's page shows, in order: a group title, or a card's title and amount.</summary>
@@ -354,21 +346,24 @@ namespace Game.Tests
 			UICamera.onClick(solve.gameObject); // the tutorial's tap
 			var board = solve.GetComponentInChildren<Match3Driver>();
 			Drag(board.Field, new Point(0, 0), new Point(1, 0)); // no match
-			Assert.True(RunUntil(() => Pended<PuzzleCompleteWindowInfo>() != null && solve.transform.Find("TryAgain").gameObject.activeSelf));
-			var result = Pended<PuzzleCompleteWindowInfo>();
-			Assert.Equal(0, result.completionInfo.progress);
-			result.TryAgain(); // the result window's button, which then closes it
-			WinManager.instance.CloseWindow(result.windowType);
+			PuzzleCompleteWindow result = null;
+			Assert.True(RunUntil(() => (result = Shown<PuzzleCompleteWindow>()) != null && solve.transform.Find("TryAgain").gameObject.activeSelf));
+			// The result's incomplete view, no star on; its try-again puts the board back and closes it.
+			Assert.True(result.transform.Find("Incomplete").gameObject.activeSelf && !result.transform.Find("Complete").gameObject.activeSelf);
+			Assert.False(result.transform.Find("Incomplete/Stars/Star0/On").gameObject.activeSelf);
+			result.TryAgain();
+			Assert.True(RunUntil(() => Shown<PuzzleCompleteWindow>() == null && !solve.transform.Find("TryAgain").gameObject.activeSelf));
 
 			Drag(board.Field, new Point(0, 1), new Point(1, 1)); // a column of three Green: the goal
-			Assert.True(RunUntil(() => server.Received("user.tutorial.finish").Count == 2 && Pended<PuzzleCompleteWindowInfo>() != null));
+			Assert.True(RunUntil(() => server.Received("user.tutorial.finish").Count == 2 && (result = Shown<PuzzleCompleteWindow>()) != null));
 			var finish = server.Received("user.tutorial.finish")[1];
 			Assert.Equal((1, 1, false), ((int)finish["id"], (int)finish["stepsMade"], (bool)finish["isHintUsed"]));
-			result = Pended<PuzzleCompleteWindowInfo>();
-			Assert.Equal((3, 1), (result.completionInfo.progress, result.completionInfo.chestId));
-			result.ReturnToList();
-			WinManager.instance.CloseWindow(result.windowType);
-			Assert.True(RunUntil(() => Shown<PuzzleSolveWindow>() == null && Shows(Button(1), "Done") && Shows(Button(2), "Enabled")));
+			// The complete view (3 stars): the steps made, and the reward's chest.
+			Assert.True(result.transform.Find("Complete").gameObject.activeSelf && result.transform.Find("Complete/Reward").gameObject.activeSelf);
+			Assert.Equal("1", result.transform.Find("Complete/StepsMade").GetComponent<UILabel>().text);
+			result.ReturnToList(); // closes the result and the solve windows
+			Assert.True(RunUntil(() => Shown<PuzzleCompleteWindow>() == null && Shown<PuzzleSolveWindow>() == null
+				&& Shows(Button(1), "Done") && Shows(Button(2), "Enabled")));
 			Assert.True(Shows(Button(1), "Stars/Star2/On"));
 			Assert.True(Shows(Button(2), "Enabled/Chest"));
 			// The puzzle's chest: the lobby shows its content, taken with the chest window's button.

@@ -233,7 +233,7 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => server.Received("user.tutorial.finish").Count == 2));
 			Assert.Equal(1, (int)server.Received("user.tutorial.finish")[1]["stepsMade"]);
 			Assert.True(RunUntil(() => puzzles.GetPuzzleProgressById(1).progress == 3));
-			Assert.True(WinManager.instance.IsWindowPended((M3WindowType)EWindowType.PuzzleComplete));
+			Assert.True(RunUntil(() => WinManager.instance.IsWindowOpened((M3WindowType)EWindowType.PuzzleComplete)));
 			Assert.False(tryAgain.activeSelf);
 		}
 

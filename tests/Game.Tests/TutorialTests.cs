@@ -139,15 +139,15 @@ namespace Game.Tests
 			UICamera.onClick(window.gameObject);
 			Assert.True(RunUntil(() => !tutorials.isTutorialRunning));
 
-			// A move that misses the goal: the attempt's result window is asked for, and the solve window may close.
+			// A move that misses the goal: the attempt's result window shows, and the solve window may close.
 			var driver = window.GetComponentInChildren<M3.Components.Match3Driver>();
 			Drag(driver.Field, new M3.Point(0, 0), new M3.Point(1, 0));
 			var puzzleComplete = (UI.Windows.Match3.M3WindowType)UI.Windows.Match3.EWindowType.PuzzleComplete;
-			Assert.True(RunUntil(() => WinManager.instance.IsWindowPended(puzzleComplete)));
+			Assert.True(RunUntil(() => WinManager.instance.IsWindowOpened(puzzleComplete)));
 			Assert.True(RunUntil(() => window.transform.Find("TryAgain").gameObject.activeSelf));
 			window.TryClose();
 
-			// sayContinueWithTraining: the solve window closed, but it waits while another window is open or asked for.
+			// sayContinueWithTraining: the solve window closed, but it waits while another window is open.
 			RunUntil(() => false, 1);
 			Assert.False(tutorials.isTutorialRunning);
 			Assert.DoesNotContain(server.Received("user.option.set"), o => (string)o["key"] == "tc.sayContinueWithTraining");
