@@ -9,6 +9,7 @@ using Battle.Journey;
 using M3.Components;
 using Model;
 using NorleTia.WinSystem;
+using UI.BackButton;
 using UI.Battle;
 using UI.Battle.CardAnimations;
 using UI.Battle.CardAnimations.CardEffects;
@@ -36,7 +37,8 @@ public static partial class Program
 	/// parts it reaches (scene state, big and small boards with both players, hand selector, spell selector, hero ability,
 	/// match-3 result, timers, the opponent's hand and cards), TimerController and the journey battle dialogue, added to
 	/// the driver's handlers; the prefabs the views instantiate (cards, card backs, colour demands, hints, flying text) are
-	/// blank placeholders; the unit images come from a UnitFactory that holds none. Then the scene's windows.
+	/// blank placeholders; the unit images come from a UnitFactory that holds none. The back key's service. Then the
+	/// scene's windows.
 	/// </summary>
 	static void CreateBattleViews(BattleDriver driver, Match3Driver board)
 	{
@@ -157,6 +159,8 @@ public static partial class Program
 		clickBlocker.SetActive(false);
 		SetField(dialogue, "_clickBlocker", clickBlocker);
 		driver.Handlers = driver.Handlers.Concat(new BattleHandler[] { model, timerController, dialogue }).ToArray();
+		// The back key: the windows' own back, then the give-up.
+		SetField(Add<BackButtonInBattleModeService>(root, "BackButton"), "_battleSceneDriver", view);
 		root.SetActive(true);
 
 		CreateWindowRegistrator(CreateWinLooseBattleWindow, CreateWinLoosePVEBattleWindow, CreateWindow<WndSurrender>, CreateWindow<WndAreYouHere>);

@@ -107,7 +107,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PvpBattleFromTheLobbyIsPlayedGivenUpAndLeftForTheNextView()
+		public void PvpBattleFromTheLobbyIsPlayedGivenUpWithTheBackKeyAndLeftForTheNextView()
 		{
 			// The lobby's battle button: the request, the LookingForOpponent window, the opponent found, the battle scene.
 			var view = EnterTheLobbyAndPress<StartBattleProcess>();
@@ -137,10 +137,18 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => server.Received("service.match3Solver.result").Count > 0));
 			Assert.True(RunUntil(() => hand.gameObject.activeInHierarchy && server.Received("battle.action.beginTurn").Count >= 4), string.Join(",", server.receivedMethods));
 
-			// Give up, confirmed; the finish window's button closes the battle and loads the view the model needs next.
-			view.SendGiveUp();
+			// The back key asks to give up; pressed again, it closes the question and the battle goes on. Asked again, given
+			// up; the finish window's button closes the battle and loads the view the model needs next.
+			PressBack();
+			Assert.True(RunUntil(() => Shown<WndSurrender>() != null));
+			PressBack();
+			Assert.True(RunUntil(() => Shown<WndSurrender>() == null));
+			RunUntil(() => false, 0.3);
+			Assert.Empty(server.Received("battle.action.giveup"));
+			PressBack();
 			Assert.True(RunUntil(() => Shown<WndSurrender>() != null));
 			Shown<WndSurrender>().onYes();
+			Assert.True(RunUntil(() => server.Received("battle.action.giveup").Count == 1));
 			Assert.True(RunUntil(() => Shown<WndWinLooseBattle>() != null));
 			Shown<WndWinLooseBattle>().OnOkButtonPressed();
 			Assert.True(RunUntil(() => server.Received("battle.finish").Count > 0));

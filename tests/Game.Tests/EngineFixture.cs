@@ -163,6 +163,13 @@ namespace Game.Tests
 			return button;
 		}
 
+		/// <summary>The device's back key, pressed for a frame.</summary>
+		protected static void PressBack()
+		{
+			Input.testOnlyPressKey(KeyCode.Escape);
+			EngineLoop.Step(0.05f);
+		}
+
 		/// <summary>The message box once it shows, with its text.</summary>
 		protected static string ShownMessageBox()
 		{

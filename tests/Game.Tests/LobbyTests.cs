@@ -318,11 +318,5 @@ namespace Game.Tests
 			Assert.True(EngineLoop.quitRequested);
 			Assert.Empty(server.Received("system.exception.create"));
 		}
-
-		static void PressBack()
-		{
-			Input.testOnlyPressKey(KeyCode.Escape);
-			EngineLoop.Step(0.05f);
-		}
 	}
 }
