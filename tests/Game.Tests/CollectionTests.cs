@@ -21,6 +21,7 @@ using UI.Lobby;
 using UI.Lobby.BattleButton.Elements;
 using UI.Lobby.Controls;
 using UI.Windows.Match3.Wnd.OpenChest;
+using UI.Windows.Match3.Wnd.Wait;
 using Xunit;
 
 namespace Game.Tests
@@ -213,6 +214,7 @@ namespace Game.Tests
 		/// <summary>
 		/// The deck selection, as the lobby's battle button opens it: a new deck is made there for a faction, filled with
 		/// its cards and saved (user.deck.create); chosen then in the selection, it is the current deck (user.deck.current).
+		/// Incomplete, it is refused for a battle, and the box's to-deck-edit button opens the editor on it once the decks come.
 		/// </summary>
 		[Fact]
 		public void NewDeckOfAFactionIsSavedAndChosenAsCurrent()
@@ -255,6 +257,17 @@ namespace Game.Tests
 			Assert.Equal((int)server.Received("user.deck.current").Last()["iddeck"], model.profileController.profile.currentDeckId);
 			Assert.Equal("Chaos", model.profileController.deckController.GetCurrentDeck(model.profileController).title);
 			Assert.True(RunUntil(() => deckName.text == "Chaos"));
+
+			button.GetComponentInChildren<BBEStartBattle>().OnPressed();
+			Assert.Equal(Locale.GetText("ET_BROKEN_DECK_WARNING"), ShownMessageBox());
+			int asked = server.Received("user.deck.show").Count;
+			PressMessageBox(MessageBoxButtonType.CustomGreen); // to deck edit: the decks asked for, then the editor
+			Assert.True(RunUntil(() => Shown<DeckEditionWindow>() != null && Shown<WaitWindow>() == null));
+			Assert.Equal(asked + 1, server.Received("user.deck.show").Count);
+			Assert.Equal("Chaos", Shown<DeckEditionWindow>().editDeck.deckNameLabel.text);
+			Shown<DeckEditionWindow>().guiBottom.OnBackButton();
+			Assert.True(RunUntil(() => !WinManager.instance.allShowingWindows.Any()));
+			Assert.Empty(server.Received("battle.start.pvp.request"));
 			Assert.Empty(server.Received("system.exception.create"));
 		}
 

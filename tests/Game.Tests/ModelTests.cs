@@ -145,8 +145,8 @@ namespace Game.Tests
 			deckInfo.CreateOrUpdateDeck(deck.GetCurrentDeck());
 
 			var sent = _transport.posted.Select(m => new JsonObject(m)).ToList();
-			Assert.Equal(new[] { "user.deck.create", "user.deck.show" }, sent.Select(m => m.GetString("method")));
-			JsonObject parameters = sent[0].GetObject("params");
+			Assert.Equal(new[] { "user.deck.show", "user.deck.create", "user.deck.show" }, sent.Select(m => m.GetString("method")));
+			JsonObject parameters = sent[1].GetObject("params");
 			Assert.Equal("Knights 1", parameters.GetString("title"));
 			Assert.Equal(1, parameters.GetInt("factionId"));
 			Assert.Equal(new[] { 101, 101, 102 }, parameters.GetArray("units").Cast<object>().Select(Convert.ToInt32));

@@ -27,6 +27,7 @@ namespace User
             _deckController.OnDecksUpdate += OnDecksUpdate;
             _deckController.OnDeckCreate += OnDeckCreate;
             _deckController.OnError += OnDeckError;
+            _deckController.RequestDecksInfo();
         }
 
         public event Action OnUpdate = delegate { };
