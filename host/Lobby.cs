@@ -48,10 +48,11 @@ public static partial class Program
 	/// <summary>
 	/// The lobby: its screen (a horizontal scroll of the bank, PVP, PVE and collection pages, centred on one), the
 	/// profile widgets (cups bar, arena name and picture, PVP tab and locks), the chest slots with their hint, the bank,
-	/// the PVE tab's opponents, the PVP tab's battle button (its process <paramref name="battle"/>), the lobby's buttons
-	/// (training, arenas, menu), money labels, free chests' marker and events, the back button; then its windows.
+	/// the PVE tab's opponents, the PVP and PVE tabs' battle buttons (their processes <paramref name="battle"/> and
+	/// <paramref name="pveBattle"/>), the lobby's buttons (training, arenas, menu), money labels, free chests' marker and
+	/// events, the back button; then its windows.
 	/// </summary>
-	static void CreateLobby(GameModelProvider model, StartBattleProcess battle)
+	static void CreateLobby(GameModelProvider model, StartBattleProcess battle, StartBattleProcess pveBattle)
 	{
 		var root = new GameObject("Lobby");
 		root.SetActive(false);
@@ -95,6 +96,7 @@ public static partial class Program
 		CreateLobbyBank(bankPage, hint, placeholders);
 		CreateLobbyPve(pvePage, model, factory);
 		CreateBattleButton(pvpPage, battle);
+		CreateBattleButton(pvePage, pveBattle);
 		Add<LobbyGoToTrainingButton>(root, "TrainingButton");
 		foreach (var kind in new[] { UserProfileValueView.UserProfileValue.MoneySoft, UserProfileValueView.UserProfileValue.MoneyHard })
 		{
@@ -117,12 +119,12 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// The PVP tab's battle button and its elements: the press, the change or create deck button, the current deck's
+	/// A tab's battle button and its elements: the press, the change or create deck button, the current deck's
 	/// title and faction, the mark of a deck that is not correct.
 	/// </summary>
-	static void CreateBattleButton(GameObject pvpPage, StartBattleProcess process)
+	static void CreateBattleButton(GameObject page, StartBattleProcess process)
 	{
-		var button = Add<CombinedBattleButton>(pvpPage, "BattleButton");
+		var button = Add<CombinedBattleButton>(page, "BattleButton");
 		var o = button.gameObject;
 		var deckButton = Add<BBEDeckButtonState>(o, "DeckButton");
 		var change = Add<BBEChangeDeck>(deckButton.gameObject, "Change");

@@ -51,8 +51,7 @@ namespace Game.Tests
 		BattleSceneDriver PressInTheLobby<TProcess>() where TProcess : StartBattleProcess
 		{
 			EnterTheLobby();
-			if (typeof(TProcess) == typeof(StartBattleProcess)) BattleButton().GetComponent<BBEStartBattle>().OnPressed();
-			else UnityEngine.Object.FindObjectOfType<TProcess>().StartBattleRequest();
+			BattleButton(typeof(TProcess) == typeof(StartPVEBattleProcess) ? "PVE" : "PVP").GetComponent<BBEStartBattle>().OnPressed();
 			Assert.True(RunUntil(() => ActiveSceneIs("BattleScene")), string.Join(",", server.receivedMethods));
 			return UnityEngine.Object.FindObjectOfType<BattleSceneDriver>();
 		}

@@ -154,11 +154,11 @@ namespace Game.Tests
 			return screen;
 		}
 
-		/// <summary>The PVP tab's battle button once it has set itself up: its deck button shows one of change and create.</summary>
-		protected static CombinedBattleButton BattleButton()
+		/// <summary>A tab's battle button once it has set itself up: its deck button shows one of change and create.</summary>
+		protected static CombinedBattleButton BattleButton(string page = "PVP")
 		{
 			CombinedBattleButton button = null;
-			Assert.True(RunUntil(() => (button = UnityEngine.Object.FindObjectOfType<CombinedBattleButton>()) != null
+			Assert.True(RunUntil(() => (button = UnityEngine.Object.FindObjectsOfType<CombinedBattleButton>().FirstOrDefault(b => b.transform.parent.name == page)) != null
 				&& button.GetComponentInChildren<BBEChangeDeck>(true).gameObject.activeSelf != button.GetComponentInChildren<BBECreateDeck>(true).gameObject.activeSelf));
 			return button;
 		}
