@@ -50,7 +50,7 @@ public static partial class Program
 	/// profile widgets (cups bar, arena name and picture, PVP tab and locks), the chest slots with their hint, the bank,
 	/// the PVE tab's opponents, the PVP and PVE tabs' battle buttons (their processes <paramref name="battle"/> and
 	/// <paramref name="pveBattle"/>), the lobby's buttons (training, arenas, menu), money labels, free chests' marker and
-	/// events, the back button; then its windows.
+	/// events, the result of a battle left untaken, the back button; then its windows (the battle's result windows too).
 	/// </summary>
 	static void CreateLobby(GameModelProvider model, StartBattleProcess battle, StartBattleProcess pveBattle)
 	{
@@ -111,11 +111,13 @@ public static partial class Program
 		Add<LobbyShowArenaInfo>(root, "ArenasButton");
 		Add<LobbyShowInGameMenu>(root, "MenuButton");
 		Add<LobbyGameEventsProcessing>(root, "GameEvents");
+		// A battle's result left untaken (the game closed before its OK) shows here, in the battle scene's windows.
+		Add<FinishBattleLobbyController>(root, "FinishBattle").Model = model;
 		Add<BackButtonService>(root, "BackButton");
 		root.SetActive(true);
 
 		CreateWindowRegistrator(CreateOpenChestWindow, CreateArenasWindow, CreateNewArenaWindow, CreateRateUsWindow,
-			CreateInGameMenuWindow, CreateWindow<WndChooseLocale>);
+			CreateInGameMenuWindow, CreateWindow<WndChooseLocale>, CreateWinLooseBattleWindow, CreateWinLoosePVEBattleWindow);
 	}
 
 	/// <summary>

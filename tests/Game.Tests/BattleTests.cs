@@ -395,6 +395,34 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => !ActiveSceneIs("BattleScene")));
 		}
 
+		/// <summary>
+		/// A PvP battle given up, its result window left without OK and the game started again as the same user: the lobby
+		/// shows that battle's result (the server keeps its event until battle.finish), whose OK sends battle.finish.
+		/// </summary>
+		[Fact]
+		public void BattleResultLeftWhenTheGameClosedIsShownInTheLobby()
+		{
+			var view = EnterTheLobbyAndPress<StartBattleProcess>();
+			view.SendGiveUp();
+			Assert.True(RunUntil(() => Shown<WndSurrender>() != null));
+			Shown<WndSurrender>().onYes();
+			Assert.True(RunUntil(() => Shown<WndWinLooseBattle>() != null));
+			PlayerPrefs.Save();
+
+			EngineLoop.Reset(dataFolder, GameRoot);
+			StartEngine();
+			PressStart("127.0.0.1");
+			Assert.True(RunUntil(() => server.Received("session.start").Count == 1 && ActiveSceneIs("Journey")));
+			EnterTheLobby();
+			WndWinLooseBattle window = null;
+			Assert.True(RunUntil(() => (window = Shown<WndWinLooseBattle>()) != null));
+			Assert.True(window.LooseGameObjects[0].activeSelf);
+			Assert.Equal("0/200", window.Cups.labels[0].text);
+			Assert.Empty(server.Received("battle.finish"));
+			window.OnOkButtonPressed();
+			Assert.True(RunUntil(() => server.Received("battle.finish").Count == 1 && !WinManager.instance.allShowingWindows.Any()));
+		}
+
 		[Fact]
 		public void RequestWithoutADeckIsRefusedAndTheButtonOffersToCreateOne()
 		{
