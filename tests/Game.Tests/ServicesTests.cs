@@ -4,7 +4,6 @@ using System.Reflection;
 using Model.Chest;
 using Model.Events;
 using NorleTia;
-using NorleTia.AssetsManager;
 using NorleTia.Social;
 using Notifications.Emitters;
 using UI.Permanent;
@@ -42,29 +41,36 @@ namespace Game.Tests
 			Assert.Contains(AndroidJavaObject.calls, c => c.member == "CancelAlarmNotificationsAll");
 		}
 
+		/// <summary>
+		/// The boot's silent download (SilentBundleLoader) of the manifest's bundles: a missing file is retried, then
+		/// reported; once it is back, the bundle is downloaded, cached and released. The next start downloads it no more.
+		/// </summary>
 		[Fact]
-		public void ManifestDownloadBuildsTheBundleListAndAMissingBundleIsRetriedThenReported()
+		public void BootDownloadsTheManifestsBundlesOnceAndAMissingBundleIsRetriedThenReported()
 		{
-			BootNewUser();
-			var manager = Model().assetBundleManager;
-			Assert.True(RunUntil(() => manager.isInitialized));
-			var bundle = manager.allBundles.Values.Single();
-			Assert.Equal("common", bundle.info.name);
-
 			server.bundleFilesMissing = true;
-			IAssetBundle loaded = null;
-			bundle.LoadAndRetain(b => loaded = b);
+			BootNewUser();
+			var bundle = Model().assetBundleManager.allBundles.Values.Single();
+			Assert.Equal("common", bundle.info.name);
 			string download = "GET /bundles/android/" + bundle.info.relativeUrl;
 			Assert.True(RunUntil(() => server.Received(download).Count == 2));
 			Assert.True(RunUntil(() => server.Received("system.exception.create").Any(e => ((string)e["message"]).Contains("OnBundleDownloadError"))));
-			Assert.Null(loaded);
+			Assert.False(bundle.isBundleCached);
 
 			server.bundleFilesMissing = false;
-			Assert.True(RunUntil(() => loaded != null));
-			Assert.NotNull(bundle.assetBundle);
-			Assert.Equal(1, bundle.refCount);
-			bundle.Unload();
+			Assert.True(RunUntil(() => bundle.isBundleCached));
+			Assert.Equal(0, bundle.refCount);
 			Assert.Null(bundle.assetBundle);
+			int downloads = server.Received(download).Count;
+
+			PlayerPrefs.Save();
+			EngineLoop.Reset(dataFolder, GameRoot);
+			StartEngine();
+			PressStart("127.0.0.1");
+			Assert.True(RunUntil(() => ActiveSceneIs("Journey") && server.Received("session.start").Count == 1));
+			RunUntil(() => false, 1);
+			Assert.Equal(2, server.Received("GET /bundles/android/manifest_v1.0.0.json").Count);
+			Assert.Equal(downloads, server.Received(download).Count);
 		}
 
 		[Fact]
