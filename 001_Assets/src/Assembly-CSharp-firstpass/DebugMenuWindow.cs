@@ -167,7 +167,7 @@ namespace NorleTia
 						act.Act();
 					} else {
 						if(item1.itemType == MenuItemType.Category) {
-							activeMenu = item1;
+							_lastPath = item1.GetFullName();
 							isEnabled = true;
 							Log.Trace("Open debug menu by hotkey.");
 						}
@@ -402,14 +402,14 @@ namespace NorleTia
 			}
 
 			public Item FindClosestItem(string path) {
-				if(subItems.IsNullOrEmpty()) {
-					return this;
-				}
-
 				int first = path.IndexOf("/", StringComparison.Ordinal);
 				string child = first >= 0 ? path.Substring(0, first) : path;
 				if(child != name) {
 					return parent ?? this;
+				}
+
+				if(subItems.IsNullOrEmpty()) {
+					return this;
 				}
 
 				string tail = first >= 0 ? path.Substring(first + 1, path.Length - child.Length - 1) : string.Empty;
