@@ -399,6 +399,6 @@ public static class StringUtils
         {
             return str;
         }
-        return str.TrimEnd(str[str.Length - 1]);
+        return str.Substring(0, str.Length - 1);
     }
 }
