@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using NorleTia.JSON;
 
@@ -53,7 +54,7 @@ namespace NorleTia.BetterNotifications {
                 id = obj.GetInt("id"),
                 title = obj.GetString("title"),
                 message = obj.GetString("message"),
-                when = System.DateTime.Parse(obj.GetString("when")),
+                when = ParseDate(obj.GetString("when")),
                 silent = obj.GetBoolean("silent"),
                 userData = obj.GetString("userData")
             };
@@ -61,10 +62,18 @@ namespace NorleTia.BetterNotifications {
             if (expires == "null") {
                 info.expires = null;
             } else {
-                info.expires = System.DateTime.Parse(expires);
+                info.expires = ParseDate(expires);
             }
 
             return info;
+        }
+
+        private static DateTime ParseDate(string value) {
+            DateTime result;
+            if (DateTime.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.None, out result)) {
+                return result;
+            }
+            return DateTime.Parse(value, CultureInfo.InvariantCulture);
         }
 
         private static JsonObject SerializeLocalNotofInfo(LocalNotificationInfo info) {
