@@ -37,6 +37,8 @@ namespace NorleTia
 
 				if (item != null)
 					_items.Remove(item);
+
+				_items.RemoveAll(x => x.index >= index && x.index < checked(index + size));
 			}
 		}
 
