@@ -76,7 +76,7 @@ namespace Game.Tests
 		public void LocaleLoadsCsvAndFillsTemplates()
 		{
 			var resource = ScriptableObject.CreateInstance<LocaleProviderResource>();
-			resource.CSVFiles = new List<TextAsset> { new TextAsset("key,en,ru\nWIN,\"You won {value} {@value:card,cards}\",\"Победа: {value}\"\nHELLO,\"Hi, there\",Привет\n") };
+			resource.CSVFiles = new List<TextAsset> { new TextAsset("key,en,ru\nWIN,\"You won {value} {@value:card,cards}\",\"Победа: {value}\"\n\nHELLO,\"Hi, there\",Привет\n") };
 			resource.languageCodes = new List<LocaleProviderResource.LanguageCode> { new LocaleProviderResource.LanguageCode { language = SystemLanguage.English, code = "en" } };
 			resource.SimilarityOfLanguages = new List<LocaleProviderResource.LanguageSimilarity>();
 			resource.Initialize();

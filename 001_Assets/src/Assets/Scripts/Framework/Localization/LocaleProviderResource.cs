@@ -207,6 +207,8 @@ namespace NorleTia.Text
 
 						while (csvFile.ReadRow(row = new List<string>()))
 						{
+							if (row.Count == 0)
+								continue;
 							string key = row[0];
 							_keys.Add(key, row);
 						}
