@@ -125,6 +125,9 @@ namespace Game.Tests
 			int read = coins;
 			Assert.Equal(12345, read);
 			Assert.False(EncodedInt32.cheatsDelected);
+			read = (new EncodedInt32[1])[0]; // an element never assigned
+			Assert.Equal(0, read);
+			Assert.False(EncodedInt32.cheatsDelected);
 			object boxed = coins;
 			FieldInfo[] fields = typeof(EncodedInt32).GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
 			Assert.DoesNotContain(fields, f => (int)f.GetValue(boxed) == 12345);

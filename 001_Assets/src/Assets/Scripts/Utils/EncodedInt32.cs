@@ -26,6 +26,8 @@ public struct EncodedInt32 {
 	}
 	
 	public static implicit operator int(EncodedInt32 ei) {
+		if (ei.encodedValue == 0 && ei.controlValue == 0)
+			return default(int);
 		var i = ~(ei.encodedValue ^ ENCODE_KEY);
 		if (i != (ei.controlValue ^ CONTROL_KEY))
 			Cheater();
@@ -33,6 +35,8 @@ public struct EncodedInt32 {
 	}
 
 	public override string ToString()	{
+		if (encodedValue == 0 && controlValue == 0)
+			return default(int).ToString();
 		return (~(encodedValue ^ ENCODE_KEY)).ToString();
 	}
 
