@@ -22,13 +22,18 @@ namespace NorleTia.AssetsManager
             _coroutineObject = coroutineObject;
             if (_manager.isInitialized)
                 CreateCategoryManager();
-            else
+            else if (_coroutineObject != null)
                 _createManagerCoroutine = _coroutineObject.StartCoroutine(WaitForCreateCategoryManager());
         }
 
         public BundleCategoriesManager categoriesManager
         {
-            get { return _categoryManager; }
+            get
+            {
+                if (_categoryManager == null && _coroutineObject == null && _manager.isInitialized)
+                    CreateCategoryManager();
+                return _categoryManager;
+            }
         }
 
         public void Terminate()
