@@ -81,7 +81,7 @@ public static class EqualHelper
             return false;
 
         foreach (var obj in c1)
-            if (!c2.Contains(obj))
+            if (CountOf(c1, obj) != CountOf(c2, obj))
                 return false;
 
         return true;
@@ -95,6 +95,16 @@ public static class EqualHelper
     public static bool AreEqualIgnoreOrder<T>(IList<T> list1, IList<T> list2)
     {
         return CompareLists(list1, list2, true);
+    }
+
+    private static int CountOf<T>(IEnumerable<T> list, T item)
+    {
+        int count = 0;
+        var comparer = EqualityComparer<T>.Default;
+        foreach (var x in list)
+            if (comparer.Equals(x, item))
+                ++count;
+        return count;
     }
 
     private static bool CompareLists<T>(IList<T> list1, IList<T> list2, bool ignoreOrder)
@@ -113,7 +123,7 @@ public static class EqualHelper
             bool areEqual;
             if (ignoreOrder)
             {
-                areEqual = list2.Contains(list1[i]);
+                areEqual = CountOf(list1, list1[i]) == CountOf(list2, list1[i]);
             }
             else
             {
