@@ -10,7 +10,6 @@ public static class GameObjectUtils
     public static void SwitchActive(this GameObject go)
     {
         go.SetActive(!go.activeSelf);
-        go.SetActive(!go.activeSelf);
     }
     
     public static GameObject GetFirstNotActiveParent(this GameObject obj)
