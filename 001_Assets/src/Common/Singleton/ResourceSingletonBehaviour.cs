@@ -17,7 +17,11 @@ public class ResourceSingletonBehaviour<T> : MonoBehaviour where T : MonoBehavio
                 var prefab = Resources.Load<GameObject>(typeof(T).Name);
                 var go = prefab != null ? Instantiate(prefab) : new GameObject(typeof(T).Name);
                 DontDestroyOnLoad(go);
-                s_instance = go.GetComponent<T>() ?? go.AddComponent<T>();
+                s_instance = go.GetComponent<T>();
+                if (s_instance == null)
+                {
+                    s_instance = go.AddComponent<T>();
+                }
             }
             return s_instance;
         }
