@@ -229,6 +229,10 @@ namespace Game.Tests
 			network.LoadUserData(user => log.Add("user"));
 			Assert.Equal(new[] { "login", "perms email", "user" }, factory.made.Select(c => c.name));
 			Assert.Equal(new[] { true, false, false }, factory.made.Select(c => c.ran));
+			var otherFactory = new StepFactory();
+			new TestNetwork(otherFactory).Login(token => { });
+			otherFactory.made[0].Finish(); // another network's command ends: this one's goes on running
+			Assert.Equal(new[] { true, false, false }, factory.made.Select(c => c.ran));
 			factory.made[0].Finish();
 			Assert.Equal(new[] { true, true, false }, factory.made.Select(c => c.ran));
 			factory.made[1].Finish();

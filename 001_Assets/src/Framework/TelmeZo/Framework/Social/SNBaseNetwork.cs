@@ -234,6 +234,11 @@ namespace NorleTia.Social
 				return;
 			}
 
+			if( completedCommand != mCurCommand )
+			{
+				return;
+			}
+
 			mCurCommand = null;
 			if( mCommands.Count == 0 )
 			{
