@@ -49,7 +49,8 @@ namespace NorleTia.JSON
             if (dictionary != null) return new JsonObject(dictionary);
             var result = new JsonObject();
             foreach (var property in o.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
-                if (property.CanRead && property.GetIndexParameters().Length == 0)
+                if (property.CanRead && property.GetIndexParameters().Length == 0
+                    && !(o.GetType().IsValueType && property.PropertyType == o.GetType()))
                     result[property.Name] = ToJsonValue(property.GetValue(o, null));
             foreach (var field in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                 result[field.Name] = ToJsonValue(field.GetValue(o));
