@@ -8,7 +8,7 @@ namespace Scroll {
 
 		protected override void Awake() {
 			base.Awake();
-			SetIgnoreAnchorLastItemsCount(_visibleItemsCount);
+			SetIgnoreAnchorLastItemsCount(Mathf.Max(0, _visibleItemsCount - 1));
 		}
 
 		protected override void StartScrollToHandler(int itemIndex) {
