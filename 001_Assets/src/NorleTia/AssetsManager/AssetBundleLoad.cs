@@ -76,7 +76,7 @@ namespace NorleTia.AssetsManager {
     }
 
     private IEnumerator LoadWithCallback(Action<IAssetBundle> onComplete) {
-      bool alreadyRetainDependencies = _bundleLoader.inProgress || _bundleLoader.isCompleted;
+      bool alreadyRetainDependencies = refCount > 1;
       if (!alreadyRetainDependencies) {
         _dependencies.ForEach((x) => x.LoadAndRetain());
       }
