@@ -130,6 +130,7 @@ namespace NorleTia.AssetsManager {
           }
           catch (Exception ex) {
             Log.WriteException(ex);
+            _allBundles = null;
             if (!errorHandlingPolicy.OnManifestDeserializationError(url, jsonText, ex)) {
               break;
             }
