@@ -49,7 +49,7 @@ namespace NorleTia.AssetsManager {
     }
 
     public string GetSuffix() {
-      return _debugSuffix;
+      return Debug.isDebugBuild ? _debugSuffix : _releaseSuffix;
     }
   }
 }
