@@ -458,6 +458,11 @@ namespace NorleTia.Network
         public static void Reset()
         {
             coroutineHolder.StopAllCoroutines();
+            if (_isInitialized) {
+                RevertCurrentSendTask();
+                coroutineHolder.StartCoroutine(OneWayProcessorPersistence());
+                coroutineHolder.StartCoroutine(OneWayProcessor());
+            }
         }
 
         /// <summary>
@@ -588,6 +593,10 @@ namespace NorleTia.Network
                     if (subTask.Count > 0 && mCurrentSendTask.Count >= subTask.Count) {
                         mCurrentSendTask.RemoveRange(0, subTask.Count);
                     }
+                }
+                
+                if (!mPersistentCommandsFileName.IsNullOrEmpty()) {
+                    _pack.Save(mPersistentCommandsFileName);
                 }
                 
                 HandleErrorResult(request.Result, request, DefaultErrorHandler, DefaultCommandHandler);
