@@ -16,6 +16,7 @@ namespace NorleTia.AssetsManager {
 
 		GameObject _instance;
 		bool _loadInProgress;
+		Action<GameObject> _pendingOnComplete;
 
 		public void Start()
 		{
@@ -61,6 +62,8 @@ namespace NorleTia.AssetsManager {
 					var refForGo = new AssetBundleRef<GameObject>(prefabPath);
 					refForGo.LoadAsset(AssetBundleSceneManager.assetBundleManager, gameObject, prefab => OnAssetLoaded(prefab, onComplete));		
 				}
+				else
+					_pendingOnComplete += onComplete;
 			}
 			else
 			{
@@ -78,8 +81,11 @@ namespace NorleTia.AssetsManager {
 				_instance = gameObject.AddChild(goPrefab.transform, true, true).gameObject;
 
 			_loadInProgress = false;
+			var pending = _pendingOnComplete;
+			_pendingOnComplete = null;
 
 			onComplete.Fire(_instance);
+			pending.Fire(_instance);
 			SendLoadedEvent();
 		}
 	}
