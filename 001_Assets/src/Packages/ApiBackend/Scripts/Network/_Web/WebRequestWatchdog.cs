@@ -37,7 +37,10 @@ namespace NorleTia.Network.Web.Types
 
             IEnumerator sendProcess = _wpappedRequest.Send();
             while (sendProcess.MoveNext())
+            {
+                _watchdog.Update(_wpappedRequest.downloadProgress);
                 yield return sendProcess.Current;
+            }
 
             _watchdog.StopProtect();
         }
