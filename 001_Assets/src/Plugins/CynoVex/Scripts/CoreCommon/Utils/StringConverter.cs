@@ -104,7 +104,7 @@ public static class StringConverter
     public static bool IsFloat(string value)
     {
         float o;
-        return float.TryParse(value, NumberStyles.Integer, Invariant, out o);
+        return float.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, Invariant, out o);
     }
 
     public static int TryToInt32(string value, int defaultValue)
@@ -153,10 +153,12 @@ public static class StringConverter
     {
         var strs = arr.Select(v => converter != null ? converter(v) : (v == null ? nullValue : v.ToString()));
         var sb = new StringBuilder();
+        var first = true;
         foreach (var str in strs)
         {
-            if (sb.Length != 0)
+            if (!first)
                 sb.Append(separator);
+            first = false;
             sb.Append(str);
         }
         return sb.ToString();
