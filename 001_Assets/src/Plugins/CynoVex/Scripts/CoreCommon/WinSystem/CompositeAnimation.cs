@@ -8,6 +8,8 @@ namespace NorleTia.WinSystem
 		private Action _onCloseComplete;
 		
 		private IOpenCloseAnimation[] _animArray;
+		private bool _isShowStarting;
+		private bool _isCloseStarting;
 
 		public CompositeAnimation(IOpenCloseAnimation[] array)
 		{
@@ -60,25 +62,31 @@ namespace NorleTia.WinSystem
 		{
 			_onShowComplete = onComplete;
 
+			_isShowStarting = true;
 			foreach (IOpenCloseAnimation anim in _animArray)
 			{
 				anim.Show(OnShowComplete);
 			}
+			_isShowStarting = false;
+			OnShowComplete();
 		}
 
 		public void Close(Action onComplete)
 		{
 			_onCloseComplete = onComplete;
 
+			_isCloseStarting = true;
 			foreach (IOpenCloseAnimation anim in _animArray)
 			{
 				anim.Close(OnCloseComplete);
 			}
+			_isCloseStarting = false;
+			OnCloseComplete();
 		}
 
 		private void OnShowComplete()
 		{
-			if (isShowInProgress)
+			if (_isShowStarting || isShowInProgress)
 			{
 				return;
 			}
@@ -92,7 +100,7 @@ namespace NorleTia.WinSystem
 
 		private void OnCloseComplete()
 		{
-			if (isCloseInProgress)
+			if (_isCloseStarting || isCloseInProgress)
 			{
 				return;
 			}
