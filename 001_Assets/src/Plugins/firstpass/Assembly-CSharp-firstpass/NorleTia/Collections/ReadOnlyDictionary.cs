@@ -46,7 +46,7 @@ namespace NorleTia.Collections
 
     public Tv this[Tk key] { get { return _wrapped[key]; } set { write(); GC.KeepAlive(value); } }
 
-    public IEnumerator GetEnumerator() { return ((IDictionary)_wrapped).GetEnumerator(); }
+    public IEnumerator GetEnumerator() { return _wrapped.GetEnumerator(); }
 
     #endregion
 
