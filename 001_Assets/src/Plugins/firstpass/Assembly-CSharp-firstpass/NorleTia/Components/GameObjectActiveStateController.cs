@@ -30,7 +30,7 @@ namespace NorleTia.Components
 
     void Start()
     {
-      if (Options == RememberStateOptions.RememberStateOnStart)
+      if (Options == RememberStateOptions.RememberStateOnStart && !_stateRemembered)
       {
         _stateRemembered = true;
         _objectStates.ForEach(state => state.RememberState());
@@ -40,7 +40,7 @@ namespace NorleTia.Components
     [InspectorButton]
     private void OnEnable()
     {
-      if (Options == RememberStateOptions.RememberStateBeforeSwitch)
+      if (Options == RememberStateOptions.RememberStateBeforeSwitch || !_stateRemembered)
       {
         _stateRemembered = true;
         _objectStates.ForEach(state => state.RememberState());
