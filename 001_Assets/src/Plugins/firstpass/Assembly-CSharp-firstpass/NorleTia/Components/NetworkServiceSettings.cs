@@ -15,7 +15,7 @@ namespace NorleTia.Components
     {
       get
       {
-        return _debugServerUrl;
+        return Debug.isDebugBuild ? _debugServerUrl : _releaseServerUrl;
       }
     }
   }
