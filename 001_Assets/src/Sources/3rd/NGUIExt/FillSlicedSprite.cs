@@ -126,7 +126,7 @@ public class FillSlicedSprite: UISprite
             int i1 = i + 1;
             for (int j = 0; j < 5; ++j)
             {
-                if (centerType == AdvancedType.Invisible && i == 1 && j == 1) continue;
+                if (centerType == AdvancedType.Invisible && i == 2 && j == 2) continue;
 
                 int j1 = j + 1;
 
@@ -150,8 +150,8 @@ public class FillSlicedSprite: UISprite
 
     private void UpdateCenter()
     {
-        float lx = m_CenterPos.x - (mCurrentCenterPos.width - m_CenterPos.width) / 2;
-        float ly = m_CenterPos.y - (mCurrentCenterPos.height - m_CenterPos.height) / 2;
+        float lx = m_CenterPos.x - (m_CenterPos.width * mCenterScale - m_CenterPos.width) / 2;
+        float ly = m_CenterPos.y - (m_CenterPos.height * mCenterScale - m_CenterPos.height) / 2;
         
         float w = m_CenterPos.width * mCenterScale;
         float h = m_CenterPos.height * mCenterScale;
