@@ -41,7 +41,7 @@ namespace NorleTia.Data {
 		}
 		public static void SetNotDefaultValue(this IInfoStorage storage, string name, long value) {
 			if (0L != value) {
-				storage.SetValue(name, (float)value);
+				storage.SetValue(name, value.ToString(StringConverter.Invariant));
 			}
 		}
 		public static void SetNotDefaultValue(this IInfoStorage storage, string name, Guid value) {
