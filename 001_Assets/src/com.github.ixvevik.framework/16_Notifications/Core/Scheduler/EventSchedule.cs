@@ -43,6 +43,7 @@ namespace NorleTia.Schedule
 			if (eventsCount < 0)
 				throw new ArgumentOutOfRangeException("eventsCount");
 
+			canBeRescheduled = true;
 			var time = startTime;
 			eventTimes = new DateTime[eventsCount];
 			for (var i = 0; i != eventsCount; ++i)
