@@ -110,7 +110,10 @@ namespace UI.Windows
 
             foreach (BaseWindow w in WinManager.instance.allShowingWindows)
             {
-                _oldInNotActiveParentWindows.Remove(w as Window);
+                if (_oldInNotActiveParentWindows.Remove(w as Window) && w != activeWindow && !IsInMainParent(w as Window))
+                {
+                    _inNotActiveParentWindows.Add(w as Window);
+                }
                 CheckParent(w, w == activeWindow);
             }
 
