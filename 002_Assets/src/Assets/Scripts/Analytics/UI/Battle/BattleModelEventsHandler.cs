@@ -214,6 +214,7 @@ namespace UI.Battle
 
             _model = null;
             _request = null;
+            _lastTimerBattleAction = BattleAction.None;
         }
         
         public override void OnUserGiveUp(IUserGiveUp userGiveUp,
