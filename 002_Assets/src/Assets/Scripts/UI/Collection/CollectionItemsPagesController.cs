@@ -75,6 +75,7 @@ namespace UI.Collection
             if (_currentPage == null)
             {
                 FastSetScrolltoFaction(id);
+                onComplete.Fire();
                 return;
             }
 
