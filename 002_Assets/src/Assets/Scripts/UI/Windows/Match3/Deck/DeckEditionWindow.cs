@@ -131,7 +131,7 @@ namespace UI.Windows.Match3.Deck
             {
                 if (existingDeck.title.StartsWith(rootName))
                 {
-                    nextIndex = 2;
+                    nextIndex = Math.Max(nextIndex, 2);
                     int lastSpaceCharIndex = existingDeck.title.LastIndexOf(' ');
 
                     if (lastSpaceCharIndex > 0 && lastSpaceCharIndex < existingDeck.title.Length)
