@@ -26,6 +26,9 @@ namespace UI.Battle.UnitCard {
                 throw new System.InvalidOperationException("Owner is null");
             }
             if (_cachedCode == cardInfo.info.code && _image && _image.isValid) {
+                if (bwComponent != null) {
+                    bwComponent.Setup(_isGrayScaled, true);
+                }
                 return;
             }
             Factory.CreateImage(Where, cardInfo.info.code, Owner, cardInfo, OnCreated, () => OnImageCreateError(cardInfo));
