@@ -185,6 +185,15 @@ public static class CrossfadeEffect
             yield return new WaitForEndOfFrame();
         }
 
+        if (_texture != null)
+        {
+            if (_back != null && _back.sprite != null)
+            {
+                GameObject.Destroy(_back.sprite);
+            }
+            GameObject.Destroy(_texture);
+        }
+
         _texture = null;
         _camera = null;
         _back = null;
