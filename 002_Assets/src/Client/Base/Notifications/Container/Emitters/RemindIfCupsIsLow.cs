@@ -32,7 +32,7 @@ namespace Notifications.Emitters
             var profileController = mc.profileController;
             var cups = profileController.profile.cups;
 
-            return cups == LOW_CUPS_VALUE;
+            return cups <= LOW_CUPS_VALUE;
         }
     }
 }
