@@ -149,10 +149,16 @@ namespace Game.Tests
 			Shown<WndSurrender>().onYes();
 			Assert.True(RunUntil(() => server.Received("battle.action.giveup").Count == 1));
 			Assert.True(RunUntil(() => Shown<WndWinLooseBattle>() != null));
+			string sceneWhenTheWaitEnded = null;
+			WinManager.instance.OnWindowClosed += type =>
+				sceneWhenTheWaitEnded ??= M3WindowType.IsSameType(EWindowType.WaitWindow, type) ? UnityEngine.SceneManagement.SceneManager.GetActiveScene().name : null;
 			Shown<WndWinLooseBattle>().OnOkButtonPressed();
 			Assert.True(RunUntil(() => server.Received("battle.finish").Count > 0));
 			Assert.True(RunUntil(() => ActiveSceneIs("Journey")));
 			Assert.Null(Model().activeBattleRequest);
+			// The wait window waits until the next view's scene is loaded.
+			Assert.True(RunUntil(() => sceneWhenTheWaitEnded != null));
+			Assert.Equal("Journey", sceneWhenTheWaitEnded);
 		}
 
 		/// <summary>

@@ -91,8 +91,13 @@ namespace Model.Impl
 			{
 				CrossfadeEffect.BeginEffect(() =>
 				{
+					if (sceneLoadedCallback != null)
+					{
+						_sceneLoadedCallback = sceneLoadedCallback;
+						SceneManager.sceneLoaded += SceneLoadedHandler;
+					}
+
 					SceneManager.LoadScene(sceneName);
-					sceneLoadedCallback.Fire();
 				});
 			}
 		}
