@@ -15,7 +15,7 @@ namespace Model.Impl.Bank
             chestId = -1;
 
             float price_local;
-            float.TryParse(srcObj.GetString("price"), out price_local);
+            float.TryParse(srcObj.GetString("price"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out price_local);
             price = price_local;
             priceFormated = price.ToString(System.Globalization.CultureInfo.InvariantCulture);
             best = false;
