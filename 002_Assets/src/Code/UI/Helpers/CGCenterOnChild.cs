@@ -39,7 +39,7 @@ namespace UI.Helpers
                     float num2 = finalClipRegion.x + finalClipRegion.z * 0.5f;
                     if (vector3.x < 0f)
                     {
-                        if (num - _mScrollView.bounds.min.x > vector3.x)
+                        if (_mScrollView.bounds.min.x - num > vector3.x)
                         {
                             vector3.x = -num + _mScrollView.bounds.min.x;
                         }
@@ -59,7 +59,7 @@ namespace UI.Helpers
                     float num4 = finalClipRegion.y + finalClipRegion.w * 0.5f;
                     if (vector3.y < 0f)
                     {
-                        if (num3 - _mScrollView.bounds.min.y > vector3.y)
+                        if (_mScrollView.bounds.min.y - num3 > vector3.y)
                         {
                             vector3.y = -num3 + _mScrollView.bounds.min.y;
                         }
