@@ -32,9 +32,8 @@ namespace UI.Battle.UnitCard
 
         private static int GetColorDemandsHash(IEnumerable<UnitColorDemand> infoColorDemands)
         {
-            int offs = 0;
-            return infoColorDemands.Aggregate(0, (current, colorDemand) => current ^ (
-                (colorDemand.count << (3 + offs + colorDemand.color.GetHashCode())) << offs++
+            return infoColorDemands.Aggregate(17, (current, colorDemand) => unchecked(
+                (current * 31 + colorDemand.color.GetHashCode()) * 31 + colorDemand.count
             ));
         }
 
