@@ -53,7 +53,13 @@ namespace UI.UIActions
         public void PlayCardAnimation(UIActionType actionType, Action onComplete = null)
         {
             var player = this.GetOrAddComponent<AnimationPlayer>();
-            player.AddAnimation(BuildCardAnimation(actionType, onComplete));
+            var sequence = new AnimationsPlayedOneByOne();
+            sequence.AddAnimation(BuildCardAnimation(actionType));
+            if (onComplete != null)
+            {
+                sequence.AppendAction(onComplete);
+            }
+            player.AddAnimation(sequence);
         }
     }
 }
