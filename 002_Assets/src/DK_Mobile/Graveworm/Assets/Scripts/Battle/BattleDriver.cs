@@ -77,6 +77,10 @@ namespace Battle
         private void OnDestroy()
         {
             AppInBackgroundService.Release();
+            if (_battleRequest != null)
+            {
+                UnsubscribeFromBattleEvents(_battleRequest.events);
+            }
         }
 
         private void SubscribeToBattleEvents(IBattleEvents requestEvents)
