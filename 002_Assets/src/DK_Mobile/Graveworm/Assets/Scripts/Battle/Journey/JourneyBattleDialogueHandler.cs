@@ -43,7 +43,7 @@ namespace Battle.Journey
 
         private void ComposeDialogueScenario(int round, long currentUserId)
         {
-            if (_wasShown)
+            if (_wasShown || _commands != null)
             {
                 return;
             }
