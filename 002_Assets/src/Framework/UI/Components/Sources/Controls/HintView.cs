@@ -130,7 +130,7 @@ namespace UI.Components
                     Destroy(gameObject);
                 else
                 {
-                    currentHint.gameObject.SetActive(false);
+                    gameObject.SetActive(false);
                 }
                 state = HintState.Closed;
             });
