@@ -6,6 +6,7 @@ public class UILongTap : MonoBehaviour
 {
     private float _startTapTime;
     private bool _pressed;
+    private bool _longTapFired;
 
     public float defaultLongTapDuration = 1f;
     public List<EventDelegate> onLongTap = new List<EventDelegate>();
@@ -20,6 +21,7 @@ public class UILongTap : MonoBehaviour
             {
                 _startTapTime = Time.time;
                 _pressed = true;
+                _longTapFired = false;
             }
 
         }
@@ -35,6 +37,7 @@ public class UILongTap : MonoBehaviour
 // ReSharper disable once UnusedMember.Local
     private void OnClick()
     {
+        if (_longTapFired) return;
         EventDelegate.Execute(onClick);
     }
 
@@ -54,6 +57,7 @@ public class UILongTap : MonoBehaviour
         {
             EventDelegate.Execute(onLongTap);
             _pressed = false;
+            _longTapFired = true;
         }
     }
 }
