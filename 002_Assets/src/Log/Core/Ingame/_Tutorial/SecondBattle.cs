@@ -73,6 +73,7 @@ namespace Tutorial.Script
 				.AppendStep(new EnableNextButtonChanging(true))
 				.FreeHint(HINT)
 				.FreeArrow(ARROW)
+				.DeactivateClickBlocker()
 				.DeactivateBlackout()
 				, 3, true
 			);
@@ -135,6 +136,7 @@ namespace Tutorial.Script
 				.WaitForSeconds(0.5f)
 				.StopHighlight("battle.opponentField")
 				.WaitForSeconds(0.5f)
+				.DeactivateClickBlocker()
 				.DeactivateBlackout()
 				.FreeHint(HINT)
 				.FreeArrow(ARROW)
