@@ -16,6 +16,7 @@ namespace Tutorial
 		public void SetupAndShow(string text)
 		{
 			_label.text = text;
+			transform.DOKill();
 			transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
 			transform.DOScale(1, _openAnimationTime).SetEase(_openEase);
 			gameObject.SetActive(true);
