@@ -147,7 +147,7 @@ namespace M3.AI
     {
         public static void inclusiveBetween(int a, int b, int value)
         {
-            if (a >= value && b <= value)
+            if (value < a || value > b)
             {
                 throw new ArgumentOutOfRangeException("value");
             }
