@@ -31,7 +31,9 @@ namespace M3
 
         public INewColorGenerator Clone()
         {
-            return new ColorGeneratorWithNextColors(_colors.ToArray(), _colorGenerator);
+            var clone = new ColorGeneratorWithNextColors(new Colors[1], _colorGenerator.Clone());
+            clone.SetNextColors(_colors.ToArray());
+            return clone;
         }
 
         public void SetNextColors(Colors[] nextColors)
