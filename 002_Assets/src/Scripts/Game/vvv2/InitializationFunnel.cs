@@ -167,7 +167,22 @@ namespace Funnel
                     continue;
                 }
 
-                var data = Core.extractCommandResult(request);
+                IObject data;
+                try
+                {
+                    data = Core.extractCommandResult(request);
+                }
+                catch (ArgumentException)
+                {
+                    data = null;
+                }
+
+                if (data == null)
+                {
+                    yield return new WaitForSeconds(5);
+                    continue;
+                }
+
                 session.gameStartId = data.GetInt64("id", 0);
             }
             while (session.gameStartId == 0);
