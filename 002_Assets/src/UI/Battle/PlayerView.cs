@@ -148,6 +148,11 @@ namespace UI.Battle
       {
         _board.HideAllHintsAndSelections();
       }
+      if (_moveContext != null)
+      {
+        _moveContext.FinishMoveSilent();
+        _moveContext = null;
+      }
     }
     
     public void MoveCards(UnitMoveInfo[] moveInfos, [NotNull] Action<UnitMoveResult[]> onMoveUnits, IMoveUnitHint moveUnitHint)
@@ -219,6 +224,11 @@ namespace UI.Battle
       if (_unitCards == null)
       {
         SetUpCardPrefabs();
+      }
+
+      if (board == null)
+      {
+        return;
       }
 
       if (_board == null)
