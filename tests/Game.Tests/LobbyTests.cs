@@ -220,6 +220,13 @@ namespace Game.Tests
 			Assert.Equal(new[] { "LikeGame show", "RateUs show", "LikeGame yes", "RateUs yes" },
 				server.Received("user.rate.windowsTrack").Select(t => (string)t["window"] + " " + (string)t["action"]));
 			Assert.True(RunUntil(() => Model().eventManager.GetEvent<RateUsEvent>() == null));
+
+			// A bonus of two items is opened with one request.
+			var bonusEvent = server.PushEvent(userId, "Bonus", new JsonObject { ["bonuses"] = new JsonArray(
+				new JsonObject { ["res"] = "SoftCurrency", ["amount"] = 100 }, new JsonObject { ["res"] = "HardCurrency", ["amount"] = 5 }) });
+			Assert.True(RunUntil(() => server.Received("user.bonus.open").Count > 0));
+			RunUntil(() => false, 0.3);
+			Assert.Equal(bonusEvent, (int)server.Received("user.bonus.open").Single()["id"]);
 		}
 
 		[Fact]

@@ -26,6 +26,7 @@ namespace Model.Impl.EventSystemEvents
             foreach (var bonusItem in bonusItems)
             {
                 _gameModel.communicator.Send("user.bonus.open", new MessageWithId<int>(id));
+                break;
             }
         }
     }
