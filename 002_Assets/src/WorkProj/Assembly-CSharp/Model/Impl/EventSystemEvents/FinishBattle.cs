@@ -56,8 +56,8 @@ namespace Model.Impl.EventSystemEvents
             info.CurrentArenaName = currentArena.title;
             info.CupsNeededToNextArena = nextArena.cups;
 
-            int min = Math.Min(info.Cups, currentArena.cups);
-            int max = Math.Max(info.Cups, nextArena.cups);
+            int min = Math.Min(info.Cups, 0);
+            int max = Math.Max(info.Cups, nextArena.cups - currentArena.cups);
             int progress = info.Cups - min;
             info.CupsProgressBar = (float) progress / (max - min);
         }
