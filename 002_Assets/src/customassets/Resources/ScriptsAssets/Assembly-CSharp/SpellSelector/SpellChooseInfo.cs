@@ -108,7 +108,7 @@ namespace UI.Battle.SpellSelector
             IObject data = spell.GetData();
             int unitId = item.GetUnitId();
             Point position = item.position;
-            if (targets != null)
+            if (targets != null && _confirmType != ConfirmType.unitChooseMy)
             {
                 data.SetInt64("idTarget", unitId);
                 if (_confirmType == ConfirmType.unitChooseEnemyOrHero)
