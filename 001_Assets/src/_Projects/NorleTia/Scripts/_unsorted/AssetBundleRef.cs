@@ -102,7 +102,9 @@ namespace NorleTia.AssetsManager
 	        if (!owner)
 		        throw new ObjectDisposedException("owner");
 
-	        var holder = owner.GetComponent<BundleRefHolder>() ?? owner.AddComponent<BundleRefHolder>();
+	        var holder = owner.GetComponent<BundleRefHolder>();
+	        if (holder == null)
+		        holder = owner.AddComponent<BundleRefHolder>();
 	        if (holder == null)
 		        throw new InvalidOperationException("holder == null");
 
