@@ -68,6 +68,8 @@ namespace Tutorial.Script
                 StopHighlight("chests.slot0").
                 HideHint(HINT).WaitForSeconds(0.1f).
                 FreeHint(HINT).FreeArrow(ARROW).
+                DeactivateClickBlocker().
+                DeactivateBlackout().
                 MarkAsCompletedTutorial(OPEN_TUTOR),
             10, false, false
         ) { additionalCondition = ConflictsWithM3Windows.AllWindowsExcept()  };
