@@ -14,6 +14,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using M3;
+using UI.Battle.VisualModel;
 
 namespace GameServer
 {
@@ -501,8 +502,8 @@ namespace GameServer
 		static List<Point> FreeCells(BattleSide side, string rows)
 		{
 			var cells = new List<Point>();
-			for (var y = 0; y < 2; y++)
-				for (var x = 0; x < 3; x++)
+			for (var y = 0; y < BoardInfo.FIELD_LINES; y++)
+				for (var x = 0; x < BoardInfo.FIELD_WIDTH; x++)
 					if ((rows == "Any" || rows == "Line" + (y + 1)) && !side.board.Any(c => c.x == x && c.y == y))
 						cells.Add(new Point(x, y));
 			return cells;
@@ -550,8 +551,8 @@ namespace GameServer
 		static JsonObject BoardUnitsJson(BattleSide side)
 		{
 			var cells = new JsonArray();
-			for (var y = 0; y < 2; y++)
-				for (var x = 0; x < 3; x++)
+			for (var y = 0; y < BoardInfo.FIELD_LINES; y++)
+				for (var x = 0; x < BoardInfo.FIELD_WIDTH; x++)
 				{
 					var cell = new JsonObject { ["x"] = x, ["y"] = y };
 					var card = side.board.FirstOrDefault(c => c.x == x && c.y == y);
