@@ -17,6 +17,7 @@ using UI.Battle.HeroAbility;
 using UI.Battle.SpellSelector;
 using UI.Battle.Timer;
 using UI.Battle.UnitCard;
+using UI.Battle.VisualModel;
 using UI.Components;
 using UI.Helpers;
 using UI.Journey;
@@ -196,8 +197,8 @@ public static partial class Program
 		{
 			var playerView = Add<PlayerView>(cards.gameObject, side + "Player");
 			playerView.cardType = cardType;
-			playerView.line1Places = Places(playerView.gameObject, "Line1Place", 3);
-			playerView.line2Places = Places(playerView.gameObject, "Line2Place", 3);
+			playerView.line1Places = Places(playerView.gameObject, "Line1Place", BoardInfo.FIELD_WIDTH);
+			playerView.line2Places = Places(playerView.gameObject, "Line2Place", BoardInfo.FIELD_WIDTH);
 			playerView.heroFactory = factory;
 			playerView.BattleSystemEvents = events;
 			playerView.player = CreateHero(playerView.gameObject, cardBack);
@@ -354,10 +355,10 @@ public static partial class Program
 	{
 		var spells = Add<UserSpellSelector>(parent, "SpellSelector");
 		GameObject[] Buttons(string name, int count) => Places(spells.gameObject, name, count).Select(place => place.gameObject).ToArray();
-		spells.enemyColums = Buttons("EnemyColumn", 3);
-		spells.ourColumns = Buttons("OurColumn", 3);
-		spells.enemyRows = Buttons("EnemyRow", 2);
-		spells.ourRows = Buttons("OurRow", 2);
+		spells.enemyColums = Buttons("EnemyColumn", BoardInfo.FIELD_WIDTH);
+		spells.ourColumns = Buttons("OurColumn", BoardInfo.FIELD_WIDTH);
+		spells.enemyRows = Buttons("EnemyRow", BoardInfo.FIELD_LINES);
+		spells.ourRows = Buttons("OurRow", BoardInfo.FIELD_LINES);
 		spells.totalField = Child(spells.gameObject, "TotalField");
 		spells.enemyPlayerSelection = Child(spells.gameObject, "EnemyPlayer");
 		spells.enemyPaws = new List<InstantiateById>();

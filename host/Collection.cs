@@ -397,7 +397,7 @@ public static partial class Program
 		var window = CreateWindow<PuzzleListWindow>(placeholders);
 		var o = window.gameObject;
 		var arena = Add<ArenaViewInitializer>(o, "Arena");
-		SetField(arena, "views", Enumerable.Range(0, 3).Select(i => new ArenaViewInitializer.ArenaView()).ToList());
+		SetField(arena, "views", Enumerable.Range(0, LobbyArenas).Select(i => new ArenaViewInitializer.ArenaView()).ToList());
 		SetField(window, "_arenaView", arena);
 		var scroll = Child(o, "Scroll");
 		scroll.AddComponent<UIPanel>();

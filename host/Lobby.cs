@@ -7,6 +7,7 @@ using Components;
 using Components.StartBattle;
 using Main.UI.UserProfile;
 using Model.Bank;
+using Notifications.Emitters;
 using NorleTia.WinSystem;
 using UI.Bank;
 using UI.BackButton;
@@ -291,7 +292,7 @@ public static partial class Program
 	static LobbyChestTimedSlot CreateTimedChestSlot(GameObject parent)
 	{
 		var slot = Add<LobbyChestTimedSlot>(parent, "TimedSlot");
-		slot.Slots = new[] { 5, 6 };
+		slot.Slots = FreeChestNotifEmitter.FreeChestSlots.ToArray();
 		foreach (var chest in new[] { "_firstChest", "_secondChest" })
 		{
 			var view = Add<DailyBonusChestView>(slot.gameObject, chest);
