@@ -52,10 +52,6 @@ namespace UnityEngine
 		public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, 1); }
 		public void ResetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, 0); }
 
-		/// <summary>A bool's value, or whether a trigger is set; false, with a warning, for an unknown name.</summary>
-
-		/// <summary>An integer's value; 0, with a warning, for an unknown name.</summary>
-
 		/// <summary>Every parameter back to its default: false, 0, trigger not set.</summary>
 		public void Rebind()
 		{
@@ -91,17 +87,6 @@ namespace UnityEngine
 					foreach (MonoBehaviour receiver in GetComponents<MonoBehaviour>())
 						EngineLoop.AddInvoke(receiver, e.functionName, e.time, 0f);
 			}
-		}
-
-		int Get(string name, AnimatorControllerParameterType type)
-		{
-			Parameter p = Find(name);
-			if (p == null || !Fits(p.type, type))
-			{
-				Debug.LogWarning("Parameter '" + name + "' does not exist.", this);
-				return 0;
-			}
-			return p.value;
 		}
 
 		Parameter Find(string name) { return _parameters.Find(p => p.name == name); }
