@@ -217,6 +217,7 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => server.Received("user.rate.complete").Count == 1));
 			var result = server.Received("user.rate.complete").Single();
 			Assert.Equal((rateEvent, "rate", true, 1), ((int)result["eventId"], (string)result["action"], (bool)result["result"], (int)result["stage"]));
+			Assert.True(RunUntil(() => server.Received("user.rate.windowsTrack").Count == 4)); // sent just after the result
 			Assert.Equal(new[] { "LikeGame show", "RateUs show", "LikeGame yes", "RateUs yes" },
 				server.Received("user.rate.windowsTrack").Select(t => (string)t["window"] + " " + (string)t["action"]));
 			Assert.True(RunUntil(() => Model().eventManager.GetEvent<RateUsEvent>() == null));
