@@ -30,7 +30,7 @@ namespace Tutorial.TutorPrize
 				yield break;
 			}
 
-			WndSelectFaction.Show(new WndSelectFactioninfo(_communicator, epicUnits));
+			WndSelectFaction.Show(new WndSelectFactioninfo(_communicator, epicUnits, OnCardAdded));
 
 			var wait = new WaitForSecondsRealtime(0.3f);
 			do

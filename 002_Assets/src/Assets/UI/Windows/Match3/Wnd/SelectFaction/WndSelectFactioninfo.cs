@@ -16,10 +16,11 @@ namespace UI.Windows.Match3.Wnd.SelectFaction
         readonly int[] _unitsToSelect;
 
         public WndSelectFactioninfo(ICommunicator communicator,
-            int[] units)
+            int[] units, Action<int> callback = null)
         {
             _communicator = communicator;
             _unitsToSelect = units;
+            _callback = callback;
         }
         public override WindowType windowType { get { return (M3WindowType) EWindowType.SelectFaction; } }
         public override bool isUrgent { get { return true; } }
@@ -42,6 +43,7 @@ namespace UI.Windows.Match3.Wnd.SelectFaction
         public void OnFactionSelect(int cardId)
         {
             _communicator.Send("user.unit.epicChoice", new ValuePayload<int>(cardId));
+            if (_callback != null) _callback(cardId);
         }
 
     }
